@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public abstract class DelegateParameters
+{
+	public Object param;
+
+	protected DelegateParameters ()
+	{
+	}
+}
