@@ -1,6 +1,5 @@
 using UnityEngine;
 using Evrera;
-using Evrera.Game;
 
 public class MError
 {

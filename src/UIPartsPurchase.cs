@@ -1,5 +1,5 @@
 using Api;
-using Character.AvatarSystem;
+using Character;
 using Evrera;
 using Evrera.Net;
 using UnityEngine;

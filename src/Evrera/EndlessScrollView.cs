@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using Evrera.Net;
-using Evrera.Game;
+using Game;
 using DG.Tweening;
 
 namespace Evrera

@@ -1,7 +1,6 @@
 namespace Game {
 	using Evrera;
 	using UnityEngine;
-	using Evrera.Util;
 	using DG.Tweening;
 
 	/// <summary>

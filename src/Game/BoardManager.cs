@@ -4688,7 +4688,7 @@ namespace Game
         /// </summary>
         private void onSocket(IEvent _event)
         {
-	        if (SocketPassage.Instance.CurrentMatchStateCode >= SocketPassage.MatchStateCodes.RESULT_ALL_READY)
+	        if (SocketPassage.Instance.CurrentMatchStateCode >= CALROTRO.Model.MatchStateCode.RESULT_ALL_READY)
 		        return ;
                     
             if (_event is SocketEvent)

@@ -1,5 +1,4 @@
 using Game;
-using RenewalIGE;
 using System;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using Spine.Unity;
 using Spine;
 using Evrera;
-using com.renneria.supersixplus;
 
 namespace Game
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using Api;
 using Character;
 using Game;
+using Evrera;
 
 namespace Game
 {

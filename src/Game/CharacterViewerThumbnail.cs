@@ -1,7 +1,6 @@
 using Evrera;
 using UnityEngine;
 using Spine.Unity;
-using com.renneria.supersixplus;
 
 namespace Game
 {

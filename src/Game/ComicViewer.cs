@@ -28,7 +28,7 @@ namespace Game
 		
 		private void _onMouseEvent(Evrera.MouseEvent2D evt) {
 			switch(evt.type) {
-			case Evrera.TouchState.MOUSE_CLICK:
+			case TouchState.MOUSE_CLICK:
 				if (_btnPrev == evt.target) {
 					_movePage(_nPage - 1);
 				}

@@ -4,7 +4,6 @@ using Api;
 using Evrera;
 using Evrera.Net;
 using CALROTRO.Model;
-using CALROTRO.Api;
 using JsonFx.Json;
 
 namespace Game

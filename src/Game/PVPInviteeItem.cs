@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Api = Telsalio.CadetStory.Lib.Api;
 using Net = Evrera.Net;
 
 namespace Game

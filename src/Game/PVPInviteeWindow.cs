@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Api = Telsalio.CadetStory.Lib.Api;
 using Net = Evrera.Net;
-using SNS = Evrera.SNS;
 using Evrera;
 
 namespace Game

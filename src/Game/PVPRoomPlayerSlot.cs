@@ -2,10 +2,8 @@ using UnityEngine;
 using System;
 
 using Http = Evrera.Net.Http;
-using Api = Telsalio.CadetStory.Lib.Api;
 using Net = Evrera.Net;
 using Json = Evrera.Net.Json;
-using SNS;
 
 namespace Game
 {

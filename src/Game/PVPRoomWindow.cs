@@ -4,10 +4,7 @@ using Evrera;
 
 using JsonFx.Json;
 using Evrera.Net;
-using Evrera.Audio;
 
-using DarkTonic;
-using DarkTonic.MasterAudio;
 using System;
 using System.Collections.Generic;
 
@@ -75,7 +72,7 @@ namespace Game
 
         private void _labelInitialized()
         {
-            UILabel lbState = Game.Finder.findChild<UILabel>(this.transform, containerName + "/ContainerTitle/TxtState");
+            UILabel lbState = Finder.findChild<UILabel>(this.transform, containerName + "/ContainerTitle/TxtState");
         }
 
         private void _onloadCharacterMeta(Api.Response res)
@@ -84,8 +81,8 @@ namespace Game
 
             ProductInspector.instance.onProductNomalResult = null;
             // 레벨 다음달성 정보 조회
-            string characterNextLevelRequires = res.result.characterNextLevelRequires;
-            string nextLevelCoinRequires = res.result.nextLevelCoinRequires;
+            Dictionary<string, int> characterNextLevelRequires = res.result.characterNextLevelRequires;
+            Dictionary<string, int> nextLevelCoinRequires = res.result.nextLevelCoinRequires;
 
             Player.instance.SetCharNextLevelRequires(characterNextLevelRequires);
             Player.instance.SetCharNextLevelCoinRequires(nextLevelCoinRequires);

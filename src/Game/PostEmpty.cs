@@ -9,7 +9,7 @@ namespace Game
 
         void Awake()
         {
-            _message = Evrera.Finder.findChild<UILabel>(transform, "Label");
+            _message = Finder.findChild<UILabel>(transform, "Label");
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Defines;
 
 using JsonFx;
 using JsonFx.Json;

@@ -4,7 +4,6 @@ using UnityEngine;
 using Api;
 using Evrera;
 using Evrera.Net;
-using PDollarGestureRecognizer;
 
 
 using DG.Tweening;

@@ -1,5 +1,4 @@
 using Evrera;
-using Evrera.Util;
 using Evrera.Net;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using Evrera;
 using UnityEngine;
-using StageIcons;
+using static Game.StageIcons;
 
 namespace Game
 {

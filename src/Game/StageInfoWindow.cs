@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Evrera;
-using Evrera.UI;
 using Api;
 using DG.Tweening;
 

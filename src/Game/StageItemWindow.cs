@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Evrera;
-using Evrera.UI;
 using Api;
 
 namespace Game

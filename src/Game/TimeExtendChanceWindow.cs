@@ -112,7 +112,7 @@ namespace Game
         {
             base.init();
             Debug.Log("Init");
-            _btnClose = Evrera.Finder.findChild<ButtonForNGUI>(transform, "Container_0/foundation/btnClose");
+            _btnClose = Finder.findChild<ButtonForNGUI>(transform, "Container_0/foundation/btnClose");
 
             adsRequest = new AdsRequest();
             adsRequest.onResponseAdView = _onResponseAdView;
@@ -121,27 +121,27 @@ namespace Game
             // arrive.
             adsRequest.RequestAdView(Api.eAdRequestType.TIME_EXTEND);
 
-            _btnAddAD20Sec = Evrera.Finder.findChild<ButtonForNGUI>(transform, "Container_0/Btn10Sec");
-            labelADViewCount = Evrera.Finder.findChild<UILabel>(transform, "Container_0/Btn10Sec/ViewCount");
+            _btnAddAD20Sec = Finder.findChild<ButtonForNGUI>(transform, "Container_0/Btn10Sec");
+            labelADViewCount = Finder.findChild<UILabel>(transform, "Container_0/Btn10Sec/ViewCount");
 
-            _btnAdd20Sec = Evrera.Finder.findChild<ButtonForNGUI>(transform, "Container_0/Btn20Sec");
-            transNormal_20 = Evrera.Finder.findChild<Transform>(transform, "Container_0/Btn20Sec/Normal");
-            labelNormalAmount_20 = Evrera.Finder.findChild<UILabel>(transform, "Container_0/Btn20Sec/Normal/Amount");
-            sprNormal_20 = Evrera.Finder.findChild<UISprite>(transform, "Container_0/Btn20Sec/Normal/Icon");
-            tranCoupon_20 = Evrera.Finder.findChild<Transform>(transform, "Container_0/Btn20Sec/Coupon");
-            labelCouponlAmount_20 = Evrera.Finder.findChild<UILabel>(transform, "Container_0/Btn20Sec/Coupon/Amount");
-            sprCoupon_20 = Evrera.Finder.findChild<UISprite>(transform, "Container_0/Btn20Sec/Coupon/Icon");
+            _btnAdd20Sec = Finder.findChild<ButtonForNGUI>(transform, "Container_0/Btn20Sec");
+            transNormal_20 = Finder.findChild<Transform>(transform, "Container_0/Btn20Sec/Normal");
+            labelNormalAmount_20 = Finder.findChild<UILabel>(transform, "Container_0/Btn20Sec/Normal/Amount");
+            sprNormal_20 = Finder.findChild<UISprite>(transform, "Container_0/Btn20Sec/Normal/Icon");
+            tranCoupon_20 = Finder.findChild<Transform>(transform, "Container_0/Btn20Sec/Coupon");
+            labelCouponlAmount_20 = Finder.findChild<UILabel>(transform, "Container_0/Btn20Sec/Coupon/Amount");
+            sprCoupon_20 = Finder.findChild<UISprite>(transform, "Container_0/Btn20Sec/Coupon/Icon");
 
-            m_LabelTime = Evrera.Finder.findChild<UILabel>(transform, "Container_0/Time/Label");
-            m_sprTime = Evrera.Finder.findChild<UISprite>(transform, "Container_0/Time/progressive");
+            m_LabelTime = Finder.findChild<UILabel>(transform, "Container_0/Time/Label");
+            m_sprTime = Finder.findChild<UISprite>(transform, "Container_0/Time/progressive");
             m_sprTime.fillAmount = 1f;
 
-            m_LabelMyCashTitle = Evrera.Finder.findChild<UILabel>(transform, "Container_0/Mycash/Label");
-            m_LabelMyCash = Evrera.Finder.findChild<UILabel>(transform, "Container_0/Mycash/iconCash/Label");
+            m_LabelMyCashTitle = Finder.findChild<UILabel>(transform, "Container_0/Mycash/Label");
+            m_LabelMyCash = Finder.findChild<UILabel>(transform, "Container_0/Mycash/iconCash/Label");
 
             m_LabelMyCashTitle.text = Languages.instance.find("EXTEND_TIME_LABEL");
 
-            m_tweenRot = Evrera.Finder.findChild<TweenRotation>(transform, "Container_0/Effect/light");
+            m_tweenRot = Finder.findChild<TweenRotation>(transform, "Container_0/Effect/light");
 
             _btnClose.onMouseClick = _onClickClose;
             _btnAddAD20Sec.onMouseClick = _onClickAdBtn;

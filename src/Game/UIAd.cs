@@ -157,7 +157,7 @@ namespace Game
 
 
 
-            AdsMgr.Inst.ShowVideo(EndVideoAds);
+            AdsMgr.Inst.ShowVideo(EndVideoAds, null);
         }
 
         // 영상 광고가 끝나면

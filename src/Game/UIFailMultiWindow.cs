@@ -6,7 +6,6 @@ using JsonFx.Json;
 using Evrera;
 using Evrera.Net;
 using Character;
-using Gpm.Ui;
 using Random = UnityEngine.Random;
 
 /*

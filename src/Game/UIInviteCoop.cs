@@ -7,7 +7,6 @@ using Evrera;
 using Evrera.Net;
 using JsonFx.Json;
 using Api;
-using Evrera.Packet;
 
 /// <summary>
 /// Scrollview class for the friends list.
@@ -160,7 +159,6 @@ using Evrera;
 using Evrera.Net;
 using JsonFx.Json;
 using Api;
-using Firebase.Analytics;
 	
 /// <summary>
 /// Lobby의 소셜창에서 친구초대할때 나오는 UI

@@ -5,7 +5,6 @@ using System;
 using Evrera.Net;
 using Evrera;
 using Api;
-using Gpm.Ui;
 
 namespace Game
 {

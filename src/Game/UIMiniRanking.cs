@@ -9,7 +9,6 @@ using Evrera.Net;
 using Facebook.Unity;
 using Api;
 using Character;
-using Gpm.Ui;
 
 namespace Game
 {

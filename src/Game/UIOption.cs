@@ -564,11 +564,11 @@ public class UIOption : MonoWindow {
 		// Success and failure both quit, so the loading indicator stays up until exit.
 		PMManager.Instance.Logout( new PPEventHandler(
 			(string msg)=>{
-				Debug.Log("call success");
+				UnityEngine.Debug.Log("call success");
 				onQuitApp();
 			},
 			(string msg)=>{
-				Debug.Log("call fail");
+				UnityEngine.Debug.Log("call fail");
 				onQuitApp();
 			}
 		));

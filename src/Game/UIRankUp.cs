@@ -1,7 +1,7 @@
 using Evrera;
 using Evrera.Net;
 using Api;
-using Character.AvatarSystem;
+using Character;
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;

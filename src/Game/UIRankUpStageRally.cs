@@ -1,6 +1,6 @@
 using Evrera;
 using Api;
-using Character.AvatarSystem;
+using Character;
 using UnityEngine;
 using DG.Tweening;
 

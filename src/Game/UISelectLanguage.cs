@@ -5,7 +5,6 @@ using UnityEngine;
 
 using Evrera;
 using Api;
-using Common;
 using UI;
 
 namespace Game

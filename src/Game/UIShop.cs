@@ -82,7 +82,7 @@ namespace Game
                     AdsMgr.Inst.ShowVideo((bool onSuccess) =>
                     {
                         this.onClickAds(onSuccess);
-                    });
+                    }, null);
                 };
             }
         }

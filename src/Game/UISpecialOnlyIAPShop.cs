@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtocolMessagePack;
 using Evrera;
 using Evrera.Net;
 using Api;

@@ -1,5 +1,4 @@
 using Evrera;
-using MiniJSON;
 using UnityEngine;
 
 namespace Game

@@ -1,7 +1,6 @@
 using Evrera;
 using Evrera.Net;
 using System;
-using MiniJSON;
 using UnityEngine;
 
 namespace Game

@@ -3,11 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Evrera;
 using Evrera.Net;
-using Evrera.Util;
 using UnityEngine;
 using DG.Tweening;
-using Bramelor.Server;
-using Bramelor.Plugin;
 using Facebook.Unity;
 
 namespace Game {

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Does the engine's part: plays a scene of the game, follows its scene changes, and reads typed
+/// lines: `frames N`, `tap PATH`, `touch X Y`, `show`. Ends at the end of its input.
+/// </summary>
+public static class Program
+{
+	static readonly Dictionary<string, string> sceneRoots = new Dictionary<string, string>
+	{
+		{ "INTRO", "Game.SceneIntro" },
+		{ "STORYWORLD", "Game.SceneStoryMode" },
+		{ "PUZZLE", "Game.ScenePuzzle" },
+		{ "QUESTWORLD", "Game.SceneQuestWorld" },
+		{ "EVERYDAY", "Game.SceneEveryday" },
+		{ "BATTLEWORLD", "Game.SceneWorldMap3D" },
+		{ "EVENT_CUT", "Game.SceneEventCut" },
+	};
+
+	public static int Main(string[] args)
+	{
+		string scene = args.Length > 0 ? args[0] : "INTRO";
+		Engine.sceneLoader = LoadScene;
+		LoadScene(scene);
+		Engine.RunFrames(1);
+		ShowAll();
+		string line;
+		while ((line = Console.ReadLine()) != null)
+		{
+			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0)
+				continue;
+			switch (words[0])
+			{
+				case "frames":
+					Engine.RunFrames(int.Parse(words[1]));
+					break;
+				case "tap":
+					GameObject go = FindPath(string.Join(" ", words.Skip(1)));
+					if (go == null)
+						Console.WriteLine("no object " + words[1]);
+					else
+					{
+						UICamera.Tap(go);
+						Engine.RunFrames(1);
+					}
+					break;
+				case "touch":
+					Input.Touch(float.Parse(words[1]), float.Parse(words[2]));
+					Engine.RunFrames(2);
+					break;
+				case "show":
+					ShowAll();
+					break;
+				default:
+					Console.WriteLine("unknown command " + words[0]);
+					break;
+			}
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// Makes the scene's root object with the scene's own component, as the engine's scene file would.
+	/// </summary>
+	static void LoadScene(string name)
+	{
+		Console.WriteLine("scene " + name);
+		string typeName;
+		Type type = sceneRoots.TryGetValue(name, out typeName) ? typeof(SCENE).Assembly.GetType(typeName) : null;
+		GameObject root = new GameObject(name);
+		root.isPlaceholder = true;
+		if (type != null)
+			root.AddComponent(type);
+	}
+
+	static GameObject FindPath(string path)
+	{
+		string[] parts = path.Split('/');
+		foreach (GameObject root in Engine.Roots)
+		{
+			if (root.name != parts[0])
+				continue;
+			Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+			if (t != null)
+				return t.gameObject;
+		}
+		return null;
+	}
+
+	static void ShowAll()
+	{
+		foreach (GameObject root in Engine.Roots.ToList())
+			Show(root.transform, "");
+	}
+
+	static void Show(Transform t, string indent)
+	{
+		if (!t.gameObject.activeSelf)
+			return;
+		UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
+		string text = label != null && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : "";
+		Console.WriteLine(indent + t.name + text);
+		for (int i = 0; i < t.childCount; i++)
+			Show(t.GetChild(i), indent + "  ");
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+namespace Game {
+	/// <summary>
+	/// A dispatch object of which one lives at a time: Instance is the one in the scene, found on
+	/// first use or made on an object "@" + the type's name when there is none. It is cleared when
+	/// that object is destroyed.
+	/// </summary>
+	public class SingletonMonoDispatchObject<T> : MonoDispatchObject where T : MonoBehaviour {
+		private static T _instance = null;
+
+		public static T Instance {
+			get {
+				if ( null == _instance ) {
+					_instance = FindObjectOfType<T>( );
+					if ( null == _instance ) {
+						// AddComponent runs Awake at once, which keeps the new component.
+						_instance = new GameObject( "@" + typeof( T ).Name ).AddComponent<T>( );
+					}
+				}
+				return _instance;
+			}
+		}
+
+		public static T instance {
+			get { return Instance; }
+		}
+
+		protected override void _onAwake( ) {
+			base._onAwake( );
+			if ( null == _instance ) {
+				_instance = this as T;
+			}
+		}
+
+		protected override void _onDestroy( ) {
+			if ( _instance == this ) {
+				_instance = null;
+			}
+			base._onDestroy( );
+		}
+	}
+}

@@ -1,0 +1,331 @@
+// Part of the stand-in for the game's server: the match and league routes. A match made here is kept
+// in State.matches under its match key, which the match socket's rooms take (Server.Find(port).state).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer {
+	public partial class Server {
+		private const int LEAGUE_NORMAL_COIN = 500;
+		private const int LEAGUE_PREMIUM_HEART = 1;
+		private const int LEAGUE_NORMAL_MAX = 10;
+		private const int LEAGUE_PREMIUM_MAX = 5;
+		private const int LEAGUE_WIN_SCORE = 30;
+		private const int LEAGUE_LOSE_SCORE = 10;
+		private const int COMPETITION_COIN = 1000;
+		private static readonly int[] _winSteps = { 1 , 3 , 5 , 10 };
+
+		// MatchType numbers of the game's Api.MatchType.
+		private const int INVITATION_MATCH = 1;
+		private const int MATCH_MAKING = 2;
+		private const int STAGE_COOPERATION = 3;
+		private const int TEAM_MATCH = 4;
+		private const int BINGO = 5;
+		private const int TEAM_COOPERATION = 6;
+		private const int INDIVIDUAL_COOPERATION = 7;
+
+		private void _addMatchRoutes( ) {
+			on( "match/matchMaking" , req => {
+				string league = req.str( "leagueType" );
+				if ( null != league ) {
+					_payLeague( league );
+				}
+				int stageNum = req.num( "stageNum" );
+				return _matchReply( req , 0 < stageNum ? STAGE_COOPERATION : MATCH_MAKING , 2 );
+			} );
+
+			on( "match/create" , req => _matchReply( req , INVITATION_MATCH , 2 ) );
+			on( "match/tutorial" , req => _matchReply( req , MATCH_MAKING , 2 ) );
+
+			on( "match/cooperationMaking" , req => {
+				state.spendUsed( req.goods( "usedGoods" ) );
+				return _matchReply( req , STAGE_COOPERATION , 2 );
+			} );
+
+			on( "match/team/create" , req => _matchReply( req , TEAM_MATCH , Math.Max( 2 , req.num( "numUser" , 4 ) ) ) );
+			on( "match/team/making" , req => _matchReply( req , TEAM_MATCH , Math.Max( 2 , req.num( "numUser" , 4 ) ) ) );
+			on( "match/cooperation/team/create" , req => _matchReply( req , TEAM_COOPERATION , Math.Max( 2 , req.num( "numUser" , 4 ) ) ) );
+			on( "match/cooperation/team/making" , req => _matchReply( req , TEAM_COOPERATION , Math.Max( 2 , req.num( "numUser" , 4 ) ) ) );
+			on( "match/cooperation/destroy/making" , req => _matchReply( req , INDIVIDUAL_COOPERATION , Math.Max( 2 , req.num( "numUser" , 2 ) ) ) );
+
+			on( "match/bingo" , req => {
+				state.spend( State.COIN , COMPETITION_COIN );
+				return _matchReply( req , BINGO , Math.Max( 2 , req.num( "numUser" , 4 ) ) );
+			} );
+
+			on( "match/bingo/save" , req => {
+				Match m = _match( req.str( "gamekey" ) ?? req.str( "matchKey" ) );
+				state.spendUsed( req.goods( "usedGoods" ) );
+				int rank = 1 + state.random( 0 , m.numUser );
+				Goods reward = 1 == rank ? new Goods( State.DIAMOND , 5 ) : 2 == rank ? new Goods( State.COIN , 1000 ) : new Goods( State.COIN , 300 );
+				state.add( reward.goodsType , reward.amount );
+				state.matchExp += 10;
+				m.saved = true;
+				return state.withUser( new Dictionary<string , object> {
+					{ "bingoResult" , new {
+						gainExp = 10,
+						rank = rank,
+						cleared = true,
+						topRanker = state.gameFriend( 1 == rank ? null : state.friends.FirstOrDefault( ) ),
+						mine = state.gameFriend( null ),
+						reward = state.prizes( new[] { reward } )[ 0 ],
+					} },
+				} );
+			} );
+
+			on( "match/stage/init" , req => {
+				Match m = _match( req.str( "matchKey" ) );
+				m.stageInfos = req.inner( "stageInfos" ) ?? req.inner( "stageInfo" );
+				return new { };
+			} );
+
+			on( "match/start" , req => {
+				Match m = _match( req.str( "matchKey" ) );
+				List<Goods> used = req.goods( "usedGoods" );
+				state.spendUsed( used );
+				m.started = true;
+				return state.withUser( new Dictionary<string , object> {
+					{ "matchStartResult" , new {
+						matchKey = m.matchKey,
+						matchMode = true,
+						stagesInfo = m.stageInfos ?? _stageInfos( m.stageNum , STAGE_COOPERATION == m.matchType ),
+						usedGoods = state.shape( used ),
+						buffGoods = new object[ 0 ],
+						timeFreezeSeconds = 0,
+					} },
+				} );
+			} );
+
+			on( "match/invite" , req => {
+				_match( req.str( "matchKey" ) );
+				if ( null == state.anyUser( req.str( "inviteeMid" ) ) ) {
+					throw new ApiError( ErrorCode.NO_SUCH_USER );
+				}
+				return new { };
+			} );
+
+			on( "match/save" , req => _matchSave( req ) );
+
+			on( "match/rank/friends" , req => new {
+				matchFriendRankings = state.friends.Select( ( f , i ) => ( object )new {
+					matchRanking = new { ranking = i + 1 , score = f.leagueGrade * 100 , mine = false , gameFriend = state.gameFriend( f ) },
+					win = f.activeStage / 3,
+					lose = f.activeStage / 5,
+					matchGrade = f.leagueGrade,
+					level = f.leagueGrade,
+					state = 0,
+				} ).ToArray( ),
+			} );
+
+			on( "match/league" , req => new {
+				normalLeagueRankings = _leagueRankings( ),
+				normalLeagueMyRanking = _userMatch( null , 0 ),
+				premiumLeagueRankings = _leagueRankings( ),
+				premiumLeagueMyRanking = _userMatch( null , 0 ),
+				normalLeagueEvent = new { active = true , begin = State.now( ) - 86400000L , end = _weekEnd( ) , eventType = 0 , remainSeconds = ( _weekEnd( ) - State.now( ) ) / 1000 },
+				leagueNormalStartCoin = LEAGUE_NORMAL_COIN,
+				leaguePremiumStartHeart = LEAGUE_PREMIUM_HEART,
+				leagueStartCoin = LEAGUE_NORMAL_COIN,
+				leagueStartHeart = LEAGUE_PREMIUM_HEART,
+				todayLeagueNormalCount = state.count( "league:NORMAL" ),
+				maxTodayLeagueNormalCount = LEAGUE_NORMAL_MAX,
+				todayLeaguePremiumCount = state.count( "league:PREMIUM" ),
+				maxTodayLeaguePremiumCount = LEAGUE_PREMIUM_MAX,
+			} );
+
+			on( "match/league/detail" , req => new {
+				leagueWin = state.leagueWin,
+				leagueWinRewards = _winSteps.Select( w => new {
+					winCount = w,
+					rewards = state.shape( new[] { _winReward( w ) } ),
+					rewarded = state.rewarded.Contains( "leagueWin:" + w ),
+				} ).ToArray( ),
+				leagueMyWeeklyRanking = _userMatch( null , 0 ),
+			} );
+
+			on( "match/league/reward" , req => {
+				int winCount = req.num( "winCount" );
+				if ( !_winSteps.Contains( winCount ) || state.leagueWin < winCount || state.rewarded.Contains( "leagueWin:" + winCount ) ) {
+					throw new ApiError( ErrorCode.NO_REWARD_EXISTS );
+				}
+				state.rewarded.Add( "leagueWin:" + winCount );
+				Goods g = _winReward( winCount );
+				state.add( g.goodsType , g.amount );
+				return state.withUser( new Dictionary<string , object> {
+					{ "leagueWinRewarded" , new { winCount = winCount , rewarded = true , rewards = state.shape( new[] { g } ) } },
+				} );
+			} );
+
+			on( "match/league/reward/view" , req => new {
+				leagueWeeklyRewards = new[] {
+					new { rangeMin = 1 , rangeMax = 1 , rewards = state.shape( new[] { new Goods( State.DIAMOND , 50 ) } ) },
+					new { rangeMin = 2 , rangeMax = 10 , rewards = state.shape( new[] { new Goods( State.DIAMOND , 20 ) } ) },
+					new { rangeMin = 11 , rangeMax = 100 , rewards = state.shape( new[] { new Goods( State.COIN , 3000 ) } ) },
+				},
+				leagueWinScore = LEAGUE_WIN_SCORE,
+				leagueLoseScore = LEAGUE_LOSE_SCORE,
+				nextLeagueRemainSec = ( _weekEnd( ) - State.now( ) ) / 1000,
+			} );
+
+			on( "match/league/ranking" , req => new {
+				leagueScoreRankings = _leagueRankings( ),
+				leagueScoreMyRanking = _userMatch( null , 0 ),
+				normalLeagueRankings = _leagueRankings( ),
+				normalLeagueMyRanking = _userMatch( null , 0 ),
+				nextLeagueRemainSec = ( _weekEnd( ) - State.now( ) ) / 1000,
+			} );
+		}
+
+		private void _payLeague( string league ) {
+			bool premium = "PREMIUM" == league || "1" == league;
+			string key = premium ? "league:PREMIUM" : "league:NORMAL";
+			if ( ( premium ? LEAGUE_PREMIUM_MAX : LEAGUE_NORMAL_MAX ) <= state.count( key ) ) {
+				throw new ApiError( 962 );
+			}
+			if ( premium ) {
+				state.spend( State.HEART , LEAGUE_PREMIUM_HEART );
+			}
+			else {
+				state.spend( State.COIN , LEAGUE_NORMAL_COIN );
+			}
+			state.countUp( key );
+		}
+
+		/// <summary>
+		/// A new match with this user as host in slot 0: its join token and the stages it plays.
+		/// </summary>
+		private object _matchReply( Req req , int matchType , int numUser ) {
+			Match m = new Match( );
+			m.matchKey = state.next( "M" );
+			m.matchType = matchType;
+			m.numUser = numUser;
+			m.stageNum = 0 < req.num( "stageNum" ) ? req.num( "stageNum" ) : 1 + state.maxClearedStage % 1000;
+			state.matches[ m.matchKey ] = m;
+			bool coop = STAGE_COOPERATION == matchType || TEAM_COOPERATION == matchType || INDIVIDUAL_COOPERATION == matchType;
+			object[] stageInfos = _stageInfos( m.stageNum , coop );
+			return state.withUser( new Dictionary<string , object> {
+				{ "matchJoinToken" , new {
+					matchKey = m.matchKey,
+					uri = MatchUrl,
+					token = state.next( "T" ),
+					key = state.mid,
+					position = 0,
+					host = true,
+					itemSlots = new[] { "IT0001" , "IT0002" , "IT0003" },
+					matchType = matchType,
+					bossCooperation = false,
+					stageNum = m.stageNum,
+					numUser = numUser,
+				} },
+				{ "stageInfo" , stageInfos[ 0 ] },
+				{ "stageInfos" , stageInfos },
+				{ "matchResult" , new { match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ) , tutorialRewards = new object[ 0 ] } },
+			} );
+		}
+
+		/// <summary>
+		/// Three maps from the stage on for a battle, one for a co-op stage.
+		/// </summary>
+		private object[] _stageInfos( int stageNum , bool coop ) {
+			int n = coop ? 1 : 3;
+			return Enumerable.Range( 0 , n ).Select( i => state.playMap( stageNum + i , !coop , coop ) ).ToArray( );
+		}
+
+		private Match _match( string matchKey ) {
+			Match m;
+			if ( null == matchKey || !state.matches.TryGetValue( matchKey , out m ) ) {
+				throw new ApiError( ErrorCode.INVALID_MATCH_ID );
+			}
+			return m;
+		}
+
+		/// <summary>
+		/// The user wins when the stage was cleared or more pairs were cleared than the NPC's blocks.
+		/// A win or loss moves the league record; rewards go into the goods.
+		/// </summary>
+		private object _matchSave( Req req ) {
+			string key = req.str( "matchKey" ) ?? req.str( "gamekey" );
+			Match m = _match( key );
+			if ( m.saved ) {
+				throw new ApiError( ErrorCode.INVALID_MATCH_ID );
+			}
+			m.saved = true;
+			state.spendUsed( req.goods( "usedGoods" ) );
+			int mine = req.num( "clearedBlockPairCount" ) * 2;
+			int npc = req.num( "npcClearBlocks" );
+			bool win = req.flag( "cleared" ) || npc < mine;
+			bool draw = !req.flag( "cleared" ) && npc == mine;
+			if ( win ) {
+				state.leagueWin++;
+				state.leagueScore += LEAGUE_WIN_SCORE;
+			}
+			else if ( !draw ) {
+				state.leagueLose++;
+				state.leagueScore = Math.Max( 0 , state.leagueScore - LEAGUE_LOSE_SCORE );
+			}
+			int exp = win ? 30 : 10;
+			state.matchExp += exp;
+			state.leagueGrade = 1 + state.leagueScore / 300;
+			state.countUp( "match" );
+			Goods reward = new Goods( State.COIN , win ? 300 : 100 );
+			state.add( reward.goodsType , reward.amount );
+
+			Friend rival = state.friends.FirstOrDefault( );
+			object[] records = {
+				new { userMatch = _userMatch( null , 0 ) , gainExp = exp , winner = win , draw = draw , remainBlocks = 0 , contributionRate = 0.5f , rewards = state.shape( new[] { reward } ) },
+				new { userMatch = _userMatch( rival , 1 ) , gainExp = win ? 10 : 30 , winner = !win && !draw , draw = draw , remainBlocks = 0 , contributionRate = 0.5f , rewards = new object[ 0 ] },
+			};
+			return state.withUser( new Dictionary<string , object> {
+				{ "matchResult" , new {
+					userMatchRecords = records,
+					rewards = state.shape( new[] { reward } ),
+					match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ),
+					tutorialRewards = new object[ 0 ],
+				} },
+			} );
+		}
+
+		/// <summary>
+		/// A league record (STUserMatch): this user's when f is null, else a friend's (an NPC when there is none).
+		/// </summary>
+		private object _userMatch( Friend f , int ranking ) {
+			bool me = null == f && 0 == ranking;
+			int score = me ? state.leagueScore : null == f ? 0 : f.leagueGrade * 100;
+			return new {
+				matchRanking = new {
+					ranking = me ? _myLeagueRank( ) : ranking,
+					score = score,
+					mine = me,
+					gameFriend = me ? state.gameFriend( null ) : null == f ? null : state.gameFriend( f ),
+					character = me ? state.userCharacter( state.activeCharacter ) : null,
+				},
+				win = me ? state.leagueWin : null == f ? 0 : f.activeStage / 3,
+				lose = me ? state.leagueLose : null == f ? 0 : f.activeStage / 5,
+				exp = me ? state.matchExp : 0,
+				matchGrade = me ? state.leagueGrade : null == f ? 1 : f.leagueGrade,
+				level = me ? state.leagueGrade : null == f ? 1 : f.leagueGrade,
+				rankPoint = score,
+				npc = !me && null == f,
+			};
+		}
+
+		private object[] _leagueRankings( ) {
+			List<Tuple<Friend , int>> list = state.friends.Select( f => Tuple.Create( f , f.leagueGrade * 100 ) ).ToList( );
+			list.Add( Tuple.Create( ( Friend )null , state.leagueScore ) );
+			list.Sort( ( a , b ) => b.Item2.CompareTo( a.Item2 ) );
+			return list.Select( ( t , i ) => null == t.Item1 ? _userMatch( null , 0 ) : _userMatch( t.Item1 , i + 1 ) ).ToArray( );
+		}
+
+		private int _myLeagueRank( ) {
+			return 1 + state.friends.Count( f => f.leagueGrade * 100 > state.leagueScore );
+		}
+
+		private static Goods _winReward( int winCount ) {
+			return 10 <= winCount ? new Goods( State.DIAMOND , 10 ) : new Goods( State.COIN , winCount * 300 );
+		}
+
+		private static long _weekEnd( ) {
+			return new DateTimeOffset( DateTime.UtcNow.Date.AddDays( 7 - ( int )DateTime.UtcNow.DayOfWeek ) ).ToUnixTimeMilliseconds( );
+		}
+	}
+}

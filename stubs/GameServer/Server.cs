@@ -1,0 +1,183 @@
+// Stands in for the game's server: the HTTP API that Evrera.Net.Http calls, on 127.0.0.1.
+// Each route answers { code, msg, api, lastUpdateDtm, result } from the request's parameters and the
+// in-memory State. WebSocket requests to /match go to matchHandler (set by MatchServer).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer {
+	public partial class Server {
+		/// <summary>
+		/// Takes the WebSocket requests to /match; MatchServer sets it.
+		/// </summary>
+		public static Func<HttpListenerContext , Task> matchHandler;
+
+		private HttpListener _listener;
+		private readonly object _lock = new object( );
+		private Dictionary<string , Func<Req , object>> _routes;
+
+		public State state = new State( );
+		public int Port { get; private set; }
+		public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
+		public string MatchUrl { get { return "ws://127.0.0.1:" + Port + "/match"; } }
+
+		public static void Main( string[] args ) {
+			int port = 8090;
+			string env = Environment.GetEnvironmentVariable( "GAME_SERVER_PORT" );
+			if ( !string.IsNullOrEmpty( env ) ) {
+				port = int.Parse( env );
+			}
+			Server server = Start( port );
+			Console.WriteLine( "game server stand-in on " + server.Url );
+			Thread.Sleep( Timeout.Infinite );
+		}
+
+		/// <summary>
+		/// Port 0 takes a free port.
+		/// </summary>
+		public static Server Start( int port ) {
+			if ( 0 == port ) {
+				TcpListener probe = new TcpListener( IPAddress.Loopback , 0 );
+				probe.Start( );
+				port = ( ( IPEndPoint )probe.LocalEndpoint ).Port;
+				probe.Stop( );
+			}
+
+			Server server = new Server( );
+			server.Port = port;
+			server._routes = new Dictionary<string , Func<Req , object>>( );
+			server._addUserRoutes( );
+			server._addShopRoutes( );
+			server._addPostRoutes( );
+			server._addSocialRoutes( );
+			server._addMatchRoutes( );
+			server._addMissionRoutes( );
+
+			server._listener = new HttpListener( );
+			server._listener.Prefixes.Add( server.Url );
+			server._listener.Start( );
+			Task.Run( server._loop );
+			return server;
+		}
+
+		public void Stop( ) {
+			try {
+				_listener.Stop( );
+				_listener.Close( );
+			}
+			catch ( ObjectDisposedException ) {
+			}
+		}
+
+		private async Task _loop( ) {
+			while ( _listener.IsListening ) {
+				HttpListenerContext ctx;
+				try {
+					ctx = await _listener.GetContextAsync( );
+				}
+				catch ( Exception ) {
+					return;
+				}
+				_ = Task.Run( ( ) => _handle( ctx ) );
+			}
+		}
+
+		private async Task _handle( HttpListenerContext ctx ) {
+			string path = ctx.Request.Url.AbsolutePath.Trim( '/' );
+			if ( ctx.Request.IsWebSocketRequest ) {
+				if ( "match" == path && null != matchHandler ) {
+					await matchHandler( ctx );
+					return;
+				}
+				ctx.Response.StatusCode = 404;
+				ctx.Response.Close( );
+				return;
+			}
+
+			string body;
+			using ( StreamReader reader = new StreamReader( ctx.Request.InputStream , Encoding.UTF8 ) ) {
+				body = reader.ReadToEnd( );
+			}
+
+			JObject reply;
+			Func<Req , object> route;
+			if ( !_routes.TryGetValue( path , out route ) ) {
+				ctx.Response.StatusCode = 404;
+				ctx.Response.Close( );
+				return;
+			}
+
+			try {
+				Req req = new Req( path , Json.parse( body ) );
+				object result;
+				lock ( _lock ) {
+					result = route( req );
+				}
+				reply = Json.reply( path , 200 , "SUCCESS" , result );
+			}
+			catch ( ApiError e ) {
+				reply = Json.reply( path , e.code , e.Message , null );
+			}
+			catch ( Exception e ) {
+				reply = Json.reply( path , ErrorCode.GENERAL_ERROR , e.Message , null );
+			}
+
+			byte[] bytes = Encoding.UTF8.GetBytes( reply.ToString( Newtonsoft.Json.Formatting.None ) );
+			ctx.Response.StatusCode = 200;
+			ctx.Response.ContentType = "application/json";
+			ctx.Response.ContentLength64 = bytes.Length;
+			ctx.Response.OutputStream.Write( bytes , 0 , bytes.Length );
+			ctx.Response.Close( );
+		}
+
+		private void on( string route , Func<Req , object> handler ) {
+			_routes[ route ] = handler;
+		}
+	}
+
+	/// <summary>
+	/// A failure answered with an error code of the game's ErrorType.
+	/// </summary>
+	public class ApiError : Exception {
+		public int code;
+
+		public ApiError( int code , string msg = null ) : base( msg ?? "ERROR_" + code ) {
+			this.code = code;
+		}
+	}
+
+	/// <summary>
+	/// The codes of the game's ErrorType that the stand-in answers.
+	/// </summary>
+	public static class ErrorCode {
+		public const int GENERAL_ERROR = 900;
+		public const int PARAMETER_MISSED = 902;
+		public const int LACK_OF_HEART = 908;
+		public const int LACK_OF_DIAMOND = 909;
+		public const int LACK_OF_COIN = 910;
+		public const int LACK_OF_ITEM = 911;
+		public const int UNAVAILABLE_STAGE = 913;
+		public const int NO_SUCH_GAMEKEY_EXISTS = 914;
+		public const int NO_SUCH_POST = 920;
+		public const int NO_SUCH_PRODUCT = 922;
+		public const int NO_SUCH_USER = 923;
+		public const int ALREADY_INVITED_USER = 928;
+		public const int SELF_INVITE_NOT_ALLOWED = 933;
+		public const int LACK_OF_KEY = 950;
+		public const int NO_REWARD_EXISTS = 951;
+		public const int INVALID_MATCH_ID = 954;
+		public const int COUPON_INVALID_STATUS = 975;
+		public const int NOT_MAX_LEVEL_CHARACTER = 985;
+		public const int LACK_OF_STAR = 989;
+		public const int EXCEED_FRIENDS_LIMIT = 990;
+		public const int INVALID_PROFILE_PARAM = 997;
+		public const int INVALID_ACHIEVEMENT = 998;
+		public const int COUPON_USED = 1015;
+	}
+}

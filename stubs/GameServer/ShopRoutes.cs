@@ -1,0 +1,218 @@
+// Part of the stand-in for the game's server: the shop routes. Products come from the game's product
+// table (State.products); a purchase takes its price in the goods that the product is paid with.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer {
+	public partial class Server {
+		// Daily deals: one of each a day, besides the product table.
+		private static readonly Product[] _deals = {
+			new Product { productId = "DD0001" , name = "Daily Hint x5" , goodsType = "IT0001" , amount = 5 , price = 500 , purchaseMethod = State.BY_COIN },
+			new Product { productId = "DD0002" , name = "Daily Coin x3000" , goodsType = State.COIN , amount = 3000 , price = 20 , purchaseMethod = State.BY_DIAMOND },
+		};
+
+		// Summons of the character shop.
+		private static readonly Product[] _spins = {
+			new Product { productId = "CS0001" , name = "Summon" , goodsType = "CHARACTER" , amount = 1 , price = 1000 , purchaseMethod = State.BY_COIN },
+			new Product { productId = "CS0002" , name = "Premium Summon" , goodsType = "CHARACTER" , amount = 1 , price = 30 , purchaseMethod = State.BY_DIAMOND },
+		};
+
+		// Parts (profile skins) and couple rings.
+		private static readonly Product[] _parts = {
+			new Product { productId = "PT0001" , name = "Hat" , goodsType = "PART_1" , amount = 1 , price = 2000 , purchaseMethod = State.BY_COIN },
+			new Product { productId = "PT0002" , name = "Glasses" , goodsType = "PART_2" , amount = 1 , price = 20 , purchaseMethod = State.BY_DIAMOND },
+		};
+
+		private static readonly Product[] _luxury = {
+			new Product { productId = "LX0001" , name = "Silver Ring" , goodsType = "RING_1" , amount = 1 , price = 50 , purchaseMethod = State.BY_DIAMOND },
+			new Product { productId = "LX0002" , name = "Gold Ring" , goodsType = "RING_2" , amount = 1 , price = 100 , purchaseMethod = State.BY_DIAMOND },
+		};
+
+		private void _addShopRoutes( ) {
+			on( "shop/normal" , req => new {
+				productsMap = new {
+					COIN = _products( State.COIN ),
+					DIAMOND = _products( State.DIAMOND ),
+					HEART = _products( State.HEART ),
+					SUIT = _shape( _parts ),
+				},
+				products = _shape( state.products ),
+				giftProducts = _shape( state.products.Where( p => State.IAP != p.purchaseMethod ) ),
+				specialSales = _specialSales( ),
+				dailyShopEndDtm = _endOfDay( ),
+			} );
+
+			on( "shop/product/item2" , req => new {
+				products = _shape( state.products.Where( p => p.goodsType.StartsWith( "IT0" ) || p.goodsType.StartsWith( "IT1" ) || p.goodsType.StartsWith( "IT3" ) ) ),
+				dailyShopEndDtm = _endOfDay( ),
+			} );
+
+			on( "shop/product/daily" , req => new { specialSales = _specialSales( ) , dailyShopEndDtm = _endOfDay( ) } );
+			on( "shop/special" , req => new { specialSales = _specialSales( ) , dailyShopEndDtm = _endOfDay( ) } );
+			on( "shop/product/luxury" , req => new { products = _shape( _luxury ) } );
+
+			on( "shop/part" , req => new {
+				products = _shape( _parts ),
+				ownParts = _ownParts( ),
+			} );
+
+			on( "shop/purchase" , req => {
+				Product p = _product( req.str( "productId" ) );
+				int count = Math.Max( 1 , req.num( "amount" , 1 ) );
+				if ( _deals.Contains( p ) && state.rewarded.Contains( p.productId + "@" + State.today( ) ) ) {
+					throw new ApiError( 926 );
+				}
+				_pay( p , count );
+				if ( _deals.Contains( p ) ) {
+					state.rewarded.Add( p.productId + "@" + State.today( ) );
+				}
+				state.add( p.goodsType , p.amount * count );
+				state.countUp( "purchase" );
+				return state.withUser( new Dictionary<string , object> {
+					{ "purchaseResults" , new[] { new { goodsType = p.goodsType , amount = p.amount * count , productId = p.productId } } },
+					{ "ownParts" , _ownParts( ) },
+				} );
+			} );
+
+			on( "shop/purchase/gift" , req => {
+				Product p = _product( req.str( "productId" ) );
+				if ( null == state.friends.FirstOrDefault( f => f.mid == req.str( "friendMid" ) ) ) {
+					throw new ApiError( ErrorCode.NO_SUCH_USER );
+				}
+				_pay( p , 1 );
+				state.countUp( "gift" );
+				return state.withUser( );
+			} );
+
+			on( "shop/iap/receipt" , req => {
+				Product p = _product( req.str( "productId" ) );
+				if ( string.IsNullOrEmpty( req.str( "signature" ) ) ) {
+					throw new ApiError( 969 );
+				}
+				string payId = state.next( "PAY" );
+				state.add( p.goodsType , p.amount );
+				state.countUp( "iap" , ( int )Math.Round( p.price ) );
+				return state.withUser( new Dictionary<string , object> {
+					{ "payStatus" , "VERIFIED" },
+					{ "payId" , payId },
+					{ "transactionId" , payId },
+					{ "iapBuyAmount" , state.total( "iap" ) },
+				} );
+			} );
+
+			on( "shop/character/spin" , req => state.characterTables( new Dictionary<string , object> { { "products" , _shape( _spins ) } } ) );
+
+			on( "character/spin" , req => {
+				bool premium = req.flag( "premiumSpin" ) || req.flag( "premium" );
+				if ( !req.flag( "tutorial" ) ) {
+					if ( premium && 0 < state.amount( State.SUMMON_COUPON ) ) {
+						state.spend( State.SUMMON_COUPON , 1 );
+					}
+					else {
+						_pay( _spins[ premium ? 1 : 0 ] , 1 );
+					}
+				}
+				int character = premium ? state.random( 7 , 31 ) : state.random( 1 , 13 );
+				state.addCharacter( character , 1 );
+				state.countUp( "spin" );
+				return state.characterTables( state.withUser( new Dictionary<string , object> {
+					{ "spinCharacters" , new[] { state.userCharacter( character , 1 ) } },
+				} ) );
+			} );
+
+			on( "shop/product/itemSpin" , req => new { itemSpinPrize = state.prizes( _timePrizes ) } );
+
+			on( "shop/item/spin" , req => {
+				if ( 0 < state.count( "timeReward" ) ) {
+					throw new ApiError( ErrorCode.NO_REWARD_EXISTS );
+				}
+				Goods prize = _timePrizes[ state.random( 0 , _timePrizes.Length ) ];
+				state.add( prize.goodsType , prize.amount );
+				state.countUp( "timeReward" );
+				return state.withUser( new Dictionary<string , object> { { "itemSpinPrize" , state.prizes( new[] { prize } ) } } );
+			} );
+
+			// One star reward for every 10 stars collected.
+			on( "shop/item/spin2" , req => {
+				if ( state.star / 10 <= state.total( "starReward" ) ) {
+					throw new ApiError( ErrorCode.LACK_OF_STAR );
+				}
+				Goods prize = _timePrizes[ state.random( 0 , _timePrizes.Length ) ];
+				state.add( prize.goodsType , prize.amount );
+				state.countUp( "starReward" );
+				return state.withUser( new Dictionary<string , object> {
+					{ "itemSpinPrize2" , state.prizes( new[] { prize } ) },
+					{ "spinCharacters" , new object[ 0 ] },
+				} );
+			} );
+		}
+
+		private static readonly Goods[] _timePrizes = {
+			new Goods( State.COIN , 300 ), new Goods( State.COIN , 1000 ), new Goods( "IT0001" , 1 ), new Goods( "IT0002" , 1 ),
+			new Goods( "IT0003" , 1 ), new Goods( State.HEART , 1 ), new Goods( State.DIAMOND , 2 ),
+		};
+
+		private Product _product( string productId ) {
+			Product p = state.product( productId ) ?? _deals.Concat( _spins ).Concat( _parts ).Concat( _luxury ).FirstOrDefault( x => x.productId == productId );
+			if ( null == p ) {
+				throw new ApiError( ErrorCode.NO_SUCH_PRODUCT );
+			}
+			return p;
+		}
+
+		/// <summary>
+		/// Takes the price in diamonds or coins; a store (IAP) product is not bought here.
+		/// </summary>
+		private void _pay( Product p , int count ) {
+			int price = ( int )Math.Ceiling( p.price ) * count;
+			switch ( p.purchaseMethod ) {
+				case State.BY_DIAMOND:
+					state.spend( State.DIAMOND , price );
+					break;
+				case State.BY_COIN:
+					state.spend( State.COIN , price );
+					break;
+				default:
+					throw new ApiError( 941 );
+			}
+		}
+
+		private object[] _products( string goodsType ) {
+			return _shape( state.products.Where( p => p.goodsType == goodsType ) );
+		}
+
+		private object[] _shape( IEnumerable<Product> list ) {
+			return list.Select( p => ( object )new {
+				productId = p.productId,
+				name = p.name,
+				purchaseMethod = p.purchaseMethod,
+				price = p.price,
+				discountedPrice = p.price,
+				currency = p.currency,
+				iapProductId = State.IAP == p.purchaseMethod ? p.productId : null,
+				goodsType = p.goodsType,
+				amount = p.amount,
+				totalGoodsAmount = p.amount,
+				bundleGoods = new[] { new { goodsType = p.goodsType , amount = p.amount } },
+			} ).ToArray( );
+		}
+
+		private object[] _specialSales( ) {
+			return _deals.Select( p => ( object )new {
+				product = _shape( new[] { p } )[ 0 ],
+				unavailable = false,
+				oneFirstLimit = state.rewarded.Contains( p.productId + "@" + State.today( ) ),
+			} ).ToArray( );
+		}
+
+		private object[] _ownParts( ) {
+			return state.goods.Where( g => g.Key.StartsWith( "PART_" ) && 0 < g.Value )
+				.Select( g => ( object )new { part = int.Parse( g.Key.Substring( 5 ) ) , endAt = 0L } ).ToArray( );
+		}
+
+		private static long _endOfDay( ) {
+			return new DateTimeOffset( DateTime.UtcNow.Date.AddDays( 1 ) ).ToUnixTimeMilliseconds( );
+		}
+	}
+}

@@ -1,0 +1,266 @@
+// Part of the stand-in for the game's server: the user, world and game routes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer {
+	public partial class Server {
+		private void _addUserRoutes( ) {
+			on( "service/heart" , req => state.withUser( ) );
+
+			on( "user/completeTutorial" , req => {
+				if ( !req.has( "tutorial" ) ) {
+					throw new ApiError( ErrorCode.PARAMETER_MISSED );
+				}
+				state.tutorials.Add( req.str( "tutorial" ) );
+				return new { clearTutorials = state.tutorials.ToArray( ) };
+			} );
+
+			on( "user/profile/put" , req => {
+				if ( string.IsNullOrEmpty( req.str( "name" ) ) ) {
+					throw new ApiError( ErrorCode.INVALID_PROFILE_PARAM );
+				}
+				int count = null == state.profile ? 0 : ( int )state.profile[ "profileCount" ];
+				state.profile = new Dictionary<string , object> {
+					{ "name" , req.str( "name" ) },
+					{ "birth" , req.str( "birth" , "" ) },
+					{ "male" , req.flag( "male" ) },
+					{ "lunar" , req.flag( "lunar" ) },
+					{ "profileCount" , count + 1 },
+				};
+				return state.withUser( new Dictionary<string , object> { { "userProfile" , state.profile } } );
+			} );
+
+			on( "user/ad/view" , req => new {
+				adReward = _adReward( req ),
+				adMaxCount = 5,
+				adTodayCount = state.count( "ad" ),
+			} );
+
+			on( "user/ad/reward" , req => {
+				if ( 5 <= state.count( "ad" ) ) {
+					throw new ApiError( ErrorCode.NO_REWARD_EXISTS );
+				}
+				Goods reward = _adReward( req );
+				state.add( reward.goodsType , reward.amount );
+				state.countUp( "ad" );
+				return state.withUser( new Dictionary<string , object> {
+					{ "adReward" , new { goodsType = reward.goodsType , amount = reward.amount } },
+					{ "adMaxCount" , 5 },
+					{ "adTodayCount" , state.count( "ad" ) },
+				} );
+			} );
+
+			on( "help/save" , req => {
+				if ( string.IsNullOrEmpty( req.str( "message" ) ) && 0 == req.num( "rating" ) ) {
+					throw new ApiError( ErrorCode.PARAMETER_MISSED );
+				}
+				state.countUp( "help" );
+				return new { };
+			} );
+
+			on( "withdraw" , req => {
+				state = new State( );
+				return new { };
+			} );
+
+			on( "world/stages" , req => new {
+				availableMaxStage = State.MAX_STAGE,
+				clearGrades = state.clearGrades( ),
+				user = state.user( ),
+			} );
+
+			on( "world/stageDetail" , req => {
+				int stageNum = _stage( req );
+				StageRecord record;
+				state.stages.TryGetValue( stageNum , out record );
+				object[] rankings = state.stageRankings( stageNum );
+				return state.withUser( new Dictionary<string , object> {
+					{ "playMap" , state.playMap( stageNum ) },
+					{ "stageStatus" , new {
+						clearGrade = null == record ? 0 : record.grade,
+						top3Rankings = rankings.Take( 3 ).ToArray( ),
+						friendRankings = rankings,
+						myRanking = state.ranking( 0 , null , null == record ? 0 : record.score , null == record ? 0 : record.grade ),
+					} },
+				} );
+			} );
+
+			on( "world/quest" , req => {
+				int[] grades = new int[ State.STAGES_PER_WORLD ];
+				for ( int i = 0 ; i < grades.Length ; ++i ) {
+					StageRecord r;
+					grades[ i ] = state.stages.TryGetValue( 10001 + i , out r ) ? r.grade : 0;
+				}
+				return new {
+					questWorld = new {
+						stageType = 1,
+						create = State.now( ) - 86400000L,
+						end = State.now( ) + 6 * 86400000L,
+						clearGrades = grades,
+						questReward = new { goodsType = State.DIAMOND , amount = 10 },
+						stageClearRewards = Enumerable.Range( 0 , grades.Length ).Select( i => new { stageNum = 10001 + i , goodsType = State.COIN , amount = 100 } ).ToArray( ),
+					},
+				};
+			} );
+
+			on( "world/reward/bingo/view" , req => new {
+				bingoEntranceCoin = 500,
+				bingoRewards = new[] {
+					new { rangeMin = 1 , rangeMax = 1 , rewards = new[] { new { goodsType = State.DIAMOND , amount = 5 } } },
+					new { rangeMin = 2 , rangeMax = 2 , rewards = new[] { new { goodsType = State.COIN , amount = 1000 } } },
+					new { rangeMin = 3 , rangeMax = 4 , rewards = new[] { new { goodsType = State.COIN , amount = 300 } } },
+				},
+			} );
+
+			on( "game/start" , req => {
+				int stageNum = _stage( req );
+				List<Goods> used = req.goods( "usedGoods" );
+				state.spend( State.HEART , 1 );
+				try {
+					state.spendUsed( used );
+				}
+				catch ( ApiError ) {
+					state.add( State.HEART , 1 );
+					throw;
+				}
+				string gameKey = state.next( "G" );
+				state.games[ gameKey ] = stageNum;
+				state.countUp( "play" );
+				return state.withUser( new Dictionary<string , object> {
+					{ "gameStartResult" , new { gameKey = gameKey , treasureBoxKey = false , timeFreezeSeconds = 0 , characterBlockExp = 0 } },
+					{ "stageInfo" , state.playMap( stageNum ) },
+				} );
+			} );
+
+			on( "game/save" , req => _gameSave( req ) );
+
+			on( "game/extend/second" , req => {
+				bool twenty = "20" == req.str( "type" );
+				_extend( twenty ? "IT3003" : "IT3001" , twenty ? "IT3004" : "IT3002" , twenty ? 10 : 5 );
+				return state.withUser( );
+			} );
+
+			on( "game/extend/turn" , req => {
+				bool twenty = "20" == req.str( "type" );
+				_extend( twenty ? "IT3007" : "IT3005" , twenty ? "IT3008" : "IT3006" , twenty ? 10 : 5 );
+				return state.withUser( );
+			} );
+		}
+
+		/// <summary>
+		/// A story stage may be played up to the one after the last cleared; quest stages (10001-14000) always.
+		/// </summary>
+		private int _stage( Req req ) {
+			int stageNum = req.num( "stageNum" );
+			bool quest = 10000 < stageNum && stageNum < 14001;
+			if ( stageNum <= 0 || ( !quest && ( State.MAX_STAGE < stageNum || state.maxClearedStage + 1 < stageNum ) ) ) {
+				throw new ApiError( ErrorCode.UNAVAILABLE_STAGE );
+			}
+			return stageNum;
+		}
+
+		/// <summary>
+		/// The coupon when owned, else a bought extension when owned, else diamonds.
+		/// </summary>
+		private void _extend( string coupon , string bought , int diamonds ) {
+			if ( 0 < state.amount( coupon ) ) {
+				state.spend( coupon , 1 );
+			}
+			else if ( 0 < state.amount( bought ) ) {
+				state.spend( bought , 1 );
+			}
+			else {
+				state.spend( State.DIAMOND , diamonds );
+			}
+		}
+
+		private Goods _adReward( Req req ) {
+			switch ( req.str( "adRequest" , "SEQUENCE" ) ) {
+				case "HEART":
+				case "1":
+					return new Goods( State.HEART , 1 );
+				case "DOBULE_COIN":
+				case "2":
+					return new Goods( State.COIN , Math.Max( req.num( "coinAmount" ) , 100 ) );
+				case "TIME_EXTEND":
+				case "3":
+					return new Goods( "IT3001" , 1 );
+			}
+			return new Goods( State.COIN , 100 );
+		}
+
+		/// <summary>
+		/// Scores the game from what the client counted, stores the stage record and pays the clear coins.
+		/// A co-op save (matchTypeCode 3) carries the match key as its game key.
+		/// </summary>
+		private object _gameSave( Req req ) {
+			string gameKey = req.str( "gamekey" );
+			int stageNum;
+			if ( null != gameKey && state.games.TryGetValue( gameKey , out stageNum ) ) {
+				state.games.Remove( gameKey );
+			}
+			else if ( null != gameKey && state.matches.ContainsKey( gameKey ) ) {
+				stageNum = 0 < req.num( "stageNum" ) ? req.num( "stageNum" ) : state.matches[ gameKey ].stageNum;
+			}
+			else {
+				throw new ApiError( ErrorCode.NO_SUCH_GAMEKEY_EXISTS );
+			}
+			state.spendUsed( req.goods( "usedGoods" ) );
+
+			bool cleared = req.flag( "cleared" ) && !req.flag( "aborted" );
+			int timeLimit = state.timeLimit( stageNum );
+			int remain = Math.Max( 0 , Math.Min( timeLimit , req.num( "remainSeconds" ) ) );
+			int clearTime = timeLimit - remain;
+			int score = req.num( "clearedBlockPairCount" ) * 100 + req.num( "fiveComboCount" ) * 500 + req.num( "tenComboCount" ) * 1000
+				+ req.num( "goldBlockCount" ) * 200 + ( cleared ? remain * 50 : 0 );
+			int grade = !cleared ? 0 : clearTime <= timeLimit / 3 ? 3 : clearTime <= timeLimit * 2 / 3 ? 2 : 1;
+
+			StageRecord record;
+			state.stages.TryGetValue( stageNum , out record );
+			bool firstClear = cleared && ( null == record || 0 == record.grade );
+			int clearCoin = cleared ? 100 + ( stageNum % 1000 ) * 10 : 0;
+			int gradeCoin = grade * 50;
+			List<Goods> worldRewards = new List<Goods>( );
+			if ( cleared ) {
+				if ( null == record ) {
+					record = new StageRecord( );
+					state.stages[ stageNum ] = record;
+				}
+				record.grade = Math.Max( record.grade , grade );
+				record.score = Math.Max( record.score , score );
+				state.add( State.COIN , clearCoin + gradeCoin );
+				if ( firstClear && stageNum < 10000 && 0 == stageNum % State.STAGES_PER_WORLD ) {
+					worldRewards.Add( new Goods( State.DIAMOND , 5 ) );
+					state.add( State.DIAMOND , 5 );
+				}
+				state.countUp( "clear" );
+			}
+
+			object[] rankings = state.stageRankings( stageNum );
+			object mine = state.ranking( 0 , null , null == record ? score : record.score , null == record ? 0 : record.grade );
+			return state.withUser( new Dictionary<string , object> {
+				{ "gameResult" , new {
+					cleared = cleared,
+					score = score,
+					characterScore = 0,
+					clearCoin = clearCoin,
+					clearGradeCoin = gradeCoin,
+					characterCoin = 0,
+					clearGrade = grade,
+					firstClear = firstClear,
+					worldClearRewards = state.prizes( worldRewards ),
+					bestRanking = mine,
+					myRanking = mine,
+					friendRankings = rankings,
+					beforeLevelUpCharacters = new object[ 0 ],
+					activeCharacter = state.userCharacter( state.activeCharacter ),
+					lastBonusCoin = 0,
+					boosterScore = 0,
+					becameTopRanker = false,
+				} },
+				{ "clearGrades" , state.clearGrades( ) },
+			} );
+		}
+	}
+}

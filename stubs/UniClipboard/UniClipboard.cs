@@ -1,0 +1,5 @@
+// Stands in for the UniClipboard plug-in: there is no device clipboard here, so the text goes nowhere.
+public static class UniClipboard {
+	public static void SetText( string text ) {
+	}
+}

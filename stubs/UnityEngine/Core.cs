@@ -1,0 +1,393 @@
+// Stands in for the engine's core services: Time (fixed step set by Engine), Debug (log to the console),
+// Application, Screen, Input, PlayerPrefs (in memory), and their enums.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time;
+		public static float deltaTime;
+		public static float unscaledTime;
+		public static float unscaledDeltaTime;
+		public static float realtimeSinceStartup;
+		public static float timeSinceLevelLoad;
+		public static float timeScale = 1f;
+		public static float fixedDeltaTime = 0.02f;
+		public static float maximumDeltaTime = 0.333333343f;
+		public static int frameCount;
+
+		public static float smoothDeltaTime
+		{
+			get { return deltaTime; }
+		}
+
+		internal static void Reset()
+		{
+			time = 0f;
+			deltaTime = 0f;
+			unscaledTime = 0f;
+			unscaledDeltaTime = 0f;
+			realtimeSinceStartup = 0f;
+			timeSinceLevelLoad = 0f;
+			timeScale = 1f;
+			frameCount = 0;
+		}
+	}
+
+	public enum LogType
+	{
+		Error = 0,
+		Assert = 1,
+		Warning = 2,
+		Log = 3,
+		Exception = 4
+	}
+
+	public static class Debug
+	{
+		static void Write(LogType type, object message)
+		{
+			string text = message == null ? "Null" : message.ToString();
+			Application.Report(text, "", type);
+			if (Application.consoleLog)
+				Console.Error.WriteLine("[" + type + "] " + text);
+		}
+
+		public static void Log(object message) { Write(LogType.Log, message); }
+
+		public static void LogWarning(object message) { Write(LogType.Warning, message); }
+
+		public static void LogError(object message) { Write(LogType.Error, message); }
+
+		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
+	}
+
+	public enum NetworkReachability
+	{
+		NotReachable = 0,
+		ReachableViaCarrierDataNetwork = 1,
+		ReachableViaLocalAreaNetwork = 2
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans = 0,
+		Arabic = 1,
+		Basque = 2,
+		Belarusian = 3,
+		Bulgarian = 4,
+		Catalan = 5,
+		Chinese = 6,
+		Czech = 7,
+		Danish = 8,
+		Dutch = 9,
+		English = 10,
+		Estonian = 11,
+		Faroese = 12,
+		Finnish = 13,
+		French = 14,
+		German = 15,
+		Greek = 16,
+		Hebrew = 17,
+		Icelandic = 19,
+		Indonesian = 20,
+		Italian = 21,
+		Japanese = 22,
+		Korean = 23,
+		Latvian = 24,
+		Lithuanian = 25,
+		Norwegian = 26,
+		Polish = 27,
+		Portuguese = 28,
+		Romanian = 29,
+		Russian = 30,
+		SerboCroatian = 31,
+		Slovak = 32,
+		Slovenian = 33,
+		Spanish = 34,
+		Swedish = 35,
+		Thai = 36,
+		Turkish = 37,
+		Ukrainian = 38,
+		Vietnamese = 39,
+		ChineseSimplified = 40,
+		ChineseTraditional = 41,
+		Unknown = 42,
+		Hungarian = 18
+	}
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		public static event LogCallback logMessageReceived;
+
+		internal static bool consoleLog = Environment.GetEnvironmentVariable("GAME_LOG") != "0";
+		static string dataFolder;
+
+		public static int targetFrameRate = -1;
+
+		public static SystemLanguage systemLanguage = SystemLanguage.Korean;
+		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static string version = "1.0.0";
+
+		public static string identifier = "com.game.app";
+
+		public static string lastOpenedURL;
+		public static bool isQuitting;
+
+		public static string persistentDataPath
+		{
+			get
+			{
+				if (dataFolder == null)
+				{
+					string path = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+					if (string.IsNullOrEmpty(path))
+						path = Path.Combine(Path.GetTempPath(), "game-data");
+					Directory.CreateDirectory(path);
+					dataFolder = path;
+				}
+				return dataFolder;
+			}
+		}
+
+		public static string dataPath
+		{
+			get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); }
+		}
+
+		internal static void Reset()
+		{
+			targetFrameRate = -1;
+			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			lastOpenedURL = null;
+			isQuitting = false;
+		}
+
+		internal static void Report(string condition, string stackTrace, LogType type)
+		{
+			if (logMessageReceived != null)
+				logMessageReceived(condition, stackTrace, type);
+		}
+
+		public static void OpenURL(string url)
+		{
+			lastOpenedURL = url;
+		}
+
+		public static void Quit()
+		{
+			isQuitting = true;
+		}
+	}
+
+	public sealed class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public static class Screen
+	{
+		public static int width = 1080;
+		public static int height = 1920;
+
+		public static bool fullScreen = true;
+		public static int sleepTimeout = SleepTimeout.SystemSetting;
+
+		internal static void Reset()
+		{
+			width = 1080;
+			height = 1920;
+			sleepTimeout = SleepTimeout.SystemSetting;
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
+	}
+
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+
+	public struct Touch
+	{
+		public Vector2 position;
+
+		public float deltaTime;
+		public int tapCount;
+		public TouchPhase phase;
+	}
+
+	public static class Input
+	{
+		public static Vector3 mousePosition;
+
+		public static List<Touch> touches = new List<Touch>();
+		public static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+		public static HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
+		public static HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+		public static bool[] mouseButtons = new bool[3];
+		public static bool[] mouseButtonsDown = new bool[3];
+		public static bool[] mouseButtonsUp = new bool[3];
+
+		public static int touchCount
+		{
+			get { return touches.Count; }
+		}
+
+		public static Touch GetTouch(int index)
+		{
+			return touches[index];
+		}
+
+		static Queue<Touch[]> script = new Queue<Touch[]>();
+		static bool scripted;
+
+		// A tap at a screen point as the next frames see it: a touch that begins, then ends (stand-in only).
+		public static void Touch(float x, float y)
+		{
+			Touch t = new Touch();
+			t.position = new Vector2(x, y);
+			t.tapCount = 1;
+			t.phase = TouchPhase.Began;
+			script.Enqueue(new Touch[] { t });
+			t.phase = TouchPhase.Ended;
+			t.deltaTime = Time.deltaTime;
+			script.Enqueue(new Touch[] { t });
+		}
+
+		internal static void BeginFrame()
+		{
+			if (script.Count == 0)
+			{
+				if (scripted)
+					touches.Clear();
+				scripted = false;
+				return;
+			}
+			scripted = true;
+			touches = new List<Touch>(script.Dequeue());
+			foreach (Touch t in touches)
+			{
+				mousePosition = new Vector3(t.position.x, t.position.y, 0f);
+				mouseButtonsDown[0] = t.phase == TouchPhase.Began;
+				mouseButtonsUp[0] = t.phase == TouchPhase.Ended;
+				mouseButtons[0] = t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled;
+			}
+		}
+
+		internal static void EndFrame()
+		{
+			keysDown.Clear();
+			keysUp.Clear();
+			mouseButtonsDown = new bool[3];
+			mouseButtonsUp = new bool[3];
+		}
+
+		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
+
+		public static bool GetMouseButton(int button) { return mouseButtons[button]; }
+		public static bool GetMouseButtonDown(int button) { return mouseButtonsDown[button]; }
+
+		internal static void Reset()
+		{
+			mousePosition = Vector3.zero;
+			script.Clear();
+			touches.Clear();
+			keysDown.Clear();
+			keysUp.Clear();
+			keysHeld.Clear();
+			mouseButtons = new bool[3];
+			mouseButtonsDown = new bool[3];
+			mouseButtonsUp = new bool[3];
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Tab = 9,
+		Return = 13,
+		Escape = 27,
+		Space = 32,
+		Alpha0 = 48,
+		Alpha1 = 49,
+		Alpha2 = 50,
+		Alpha3 = 51,
+		Alpha4 = 52,
+		Alpha5 = 53,
+		Alpha6 = 54,
+		Alpha7 = 55,
+		Alpha8 = 56,
+		Alpha9 = 57,
+		A = 97,
+		B = 98,
+		C = 99,
+		D = 100,
+		E = 101,
+		F = 102,
+		G = 103,
+		H = 104,
+		I = 105,
+		J = 106,
+		K = 107,
+		L = 108,
+		M = 109,
+		N = 110,
+		O = 111,
+		P = 112,
+		Q = 113,
+		R = 114,
+		S = 115,
+		T = 116,
+		U = 117,
+		V = 118,
+		W = 119,
+		X = 120,
+		Y = 121,
+		Z = 122,
+		Delete = 127,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
+		Menu = 319,
+		Mouse0 = 323,
+		Mouse1 = 324,
+		Mouse2 = 325
+	}
+
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> values = new Dictionary<string, object>();
+
+		public static void DeleteAll() { values.Clear(); }
+	}
+
+	public class UnityException : Exception
+	{
+		public UnityException()
+		{
+		}
+
+		public UnityException(string message) : base(message)
+		{
+		}
+	}
+}
