@@ -58,15 +58,19 @@ public class SoundManager : BaseSingleton<SoundManager> {
 			return null;
 		}
 
-		GameObject go = new GameObject( "audio_" + code );
-		go.transform.parent = transform;
-		MonoAudio audio = go.AddComponent<MonoAudio>( );
-		audio.code = code;
-		audio.isBgm = code.StartsWith( BGM );
+		// A music keeps its one audio.
+		MonoAudio audio = _findBgm( code );
+		if ( null == audio ) {
+			GameObject go = new GameObject( "audio_" + code );
+			go.transform.parent = transform;
+			audio = go.AddComponent<MonoAudio>( );
+			audio.code = code;
+			audio.isBgm = code.StartsWith( BGM );
+			_audios.Add( audio );
+		}
 		audio.delay = delay;
 		audio.loop = loop;
 		audio.duration = duration;
-		_audios.Add( audio );
 		return audio;
 	}
 
@@ -146,6 +150,18 @@ public class SoundManager : BaseSingleton<SoundManager> {
 				Destroy( audio.gameObject );
 			}
 		}
+	}
+
+	private MonoAudio _findBgm( string code ) {
+		if ( string.IsNullOrEmpty( code ) || !code.StartsWith( BGM ) ) {
+			return null;
+		}
+		for ( int i = 0; i < _audios.Count; ++i ) {
+			if ( null != _audios[ i ] && _audios[ i ].code == code ) {
+				return _audios[ i ];
+			}
+		}
+		return null;
 	}
 
 	private float _volume( bool isBgm ) {

@@ -259,6 +259,7 @@ namespace Api
         HEART = 1,
         DOBULE_COIN = 2,
         TIME_EXTEND = 3,
+        IN_STORY = 4,
     }
 
     /// <summary>

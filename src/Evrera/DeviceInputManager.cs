@@ -46,7 +46,7 @@ namespace Evrera {
 		private void _onClickCancel( ) {
 			// The back key does nothing during mini loading, in the loading and login scenes, or
 			// while a tutorial plays.
-			if ( PreLoader.instance.isMiniLoading( ) || SceneChanger.currentSceneName == SCENE.LOADING.ToString() ||  SceneChanger.currentSceneName == SCENE.LOGIN.ToString() || TutorialManager.instance.GetCurrentPlayingTutorial() != eTUTORIAL_ID.INVALID )
+			if ( PreLoader.instance.isMiniLoading( ) || SceneChanger.currentSceneName == SCENE.LOADING.ToString() ||  SceneChanger.currentSceneName == SCENE.LOGIN.ToString() || TutorialManager.instance.GetCurrentPlayingTutorial() != TutorialStep.NONE )
 				return;
 
 			// When next(true) returns null, the key acts on the scene instead of a window. With

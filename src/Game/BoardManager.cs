@@ -664,7 +664,7 @@ namespace Game
         {
             if (SharedPVPJoinData.instance.pvpMode == SharedPVPJoinData.PVPMode.NONE)
             {
-                if (SharedIngameData.instance.playmap != null && SharedIngameData.instance.gameType == GameType.Normal &&
+                if (SharedIngameData.instance.playmap != null && SharedIngameData.instance.gameType == COOPCHECK.SINGLE &&
                     SharedIngameData.instance.playmap.prison)
                 {
                     _makeSearchLightPanel();
@@ -976,7 +976,7 @@ namespace Game
                             }
                         }
 
-                        FindMapData mapData = new FindMapData(copiedData, dataEach.Value.FaceID, dataEach.Key);
+                        FindMapData mapData = new FindMapData(copiedData, dataEach.Value.FaceID, dataEach.Key, Grid.Invalid);
                         mapData.FindingPath();
                         Grid findedGrid = mapData.GetTargetGrid();
 
@@ -1024,7 +1024,7 @@ namespace Game
                             }
                         }
 
-                        FindMapData mapData = new FindMapData(copiedData, dataEach.Value.FaceID, dataEach.Key);
+                        FindMapData mapData = new FindMapData(copiedData, dataEach.Value.FaceID, dataEach.Key, Grid.Invalid);
                         mapData.FindingPath();
                         Grid findedGrid = mapData.GetTargetGrid();
 

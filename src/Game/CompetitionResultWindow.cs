@@ -328,7 +328,7 @@ namespace Game
                 return RewardType.None;
             }
 
-            if( _competitionResult.reward.character != Api.EnumCharacter.NOT)
+            if( _competitionResult.reward.character != Api.EnumCharacter.NONE)
             {
                 return RewardType.Character;
             }

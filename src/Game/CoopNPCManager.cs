@@ -195,7 +195,7 @@ namespace Game
 			{
 				return;
 			}
-			if(SingletonMonoDispatchObject<ScenePuzzle>.Instance.State >= ScenePuzzle.E_STATE.SIGNAL_END_1P)
+			if(SingletonMonoDispatchObject<ScenePuzzle>.Instance.State >= GameState.Success)
 			{
 				return;
 			}

@@ -30,6 +30,7 @@ namespace Game
         private const int PLAYER_SLOT = 4;
         private const int FONT_ICON_VS = 3;
         private const float SEQUENTIALLY_TIME = 1;
+        private const string containerName = "container_0";
 
         private ButtonForNGUI _btnClose;
         private ButtonForNGUI _btnStart;

@@ -211,7 +211,7 @@ namespace Game
 
 			// The check above already requires GameState.Game, so presses get through only when
 			// Game is ordered after Game_Tutorial5.
-			if(SingletonMonoDispatchObject<ScenePuzzle>.Instance.State <= GameState.Game_Tutorial5)
+			if(SingletonMonoDispatchObject<ScenePuzzle>.Instance.State <= GameState.Tutorial)
 			{
 				return;       
 			}

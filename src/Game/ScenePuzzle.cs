@@ -3790,7 +3790,7 @@ namespace Game
 						{
 							MonoConsole.highlight(_socketCoopResult);
 							int nBossHP = BossStageManager.instance.RemainBossHP;
-							if(nBossHP.Equals(0) || _socketCoopResult == SocketCoopResult.res_Success)
+							if(nBossHP.Equals(0) || _socketCoopResult == SocketCoopResult.res_Clear)
 							{
 								State = GameState.Success;
 								Debug.Log("State Coop Boss: Success");
@@ -3806,7 +3806,7 @@ namespace Game
                         case GameType.CooperationNormal:
 						{
 							int nRemainBlocks = SingletonMonoDispatchObject<BoardManager>.Instance.GetRemainTilesCount ();
-							if (nRemainBlocks.Equals (0) || _socketCoopResult == SocketCoopResult.res_Success)
+							if (nRemainBlocks.Equals (0) || _socketCoopResult == SocketCoopResult.res_Clear)
 							{
 								State = GameState.Success;
 								Debug.Log ("State : Success");
@@ -4120,6 +4120,20 @@ namespace Game
                 return false;
             }
             return false;
+        }
+
+        /// <summary>
+        /// The skill's base value, e.g. the seconds of an auto hint or of a freeze sent to the
+        /// others. 0 when the active character does not have the skill.
+        /// </summary>
+        public float GetSkillValueInIngame(IngameSkillType skillType)
+        {
+            Api.STSkillInfo skillInfo = IsPassiveSkill(skillType);
+            if (skillInfo != null)
+            {
+                return skillInfo.baseFactor;
+            }
+            return 0f;
         }
 
         /// <summary>

@@ -352,7 +352,7 @@ namespace Game
 
             // CHARACTER_00 means no active character. In that case nothing is preselected, and
             // _eValidSelectedCharacter keeps its default until an owned character is tapped.
-            if (Player.instance.m.activeCharacter != EnumCharacter.CHARACTER_00)
+            if (Player.instance.m.activeCharacter != EnumCharacter.NONE)
             {
                 _eValidSelectedCharacter = Player.instance.m.activeCharacter;
                 _strSelectedCharacterCode = _eValidSelectedCharacter.ToString();
@@ -751,7 +751,7 @@ namespace Game
             {
                 // With no owned pick (CHARACTER_00) this returns without calling onResponse, so
                 // closing does not hide the window.
-                if (_eValidSelectedCharacter == EnumCharacter.CHARACTER_00)
+                if (_eValidSelectedCharacter == EnumCharacter.NONE)
                     return;
                 var http = new Http();
                 http["character"] = (int)_eValidSelectedCharacter;

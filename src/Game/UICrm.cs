@@ -147,7 +147,7 @@ namespace Game
 			else
 				_txtBuyCost.text = _product.discountedPrice.ToString ("N0");
 			
-			_txtInfoInApp.enabled = _product.purchaseMethod == ((int)PurchaseMethod.IN_APP_PURCHASE) ? true : false;
+			_txtInfoInApp.enabled = _product.purchaseMethod == ((int)PurchaseMethod.IAP) ? true : false;
 
 			// A zero or negative rate hides the badge and the struck original price.
 			if (_product.discountRate <= 0)
@@ -200,7 +200,7 @@ namespace Game
 			if (evt.target == _btnBuy) {
 
 				// 인앱결제
-				if (_product.purchaseMethod == ((int)PurchaseMethod.IN_APP_PURCHASE)) {
+				if (_product.purchaseMethod == ((int)PurchaseMethod.IAP)) {
 					BuyInAppCrm ();
 				} else {
 					Http http = new Http ();

@@ -405,7 +405,7 @@ namespace Game
                 {
                     // The fractional part picks the format: 12.5 gives "12.50%", 12 gives "12%".
                     int intRate = (int)_Info._prob.prob;
-                    float intfloat = _Info._prob.prob - intRate;
+                    float intfloat = (float)_Info._prob.prob - intRate;
                     if (0f < intfloat)
                     {
                         _txtRate.text = _Info._prob.prob.ToString("N2") + "%";

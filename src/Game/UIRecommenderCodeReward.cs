@@ -209,7 +209,7 @@ namespace Game
 			for ( int i = 0 ; i < referRewarded.Length ; i ++ ) {
 				List<STGoodsList> rewardeds = new List<STGoodsList> ();
 				rewardeds.Add ( referRewarded[i] );
-				ProductInspector.instance.showRewardPop ( "추천인 보상" , string.Empty , 1 , rewardeds );
+				ProductInspector.instance.showRewardPop ( "추천인 보상" , string.Empty , 1 , rewardeds , true );
 			}
 
 			// Runs after both counts are stored, so the marks, lines and button reflect the claim.

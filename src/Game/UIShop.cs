@@ -291,7 +291,7 @@ namespace Game
                 _btnTabs[i].activate(false);
             }
 
-            _btnTabs[btn.index].activate();
+            _btnTabs[btn.index].activate(true);
         }
 
         void _updateScrollview(UIShopTab btn)

@@ -123,6 +123,8 @@ namespace Game
 		GoldKey,
 		Char_Effect,
         Coop2P,
+        SkillEffect,
+        SkillEffectReverse,
 	}
 
 
@@ -235,6 +237,7 @@ namespace Game
 		/// Members start at 0, so Ingame_Skill_Max is 12, the count of real skill types.
 		/// </summary>
 		Ingame_Skill_Max,
+		Ingame_Skill_Combo_ExchangeCoolTime = Ingame_Skill_Broken_Hint,
 	}
 
     public static class ItemCode
@@ -429,7 +432,8 @@ namespace Game
         Type_Normal=0,
         Type_GetRope,
         Type_CatchGhost,
-        Type_InfinityTime
+        Type_InfinityTime,
+        Type_Daily
     }
 
     public enum TileType

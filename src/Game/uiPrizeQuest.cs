@@ -98,7 +98,7 @@ namespace Game {
 				{
 					_displayItemReward();
 				}
-				else if (_prize.character != Character.ID.NONE)
+				else if (_prize.character != EnumCharacter.NONE)
 				{
 					_displayCharacterReward();
 				}

@@ -37,8 +37,9 @@ namespace GameServer {
 			on( "match/create" , req => _matchReply( req , INVITATION_MATCH , 2 ) );
 			on( "match/tutorial" , req => _matchReply( req , MATCH_MAKING , 2 ) );
 
+			// The goods picked for a co-op stage are checked here and taken at match/start.
 			on( "match/cooperationMaking" , req => {
-				state.spendUsed( req.goods( "usedGoods" ) );
+				state.checkOwned( req.goods( "usedGoods" ) );
 				return _matchReply( req , STAGE_COOPERATION , 2 );
 			} );
 
@@ -55,7 +56,10 @@ namespace GameServer {
 
 			on( "match/bingo/save" , req => {
 				Match m = _match( req.str( "gamekey" ) ?? req.str( "matchKey" ) );
-				state.spendUsed( req.goods( "usedGoods" ) );
+				if ( m.saved ) {
+					throw new ApiError( ErrorCode.INVALID_MATCH_ID );
+				}
+				state.spendPlayed( req.goods( "usedGoods" ) );
 				int rank = 1 + state.random( 0 , m.numUser );
 				Goods reward = 1 == rank ? new Goods( State.DIAMOND , 5 ) : 2 == rank ? new Goods( State.COIN , 1000 ) : new Goods( State.COIN , 300 );
 				state.add( reward.goodsType , reward.amount );
@@ -180,7 +184,7 @@ namespace GameServer {
 			bool premium = "PREMIUM" == league || "1" == league;
 			string key = premium ? "league:PREMIUM" : "league:NORMAL";
 			if ( ( premium ? LEAGUE_PREMIUM_MAX : LEAGUE_NORMAL_MAX ) <= state.count( key ) ) {
-				throw new ApiError( 962 );
+				throw new ApiError( ErrorCode.UNAVAILABLE_MATCH );
 			}
 			if ( premium ) {
 				state.spend( State.HEART , LEAGUE_PREMIUM_HEART );
@@ -250,7 +254,7 @@ namespace GameServer {
 				throw new ApiError( ErrorCode.INVALID_MATCH_ID );
 			}
 			m.saved = true;
-			state.spendUsed( req.goods( "usedGoods" ) );
+			state.spendPlayed( req.goods( "usedGoods" ) );
 			int mine = req.num( "clearedBlockPairCount" ) * 2;
 			int npc = req.num( "npcClearBlocks" );
 			bool win = req.flag( "cleared" ) || npc < mine;

@@ -37,7 +37,7 @@ namespace GameServer {
 			on( "post/send/heart" , req => {
 				Friend f = _friend( req.str( "receiverMid" ) );
 				if ( f.heartSentDay == State.today( ) ) {
-					throw new ApiError( 919 );
+					throw new ApiError( ErrorCode.EXCEED_HEART_LIMIT );
 				}
 				f.heartSentDay = State.today( );
 				state.countUp( "heartSend" );

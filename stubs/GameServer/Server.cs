@@ -1,11 +1,12 @@
 // Stands in for the game's server: the HTTP API that Evrera.Net.Http calls, on 127.0.0.1.
 // Each route answers { code, msg, api, lastUpdateDtm, result } from the request's parameters and the
-// in-memory State. WebSocket requests to /match go to matchHandler (set by MatchServer).
+// in-memory State. WebSocket requests to /match go to the match socket (MatchServer.Handle).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,12 +15,29 @@ using Newtonsoft.Json.Linq;
 namespace GameServer {
 	public partial class Server {
 		/// <summary>
-		/// Takes the WebSocket requests to /match; MatchServer sets it.
+		/// Takes the WebSocket requests to /match.
 		/// </summary>
 		public static Func<HttpListenerContext , Task> matchHandler;
 
+		/// <summary>
+		/// MatchServer.Handle, when the program has one, takes the match socket unless matchHandler was set.
+		/// </summary>
+		static Server( ) {
+			Type match = typeof( Server ).Assembly.GetType( "GameServer.MatchServer" );
+			MethodInfo handle = null == match ? null : match.GetMethod( "Handle" , new[] { typeof( HttpListenerContext ) } );
+			if ( null != handle ) {
+				matchHandler = ( Func<HttpListenerContext , Task> )Delegate.CreateDelegate( typeof( Func<HttpListenerContext , Task> ) , handle );
+			}
+		}
+
+		private static readonly Dictionary<int , Server> _servers = new Dictionary<int , Server>( );
+
 		private HttpListener _listener;
-		private readonly object _lock = new object( );
+
+		/// <summary>
+		/// Held while a route reads or changes the state; the match socket takes it too.
+		/// </summary>
+		public readonly object stateLock = new object( );
 		private Dictionary<string , Func<Req , object>> _routes;
 
 		public State state = new State( );
@@ -63,10 +81,26 @@ namespace GameServer {
 			server._listener.Prefixes.Add( server.Url );
 			server._listener.Start( );
 			Task.Run( server._loop );
+			lock ( _servers ) {
+				_servers[ port ] = server;
+			}
 			return server;
 		}
 
+		/// <summary>
+		/// The running server on a port (the match socket finds its matches through it), or null.
+		/// </summary>
+		public static Server Find( int port ) {
+			lock ( _servers ) {
+				Server server;
+				return _servers.TryGetValue( port , out server ) ? server : null;
+			}
+		}
+
 		public void Stop( ) {
+			lock ( _servers ) {
+				_servers.Remove( Port );
+			}
 			try {
 				_listener.Stop( );
 				_listener.Close( );
@@ -91,8 +125,9 @@ namespace GameServer {
 		private async Task _handle( HttpListenerContext ctx ) {
 			string path = ctx.Request.Url.AbsolutePath.Trim( '/' );
 			if ( ctx.Request.IsWebSocketRequest ) {
-				if ( "match" == path && null != matchHandler ) {
-					await matchHandler( ctx );
+				Func<HttpListenerContext , Task> handler = matchHandler;
+				if ( "match" == path && null != handler ) {
+					await handler( ctx );
 					return;
 				}
 				ctx.Response.StatusCode = 404;
@@ -116,7 +151,8 @@ namespace GameServer {
 			try {
 				Req req = new Req( path , Json.parse( body ) );
 				object result;
-				lock ( _lock ) {
+				lock ( stateLock ) {
+					state.refillHearts( );
 					result = route( req );
 				}
 				reply = Json.reply( path , 200 , "SUCCESS" , result );
@@ -147,7 +183,7 @@ namespace GameServer {
 	public class ApiError : Exception {
 		public int code;
 
-		public ApiError( int code , string msg = null ) : base( msg ?? "ERROR_" + code ) {
+		public ApiError( int code ) : base( ErrorCode.name( code ) ) {
 			this.code = code;
 		}
 	}
@@ -156,6 +192,18 @@ namespace GameServer {
 	/// The codes of the game's ErrorType that the stand-in answers.
 	/// </summary>
 	public static class ErrorCode {
+		/// <summary>
+		/// The member's name, as the reply's msg carries it.
+		/// </summary>
+		public static string name( int code ) {
+			foreach ( System.Reflection.FieldInfo f in typeof( ErrorCode ).GetFields( ) ) {
+				if ( f.IsLiteral && code == ( int )f.GetValue( null ) ) {
+					return f.Name;
+				}
+			}
+			return "ERROR_" + code;
+		}
+
 		public const int GENERAL_ERROR = 900;
 		public const int PARAMETER_MISSED = 902;
 		public const int LACK_OF_HEART = 908;
@@ -164,18 +212,30 @@ namespace GameServer {
 		public const int LACK_OF_ITEM = 911;
 		public const int UNAVAILABLE_STAGE = 913;
 		public const int NO_SUCH_GAMEKEY_EXISTS = 914;
+		public const int EXCEED_HEART_LIMIT = 919;
 		public const int NO_SUCH_POST = 920;
+		public const int PET_ALREADY_MAX_LEVEL = 921;
 		public const int NO_SUCH_PRODUCT = 922;
 		public const int NO_SUCH_USER = 923;
+		public const int ALREADY_PURCHASED = 926;
+		public const int ALREADY_REGISTERED_USER = 927;
 		public const int ALREADY_INVITED_USER = 928;
 		public const int SELF_INVITE_NOT_ALLOWED = 933;
+		public const int PURCHASE_NOT_AVAILABLE = 941;
+		public const int NO_DAILY_MISSION_REWARD_EXISTS = 945;
 		public const int LACK_OF_KEY = 950;
 		public const int NO_REWARD_EXISTS = 951;
 		public const int INVALID_MATCH_ID = 954;
+		public const int HAVE_NO_SUCH_PET = 960;
+		public const int UNAVAILABLE_MATCH = 962;
+		public const int PAYMENT_INVALID_RECEIPT = 969;
 		public const int COUPON_INVALID_STATUS = 975;
-		public const int NOT_MAX_LEVEL_CHARACTER = 985;
+		public const int HAVE_NO_SUCH_TREASURE = 980;
+		public const int INVALID_DAILY_QUEST = 983;
 		public const int LACK_OF_STAR = 989;
 		public const int EXCEED_FRIENDS_LIMIT = 990;
+		public const int HAVE_NO_SUCH_PRODUCE_SKILL = 993;
+		public const int ASSET_PRODUCE_NOT_YET_COMPLETE = 996;
 		public const int INVALID_PROFILE_PARAM = 997;
 		public const int INVALID_ACHIEVEMENT = 998;
 		public const int COUPON_USED = 1015;

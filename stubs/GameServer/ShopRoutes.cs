@@ -12,6 +12,14 @@ namespace GameServer {
 			new Product { productId = "DD0002" , name = "Daily Coin x3000" , goodsType = State.COIN , amount = 3000 , price = 20 , purchaseMethod = State.BY_DIAMOND },
 		};
 
+		// Packages: each once per user, several goods in one.
+		private static readonly Product[] _packages = {
+			new Product { productId = "SP0001" , name = "Starter Package" , goodsType = State.COIN , amount = 3000 , price = 30 , purchaseMethod = State.BY_DIAMOND ,
+				bundle = new[] { new Goods( State.COIN , 3000 ) , new Goods( "IT0001" , 3 ) , new Goods( "IT0002" , 3 ) } },
+			new Product { productId = "SP0002" , name = "Item Package" , goodsType = "IT1004" , amount = 3 , price = 5000 , purchaseMethod = State.BY_COIN ,
+				bundle = new[] { new Goods( "IT1004" , 3 ) , new Goods( "IT1002" , 3 ) } },
+		};
+
 		// Summons of the character shop.
 		private static readonly Product[] _spins = {
 			new Product { productId = "CS0001" , name = "Summon" , goodsType = "CHARACTER" , amount = 1 , price = 1000 , purchaseMethod = State.BY_COIN },
@@ -39,7 +47,7 @@ namespace GameServer {
 				},
 				products = _shape( state.products ),
 				giftProducts = _shape( state.products.Where( p => State.IAP != p.purchaseMethod ) ),
-				specialSales = _specialSales( ),
+				specialSales = _sales( _packages , "package:" ),
 				dailyShopEndDtm = _endOfDay( ),
 			} );
 
@@ -48,8 +56,8 @@ namespace GameServer {
 				dailyShopEndDtm = _endOfDay( ),
 			} );
 
-			on( "shop/product/daily" , req => new { specialSales = _specialSales( ) , dailyShopEndDtm = _endOfDay( ) } );
-			on( "shop/special" , req => new { specialSales = _specialSales( ) , dailyShopEndDtm = _endOfDay( ) } );
+			on( "shop/product/daily" , req => new { specialSales = _sales( _deals , "deal@" + State.today( ) + ":" ) , dailyShopEndDtm = _endOfDay( ) } );
+			on( "shop/special" , req => new { specialSales = _sales( _packages , "package:" ) , dailyShopEndDtm = _endOfDay( ) } );
 			on( "shop/product/luxury" , req => new { products = _shape( _luxury ) } );
 
 			on( "shop/part" , req => new {
@@ -60,17 +68,21 @@ namespace GameServer {
 			on( "shop/purchase" , req => {
 				Product p = _product( req.str( "productId" ) );
 				int count = Math.Max( 1 , req.num( "amount" , 1 ) );
-				if ( _deals.Contains( p ) && state.rewarded.Contains( p.productId + "@" + State.today( ) ) ) {
-					throw new ApiError( 926 );
+				string once = _deals.Contains( p ) ? "deal@" + State.today( ) + ":" + p.productId : _packages.Contains( p ) ? "package:" + p.productId : null;
+				if ( null != once && state.rewarded.Contains( once ) ) {
+					throw new ApiError( ErrorCode.ALREADY_PURCHASED );
 				}
 				_pay( p , count );
-				if ( _deals.Contains( p ) ) {
-					state.rewarded.Add( p.productId + "@" + State.today( ) );
+				if ( null != once ) {
+					state.rewarded.Add( once );
 				}
-				state.add( p.goodsType , p.amount * count );
+				Goods[] got = ( p.bundle ?? new[] { new Goods( p.goodsType , p.amount ) } ).Select( g => new Goods( g.goodsType , g.amount * count ) ).ToArray( );
+				foreach ( Goods g in got ) {
+					state.add( g.goodsType , g.amount );
+				}
 				state.countUp( "purchase" );
 				return state.withUser( new Dictionary<string , object> {
-					{ "purchaseResults" , new[] { new { goodsType = p.goodsType , amount = p.amount * count , productId = p.productId } } },
+					{ "purchaseResults" , got.Select( g => new { goodsType = g.goodsType , amount = g.amount , productId = p.productId } ).ToArray( ) },
 					{ "ownParts" , _ownParts( ) },
 				} );
 			} );
@@ -88,7 +100,7 @@ namespace GameServer {
 			on( "shop/iap/receipt" , req => {
 				Product p = _product( req.str( "productId" ) );
 				if ( string.IsNullOrEmpty( req.str( "signature" ) ) ) {
-					throw new ApiError( 969 );
+					throw new ApiError( ErrorCode.PAYMENT_INVALID_RECEIPT );
 				}
 				string payId = state.next( "PAY" );
 				state.add( p.goodsType , p.amount );
@@ -154,7 +166,7 @@ namespace GameServer {
 		};
 
 		private Product _product( string productId ) {
-			Product p = state.product( productId ) ?? _deals.Concat( _spins ).Concat( _parts ).Concat( _luxury ).FirstOrDefault( x => x.productId == productId );
+			Product p = state.product( productId ) ?? _deals.Concat( _packages ).Concat( _spins ).Concat( _parts ).Concat( _luxury ).FirstOrDefault( x => x.productId == productId );
 			if ( null == p ) {
 				throw new ApiError( ErrorCode.NO_SUCH_PRODUCT );
 			}
@@ -174,7 +186,7 @@ namespace GameServer {
 					state.spend( State.COIN , price );
 					break;
 				default:
-					throw new ApiError( 941 );
+					throw new ApiError( ErrorCode.PURCHASE_NOT_AVAILABLE );
 			}
 		}
 
@@ -194,15 +206,18 @@ namespace GameServer {
 				goodsType = p.goodsType,
 				amount = p.amount,
 				totalGoodsAmount = p.amount,
-				bundleGoods = new[] { new { goodsType = p.goodsType , amount = p.amount } },
+				bundleGoods = state.shape( p.bundle ?? new[] { new Goods( p.goodsType , p.amount ) } ),
 			} ).ToArray( );
 		}
 
-		private object[] _specialSales( ) {
-			return _deals.Select( p => ( object )new {
+		/// <summary>
+		/// Sales bought once: oneFirstLimit and unavailable once the user has bought it (key + productId).
+		/// </summary>
+		private object[] _sales( Product[] list , string key ) {
+			return list.Select( p => ( object )new {
 				product = _shape( new[] { p } )[ 0 ],
-				unavailable = false,
-				oneFirstLimit = state.rewarded.Contains( p.productId + "@" + State.today( ) ),
+				unavailable = state.rewarded.Contains( key + p.productId ),
+				oneFirstLimit = state.rewarded.Contains( key + p.productId ),
 			} ).ToArray( );
 		}
 

@@ -155,7 +155,7 @@ namespace GameServer {
 					throw new ApiError( ErrorCode.NO_SUCH_USER );
 				}
 				if ( !state.rewarded.Add( "recommendCode" ) ) {
-					throw new ApiError( 927 );
+					throw new ApiError( ErrorCode.ALREADY_REGISTERED_USER );
 				}
 				state.add( State.COIN , 500 );
 				return state.withUser( );

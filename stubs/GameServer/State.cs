@@ -24,6 +24,7 @@ namespace GameServer {
 		public float price;
 		public int purchaseMethod;
 		public string currency;
+		public Goods[] bundle;
 	}
 
 	public class Post {
@@ -72,6 +73,7 @@ namespace GameServer {
 		public const int STAGES_PER_WORLD = 15;
 		public const int MAX_STAGE = 150;
 		public const int MAX_HEART = 5;
+		public const long HEART_MS = 30 * 60000L;
 		public const int MAX_FRIENDS = 50;
 
 		// Purchase methods as Http.PURCHASE_METHODS numbers them.
@@ -113,6 +115,7 @@ namespace GameServer {
 		public int referCount;
 		public int lastRecvReferCount;
 		private int _seq;
+		private long _heartAt = now( );
 		private Random _random = new Random( 7 );
 
 		public State( ) {
@@ -268,13 +271,45 @@ namespace GameServer {
 		/// Spends the goods that a game or match uses (usedGoods), all or none.
 		/// </summary>
 		public void spendUsed( List<Goods> used ) {
+			checkOwned( used );
+			foreach ( Goods g in used ) {
+				spend( g.goodsType , g.amount );
+			}
+		}
+
+		public void checkOwned( List<Goods> used ) {
 			foreach ( Goods g in used ) {
 				if ( amount( g.goodsType ) < g.amount ) {
 					throw new ApiError( lackCode( g.goodsType ) );
 				}
 			}
+		}
+
+		/// <summary>
+		/// One heart comes back every HEART_MS while there are fewer than MAX_HEART.
+		/// </summary>
+		public void refillHearts( ) {
+			long n = now( );
+			if ( MAX_HEART <= amount( HEART ) ) {
+				_heartAt = n;
+				return;
+			}
+			int back = ( int )( ( n - _heartAt ) / HEART_MS );
+			if ( 0 < back ) {
+				goods[ HEART ] = Math.Min( MAX_HEART , amount( HEART ) + back );
+				_heartAt += back * HEART_MS;
+			}
+		}
+
+		/// <summary>
+		/// Takes what a finished game reports as used, as far as it is owned; time and turn
+		/// extensions (IT3xxx) were paid for when they were bought in the game.
+		/// </summary>
+		public void spendPlayed( List<Goods> used ) {
 			foreach ( Goods g in used ) {
-				spend( g.goodsType , g.amount );
+				if ( !g.goodsType.StartsWith( "IT3" ) ) {
+					goods[ g.goodsType ] = Math.Max( 0 , amount( g.goodsType ) - g.amount );
+				}
 			}
 		}
 
@@ -348,7 +383,7 @@ namespace GameServer {
 				facebookId = facebookId,
 				activeCharacter = activeCharacter,
 				activeStage = active,
-				activeWorld = ( active - 1 ) / STAGES_PER_WORLD + 1,
+				activeWorld = ( active - 1 ) / STAGES_PER_WORLD,
 				maxClearedStage = maxClearedStage,
 				star = star,
 				starRequireNum = ( ( active - 1 ) / STAGES_PER_WORLD + 1 ) * STAGES_PER_WORLD * 2,
@@ -529,7 +564,7 @@ namespace GameServer {
 			int timeLimit = 60 + rows * cols;
 			return new {
 				stageNum = stageNum,
-				worldNum = ( stageNum - 1 ) / STAGES_PER_WORLD + 1,
+				worldNum = ( ( stageNum - 1 ) % 10000 ) / STAGES_PER_WORLD + 1,
 				blocks = blocks,
 				pairs = pairs,
 				easyPairs = Math.Max( 4 , pairs - 4 ),

@@ -127,8 +127,13 @@ namespace GameServer {
 				string gameKey = state.next( "G" );
 				state.games[ gameKey ] = stageNum;
 				state.countUp( "play" );
+				// Every third game may win a treasure box key on a clear.
+				bool key = 0 == state.total( "play" ) % 3;
+				if ( key ) {
+					state.rewarded.Add( "key:" + gameKey );
+				}
 				return state.withUser( new Dictionary<string , object> {
-					{ "gameStartResult" , new { gameKey = gameKey , treasureBoxKey = false , timeFreezeSeconds = 0 , characterBlockExp = 0 } },
+					{ "gameStartResult" , new { gameKey = gameKey , treasureBoxKey = key , timeFreezeSeconds = 0 , characterBlockExp = 0 } },
 					{ "stageInfo" , state.playMap( stageNum ) },
 				} );
 			} );
@@ -200,13 +205,14 @@ namespace GameServer {
 			if ( null != gameKey && state.games.TryGetValue( gameKey , out stageNum ) ) {
 				state.games.Remove( gameKey );
 			}
-			else if ( null != gameKey && state.matches.ContainsKey( gameKey ) ) {
+			else if ( null != gameKey && state.matches.ContainsKey( gameKey ) && !state.matches[ gameKey ].saved ) {
+				state.matches[ gameKey ].saved = true;
 				stageNum = 0 < req.num( "stageNum" ) ? req.num( "stageNum" ) : state.matches[ gameKey ].stageNum;
 			}
 			else {
 				throw new ApiError( ErrorCode.NO_SUCH_GAMEKEY_EXISTS );
 			}
-			state.spendUsed( req.goods( "usedGoods" ) );
+			state.spendPlayed( req.goods( "usedGoods" ) );
 
 			bool cleared = req.flag( "cleared" ) && !req.flag( "aborted" );
 			int timeLimit = state.timeLimit( stageNum );
@@ -222,6 +228,7 @@ namespace GameServer {
 			int clearCoin = cleared ? 100 + ( stageNum % 1000 ) * 10 : 0;
 			int gradeCoin = grade * 50;
 			List<Goods> worldRewards = new List<Goods>( );
+			object treasure = null;
 			if ( cleared ) {
 				if ( null == record ) {
 					record = new StageRecord( );
@@ -235,6 +242,10 @@ namespace GameServer {
 					state.add( State.DIAMOND , 5 );
 				}
 				state.countUp( "clear" );
+				if ( state.rewarded.Remove( "key:" + gameKey ) && req.flag( "treasureBoxKey" ) ) {
+					treasure = new { goodsType = State.TREASURE_KEY , amount = 1 };
+					state.add( State.TREASURE_KEY , 1 );
+				}
 			}
 
 			object[] rankings = state.stageRankings( stageNum );
@@ -258,6 +269,7 @@ namespace GameServer {
 					lastBonusCoin = 0,
 					boosterScore = 0,
 					becameTopRanker = false,
+					treasureRandomBox = treasure,
 				} },
 				{ "clearGrades" , state.clearGrades( ) },
 			} );

@@ -9,9 +9,6 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
-		Once = 1,
-		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
 		ClampForever = 8
@@ -31,7 +28,6 @@ namespace UnityEngine
 	{
 		internal List<AnimationEvent> eventList = new List<AnimationEvent>();
 		public float length;
-
 		public WrapMode wrapMode;
 
 		public bool isLooping
@@ -188,7 +184,6 @@ namespace UnityEngine
 		internal ClipPlayer player;
 		public string name;
 		public float speed = 1f;
-
 		public bool enabled;
 
 		public AnimationClip clip

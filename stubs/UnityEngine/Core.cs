@@ -74,49 +74,13 @@ namespace UnityEngine
 
 	public enum SystemLanguage
 	{
-		Afrikaans = 0,
-		Arabic = 1,
-		Basque = 2,
-		Belarusian = 3,
-		Bulgarian = 4,
-		Catalan = 5,
 		Chinese = 6,
-		Czech = 7,
-		Danish = 8,
-		Dutch = 9,
-		English = 10,
-		Estonian = 11,
-		Faroese = 12,
-		Finnish = 13,
-		French = 14,
-		German = 15,
-		Greek = 16,
-		Hebrew = 17,
-		Icelandic = 19,
 		Indonesian = 20,
-		Italian = 21,
 		Japanese = 22,
 		Korean = 23,
-		Latvian = 24,
-		Lithuanian = 25,
-		Norwegian = 26,
-		Polish = 27,
-		Portuguese = 28,
-		Romanian = 29,
-		Russian = 30,
-		SerboCroatian = 31,
-		Slovak = 32,
-		Slovenian = 33,
-		Spanish = 34,
-		Swedish = 35,
 		Thai = 36,
-		Turkish = 37,
-		Ukrainian = 38,
-		Vietnamese = 39,
 		ChineseSimplified = 40,
-		ChineseTraditional = 41,
-		Unknown = 42,
-		Hungarian = 18
+		ChineseTraditional = 41
 	}
 
 	public static class Application
@@ -124,18 +88,13 @@ namespace UnityEngine
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		public static event LogCallback logMessageReceived;
-
 		internal static bool consoleLog = Environment.GetEnvironmentVariable("GAME_LOG") != "0";
 		static string dataFolder;
-
 		public static int targetFrameRate = -1;
-
 		public static SystemLanguage systemLanguage = SystemLanguage.Korean;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static string version = "1.0.0";
-
 		public static string identifier = "com.game.app";
-
 		public static string lastOpenedURL;
 		public static bool isQuitting;
 
@@ -195,8 +154,6 @@ namespace UnityEngine
 	{
 		public static int width = 1080;
 		public static int height = 1920;
-
-		public static bool fullScreen = true;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 
 		internal static void Reset()
@@ -210,7 +167,6 @@ namespace UnityEngine
 		{
 			Screen.width = width;
 			Screen.height = height;
-			fullScreen = fullscreen;
 		}
 	}
 
@@ -226,23 +182,17 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public Vector2 position;
-
-		public float deltaTime;
-		public int tapCount;
 		public TouchPhase phase;
 	}
 
 	public static class Input
 	{
 		public static Vector3 mousePosition;
-
 		public static List<Touch> touches = new List<Touch>();
 		public static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		public static HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
-		public static HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 		public static bool[] mouseButtons = new bool[3];
 		public static bool[] mouseButtonsDown = new bool[3];
-		public static bool[] mouseButtonsUp = new bool[3];
 
 		public static int touchCount
 		{
@@ -262,11 +212,9 @@ namespace UnityEngine
 		{
 			Touch t = new Touch();
 			t.position = new Vector2(x, y);
-			t.tapCount = 1;
 			t.phase = TouchPhase.Began;
 			script.Enqueue(new Touch[] { t });
 			t.phase = TouchPhase.Ended;
-			t.deltaTime = Time.deltaTime;
 			script.Enqueue(new Touch[] { t });
 		}
 
@@ -285,7 +233,6 @@ namespace UnityEngine
 			{
 				mousePosition = new Vector3(t.position.x, t.position.y, 0f);
 				mouseButtonsDown[0] = t.phase == TouchPhase.Began;
-				mouseButtonsUp[0] = t.phase == TouchPhase.Ended;
 				mouseButtons[0] = t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled;
 			}
 		}
@@ -295,12 +242,10 @@ namespace UnityEngine
 			keysDown.Clear();
 			keysUp.Clear();
 			mouseButtonsDown = new bool[3];
-			mouseButtonsUp = new bool[3];
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-
 		public static bool GetMouseButton(int button) { return mouseButtons[button]; }
 		public static bool GetMouseButtonDown(int button) { return mouseButtonsDown[button]; }
 
@@ -311,66 +256,16 @@ namespace UnityEngine
 			touches.Clear();
 			keysDown.Clear();
 			keysUp.Clear();
-			keysHeld.Clear();
 			mouseButtons = new bool[3];
 			mouseButtonsDown = new bool[3];
-			mouseButtonsUp = new bool[3];
 		}
 	}
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
-		Space = 32,
-		Alpha0 = 48,
-		Alpha1 = 49,
-		Alpha2 = 50,
-		Alpha3 = 51,
-		Alpha4 = 52,
-		Alpha5 = 53,
-		Alpha6 = 54,
-		Alpha7 = 55,
-		Alpha8 = 56,
-		Alpha9 = 57,
-		A = 97,
-		B = 98,
-		C = 99,
-		D = 100,
-		E = 101,
-		F = 102,
-		G = 103,
-		H = 104,
-		I = 105,
-		J = 106,
-		K = 107,
-		L = 108,
-		M = 109,
-		N = 110,
-		O = 111,
 		P = 112,
-		Q = 113,
-		R = 114,
-		S = 115,
-		T = 116,
-		U = 117,
-		V = 118,
-		W = 119,
-		X = 120,
-		Y = 121,
-		Z = 122,
-		Delete = 127,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
-		Menu = 319,
-		Mouse0 = 323,
-		Mouse1 = 324,
-		Mouse2 = 325
+		S = 115
 	}
 
 	public static class PlayerPrefs

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public bool loop = true;
 		public bool playOnAwake = true;
 		public uint randomSeed;
-
 		public int particleCount;
 
 		public bool isPlaying
@@ -87,9 +86,7 @@ namespace UnityEngine
 		bool playing;
 		public AudioClip clip;
 		public float volume = 1f;
-
 		public bool loop;
-
 		public bool playOnAwake = true;
 
 		public bool isPlaying

@@ -22,7 +22,6 @@ namespace UnityEngine
 		public static event Action onUpdate;
 		public static Action<string> sceneLoader;
 		public static readonly List<Exception> errors = new List<Exception>();
-
 		public static float workTimeout = 15f;
 
 		static List<GameObject> objects = new List<GameObject>();

@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal bool isAsset;
 		internal bool dontDestroyOnLoad;
 		Transform _transform;
-
 		public int layer;
 		public string tag = "Untagged";
 		public bool isStatic;

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public class Object
 	{
 		static int nextId;
-
 		string _name = "";
 		internal bool destroyed;
 		internal int instanceId = ++nextId;

@@ -51,8 +51,6 @@ namespace UnityEngine
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
 
-		int mask;
-
 		public static int NameToLayer(string layerName)
 		{
 			return Array.IndexOf(names, layerName);

@@ -11,7 +11,6 @@ namespace UnityEngine
 	internal static class Placeholders
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
 		static List<Type> filling = new List<Type>();
 
 		internal static bool IsEngineType(Type t)

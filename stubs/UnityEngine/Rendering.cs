@@ -7,17 +7,7 @@ namespace UnityEngine
 {
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		ARGB4444 = 2,
-		RGB24 = 3,
-		RGBA32 = 4,
-		ARGB32 = 5,
-		RGB565 = 7,
-		DXT1 = 10,
-		DXT5 = 12,
-		RGBA4444 = 13,
-		ETC_RGB4 = 34,
-		ETC2_RGBA8 = 47
+		RGBA32 = 4
 	}
 
 	public class Texture : Object
@@ -233,9 +223,7 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public bool orthographic;
 		public float fieldOfView = 60f;
-
 		public int cullingMask = -1;
-
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		public static Camera main

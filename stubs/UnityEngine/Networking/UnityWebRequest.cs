@@ -49,7 +49,6 @@ namespace UnityEngine.Networking
 		bool sent;
 		public string url;
 		public string method;
-
 		public DownloadHandler downloadHandler;
 		public UploadHandler uploadHandler;
 
