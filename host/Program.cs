@@ -23,6 +23,13 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string scene = args.Length > 0 ? args[0] : "INTRO";
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+		{
+			string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+			GameServer.Server server = GameServer.Server.Start(string.IsNullOrEmpty(port) ? 0 : int.Parse(port));
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+			Environment.SetEnvironmentVariable("GAME_MATCH_URL", server.MatchUrl);
+		}
 		Engine.sceneLoader = LoadScene;
 		LoadScene(scene);
 		Engine.RunFrames(1);

@@ -19,7 +19,6 @@ public class MonoAudio : MonoBehaviour {
 	private float _fElapsed;
 	private bool _isPlaying;
 	private bool _isPaused;
-	private bool _hasPlayed;
 
 	public AudioSource source {
 		get {
@@ -39,13 +38,6 @@ public class MonoAudio : MonoBehaviour {
 		get { return _isPaused; }
 	}
 
-	/// <summary>
-	/// Played and ended, or stopped.
-	/// </summary>
-	public bool isDone {
-		get { return _hasPlayed && !_isPlaying; }
-	}
-
 	public void play( float fMasterVolume ) {
 		if ( null == source.clip ) {
 			source.clip = Resources.Load<AudioClip>( "sound/" + code );
@@ -58,7 +50,6 @@ public class MonoAudio : MonoBehaviour {
 		_fElapsed = 0f;
 		_isPaused = false;
 		_isPlaying = true;
-		_hasPlayed = true;
 
 		if ( 0f < _fWait ) {
 			source.PlayDelayed( _fWait );

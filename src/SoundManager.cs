@@ -3,9 +3,9 @@ using UnityEngine;
 using Game;
 
 /// <summary>
-/// Plays the game's music and sound effects by their code ("bgm_1", "se_6" …). Codes that start
-/// with "bgm" are music: one plays at a time and it repeats. The volumes are the player's settings
-/// in the local cache; with the effect volume at 0 no effect plays.
+/// Plays the game's music and sound effects by their code ("bgm_1", "se_6" …), each code on an
+/// audio of its own. Codes that start with "bgm" are music: one plays at a time and it repeats.
+/// The volumes are the player's settings in the local cache; at 0 nothing of that kind plays.
 /// </summary>
 public class SoundManager : BaseSingleton<SoundManager> {
 	public static SoundManager instance {
@@ -58,8 +58,8 @@ public class SoundManager : BaseSingleton<SoundManager> {
 			return null;
 		}
 
-		// A music keeps its one audio.
-		MonoAudio audio = _findBgm( code );
+		// Each code keeps its one audio.
+		MonoAudio audio = _find( code );
 		if ( null == audio ) {
 			GameObject go = new GameObject( "audio_" + code );
 			go.transform.parent = transform;
@@ -138,24 +138,7 @@ public class SoundManager : BaseSingleton<SoundManager> {
 		play( _strLastBgm );
 	}
 
-	void LateUpdate( ) {
-		// Ended one-shot effects are let go.
-		for ( int i = _audios.Count - 1; i >= 0; --i ) {
-			MonoAudio audio = _audios[ i ];
-			if ( null == audio ) {
-				_audios.RemoveAt( i );
-			}
-			else if ( !audio.isBgm && audio.isDone ) {
-				_audios.RemoveAt( i );
-				Destroy( audio.gameObject );
-			}
-		}
-	}
-
-	private MonoAudio _findBgm( string code ) {
-		if ( string.IsNullOrEmpty( code ) || !code.StartsWith( BGM ) ) {
-			return null;
-		}
+	private MonoAudio _find( string code ) {
 		for ( int i = 0; i < _audios.Count; ++i ) {
 			if ( null != _audios[ i ] && _audios[ i ].code == code ) {
 				return _audios[ i ];

@@ -6,12 +6,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class IntroTests
+	public class IntroTests : GameTest
 	{
 		[Fact]
 		public void IntroEndsByChangingTheSceneToLogin()
 		{
-			Engine.Reset();
 			string loaded = null;
 			Engine.sceneLoader = name => loaded = name;
 			GameObject root = new GameObject("INTRO");
