@@ -14,6 +14,7 @@ namespace Api {
 		public STUser user { get; set; }
 		public STSajuProfile userProfile { get; set; }
 		public STGoodsList[] ownGoods { get; set; }
+		public STUserCharacter[] ownCharacters { get; set; }
 		public STUserPart[] ownParts { get; set; }
 		public STCouple couple { get; set; }
 		public string[] clearTutorials { get; set; }
@@ -43,6 +44,7 @@ namespace Api {
 		public STProductsMap productsMap { get; set; }
 		public STProduct[] products { get; set; }
 		public STProduct[] giftProducts { get; set; }
+		public STProduct postMessageGoods { get; set; }
 		public STSpecialSale[] specialSales { get; set; }
 		public long dailyShopEndDtm { get; set; }
 		public STPurchaseResults[] purchaseResults { get; set; }

@@ -9,7 +9,7 @@ namespace Evrera {
 	/// onInitialized is then called once. hide asks WindowsManager to close the window, which runs
 	/// threadClose, calls param.onClose and then destroy.
 	/// </summary>
-	public class MonoWindow : MonoContainer {
+	public abstract class MonoWindow : MonoContainer {
 		public delegate void __onInitialized( MonoWindow w );
 
 		/// <summary>

@@ -3,8 +3,9 @@ using UnityEngine;
 namespace Game {
 	/// <summary>
 	/// A dispatch object of which one lives at a time: Instance is the one in the scene, found on
-	/// first use or made on an object "@" + the type's name when there is none. It is cleared when
-	/// that object is destroyed.
+	/// first use or made on an object "@" + the type's name when there is none (a placeholder for the
+	/// scene's object, so its serialized references come as the scene's content would). It is
+	/// cleared when that object is destroyed.
 	/// </summary>
 	public class SingletonMonoDispatchObject<T> : MonoDispatchObject where T : MonoBehaviour {
 		private static T _instance = null;
@@ -15,7 +16,9 @@ namespace Game {
 					_instance = FindObjectOfType<T>( );
 					if ( null == _instance ) {
 						// AddComponent runs Awake at once, which keeps the new component.
-						_instance = new GameObject( "@" + typeof( T ).Name ).AddComponent<T>( );
+						GameObject go = new GameObject( "@" + typeof( T ).Name );
+						go.isPlaceholder = true;
+						_instance = go.AddComponent<T>( );
 					}
 				}
 				return _instance;

@@ -72,12 +72,19 @@ namespace Game {
 		}
 
 		/// <summary>
-		/// The match server's address, from the setting GAME_MATCH_URL.
+		/// The match server's address, from the setting GAME_MATCH_URL; without it, the socket /match
+		/// of the game server.
 		/// </summary>
 		public static string matchUrl {
 			get {
 				string url = System.Environment.GetEnvironmentVariable( "GAME_MATCH_URL" );
-				return string.IsNullOrEmpty( url ) ? "ws://127.0.0.1:8090/match" : url;
+				if ( !string.IsNullOrEmpty( url ) ) {
+					return url;
+				}
+				System.UriBuilder match = new System.UriBuilder( serverUrl );
+				match.Scheme = "https" == match.Scheme ? "wss" : "ws";
+				match.Path = match.Path.TrimEnd( '/' ) + "/match";
+				return match.Uri.ToString( );
 			}
 		}
 	}

@@ -203,9 +203,21 @@ namespace Game
 			{
 				ownGoods = result.ownGoods;
 			}
+			if (result.ownCharacters != null)
+			{
+				ownCharacters = result.ownCharacters;
+			}
+			if (result.characterMetas != null)
+			{
+				CharacterInspector.instance.setCharacterMetas(result.characterMetas);
+			}
 			if (result.userProfile != null)
 			{
 				profile = result.userProfile;
+			}
+			if (result.postMessageGoods != null)
+			{
+				postMessageGoods = result.postMessageGoods;
 			}
 			if (result.gameResult != null)
 			{

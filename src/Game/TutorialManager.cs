@@ -146,7 +146,7 @@ namespace Game
             string step = m["step"].ToString();
 
             int re = -1;
-            Int32.TryParse(step, out re);
+            if (!Int32.TryParse(step, out re)) re = -1;
             // A numeric step is a tutorial type and is scaled back by 10000. For example, "3"
             // becomes step value 30000.
             if (0 <= re)

@@ -13,6 +13,7 @@ namespace Game
 	{
 		public bool bWinner;
 
+		[SerializeField]
 		private UIPanel _pMask;
 		private UITexture _picProfile;
 		private UILabel _txtName;

@@ -181,7 +181,7 @@ namespace Game {
 			public EnumCharacter getCharacter() {
 				if (isMineMid()) {
 					var myActive = CharacterInspector.instance.findOwnCharacter(Player.instance.m.activeCharacter.ToString());
-					return myActive.character;
+					return (null == myActive) ? EnumCharacter.NONE : myActive.character;
 				}
 
 				if (null == _stGameFriend || null == _stGameFriend.userCharacter) {

@@ -666,7 +666,7 @@ namespace Game
                         // marker is turned on.
                         if (stCharacter != null)
                             stCharacter.addamount += results.amount;
-                        else
+                        else if (CharacterInspector.instance.findCharacter(eCharacter) != null)
                         {
                             var cCharacter = CharacterInspector.instance.findCharacter(eCharacter);
                             cCharacter.addamount += results.amount;

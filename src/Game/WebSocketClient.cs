@@ -61,26 +61,29 @@ namespace Game
 
 		private Connection _connection;
 		private string _uri;
+		private string _matchKey;
 		private int _nextId;
 		private List<Action<string>> _listeners = new List<Action<string>>();
 
 		/// <summary>
-		/// Joins the room of the current join token. The same uri while its connection is open
-		/// joins nothing new; another uri leaves the old connection first, without a leave.
+		/// Joins the room of the current join token. The same room while its connection is open
+		/// joins nothing new; another room leaves the old connection first, without a leave.
 		/// </summary>
 		public void joinWebSocket(string uri)
 		{
-			if (null != _connection && false == _connection.closed && uri == _uri)
+			SharedPVPJoinData.JoinToken joinToken = SharedPVPJoinData.instance.joinToken;
+			if (null != _connection && false == _connection.closed && uri == _uri && joinToken.matchKey == _matchKey)
 			{
 				return;
 			}
 			_close(false);
 
 			_uri = uri;
+			_matchKey = joinToken.matchKey;
 			Connection connection = new Connection();
+			connection.socket.Options.SetRequestHeader(Evrera.Net.Http.DEVICE_HEADER, SystemInfo.deviceUniqueIdentifier);
 			_connection = connection;
 
-			SharedPVPJoinData.JoinToken joinToken = SharedPVPJoinData.instance.joinToken;
 			Hashtable param = new Hashtable();
 			param.Add("uri", uri);
 			param.Add("matchKey", joinToken.matchKey);
@@ -94,11 +97,13 @@ namespace Game
 			_request(connection, METHOD_JOIN, param);
 		}
 
+		/// <summary>
+		/// Nothing is sent while no room is joined.
+		/// </summary>
 		public void Send(string method, Hashtable doc)
 		{
 			if (null == _connection || _connection.closed)
 			{
-				Debug.LogWarning("[WebSocketClient] not joined, " + method + " is not sent");
 				return;
 			}
 			_request(_connection, method, doc);
@@ -261,25 +266,29 @@ namespace Game
 			lock (connection.sync)
 			{
 				connection.waiting[id] = answered;
-				connection.chain = connection.chain.ContinueWith(t => _write(connection, bytes)).Unwrap();
+				connection.chain = connection.chain.ContinueWith(t => _write(connection, id, bytes)).Unwrap();
 			}
 			Engine.Track(Task.WhenAny(answered.Task, Task.Delay(REPLY_WAIT)));
 		}
 
-		private static async Task _write(Connection connection, byte[] bytes)
+		/// <summary>
+		/// A request that cannot go out waits for no answer.
+		/// </summary>
+		private static async Task _write(Connection connection, int id, byte[] bytes)
 		{
-			if (WebSocketState.Open != connection.socket.State)
-			{
-				return;
-			}
 			try
 			{
-				await connection.socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, connection.cancel.Token);
+				if (WebSocketState.Open == connection.socket.State)
+				{
+					await connection.socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, connection.cancel.Token);
+					return;
+				}
 			}
 			catch (Exception e)
 			{
 				Debug.LogWarning("[WebSocketClient] send failed : " + e.Message);
 			}
+			_answered(connection, id);
 		}
 
 		private async Task _receive(Connection connection)
@@ -330,7 +339,11 @@ namespace Game
 			{
 				return;
 			}
-			int id = (int)doc["id"];
+			_answered(connection, (int)doc["id"]);
+		}
+
+		private static void _answered(Connection connection, int id)
+		{
 			TaskCompletionSource<bool> waiting;
 			lock (connection.sync)
 			{

@@ -1,6 +1,6 @@
 // Stands in for BestHTTP's HTTPRequest: the request goes out through .NET's HttpClient on a
 // background task, and its callbacks (finished, progress, streamed fragments) run on the engine's
-// frame loop through UnityEngine.Engine.Post.
+// frame loop through UnityEngine.Engine.Post; the next frame waits for the reply (Engine.Track).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,7 +64,7 @@ namespace BestHTTP {
 			_abort = new CancellationTokenSource();
 			HttpRequestMessage message = _makeMessage();
 			CancellationToken abort = _abort.Token;
-			Task.Run( () => _run( message, abort ) );
+			Engine.Track( Task.Run( () => _run( message, abort ) ) );
 		}
 
 		public void Abort() {

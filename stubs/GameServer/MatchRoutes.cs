@@ -3,6 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading;
 
 namespace GameServer {
 	public partial class Server {
@@ -14,6 +17,7 @@ namespace GameServer {
 		private const int LEAGUE_LOSE_SCORE = 10;
 		private const int COMPETITION_COIN = 1000;
 		private static readonly int[] _winSteps = { 1 , 3 , 5 , 10 };
+		private static int _matchSeq;
 
 		// MatchType numbers of the game's Api.MatchType.
 		private const int INVITATION_MATCH = 1;
@@ -56,9 +60,10 @@ namespace GameServer {
 
 			on( "match/bingo/save" , req => {
 				Match m = _match( req.str( "gamekey" ) ?? req.str( "matchKey" ) );
-				if ( m.saved ) {
+				if ( m.savedBy.Contains( state.mid ) ) {
 					throw new ApiError( ErrorCode.INVALID_MATCH_ID );
 				}
+				m.savedBy.Add( state.mid );
 				state.spendPlayed( req.goods( "usedGoods" ) );
 				int rank = 1 + state.random( 0 , m.numUser );
 				Goods reward = 1 == rank ? new Goods( State.DIAMOND , 5 ) : 2 == rank ? new Goods( State.COIN , 1000 ) : new Goods( State.COIN , 300 );
@@ -145,6 +150,7 @@ namespace GameServer {
 					rewarded = state.rewarded.Contains( "leagueWin:" + w ),
 				} ).ToArray( ),
 				leagueMyWeeklyRanking = _userMatch( null , 0 ),
+				leagueMyRanking = new { ranking = _myLeagueRank( ) , score = state.leagueScore , mine = true , gameFriend = state.gameFriend( null ) },
 			} );
 
 			on( "match/league/reward" , req => {
@@ -196,15 +202,31 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// A new match with this user as host in slot 0: its join token and the stages it plays.
+		/// A new match with this user as host in slot 0: its join token and the stages it plays. A
+		/// battle or competition from matchmaking first joins another user's match of its kind that
+		/// has not started and has a free slot. The token's key is the match's AES key (base64 of the
+		/// SHA-256 of its match key), which the match socket encrypts the players' records with.
+		/// Match keys run on across all users and states, so that no room of the match socket is
+		/// taken for another match.
 		/// </summary>
 		private object _matchReply( Req req , int matchType , int numUser ) {
-			Match m = new Match( );
-			m.matchKey = state.next( "M" );
-			m.matchType = matchType;
-			m.numUser = numUser;
-			m.stageNum = 0 < req.num( "stageNum" ) ? req.num( "stageNum" ) : 1 + state.maxClearedStage % 1000;
-			state.matches[ m.matchKey ] = m;
+			Match m = null;
+			if ( MATCH_MAKING == matchType || BINGO == matchType ) {
+				m = state.matches.Values.FirstOrDefault( w => w.matchType == matchType && !w.started && w.players.Count < w.numUser
+					&& !w.players.Contains( state.mid ) );
+			}
+			if ( null == m ) {
+				m = new Match( );
+				m.matchKey = "M" + Interlocked.Increment( ref _matchSeq ).ToString( "D6" );
+				m.matchType = matchType;
+				m.numUser = numUser;
+				m.stageNum = 0 < req.num( "stageNum" ) ? req.num( "stageNum" ) : 1 + state.maxClearedStage % 1000;
+				state.matches[ m.matchKey ] = m;
+			}
+			int position = m.players.Count;
+			m.players.Add( state.mid );
+			matchType = m.matchType;
+			numUser = m.numUser;
 			bool coop = STAGE_COOPERATION == matchType || TEAM_COOPERATION == matchType || INDIVIDUAL_COOPERATION == matchType;
 			object[] stageInfos = _stageInfos( m.stageNum , coop );
 			return state.withUser( new Dictionary<string , object> {
@@ -212,9 +234,9 @@ namespace GameServer {
 					matchKey = m.matchKey,
 					uri = MatchUrl,
 					token = state.next( "T" ),
-					key = state.mid,
-					position = 0,
-					host = true,
+					key = aesKey( m.matchKey ),
+					position = position,
+					host = 0 == position,
 					itemSlots = new[] { "IT0001" , "IT0002" , "IT0003" },
 					matchType = matchType,
 					bossCooperation = false,
@@ -225,6 +247,15 @@ namespace GameServer {
 				{ "stageInfos" , stageInfos },
 				{ "matchResult" , new { match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ) , tutorialRewards = new object[ 0 ] } },
 			} );
+		}
+
+		/// <summary>
+		/// The AES key of a match's join token.
+		/// </summary>
+		public static string aesKey( string matchKey ) {
+			using ( SHA256 sha = SHA256.Create( ) ) {
+				return Convert.ToBase64String( sha.ComputeHash( Encoding.UTF8.GetBytes( matchKey ) ) );
+			}
 		}
 
 		/// <summary>
@@ -244,21 +275,27 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// The user wins when the stage was cleared or more pairs were cleared than the NPC's blocks.
-		/// A win or loss moves the league record; rewards go into the goods.
+		/// A match that the match socket ended is won as its room decided, one record (and reward)
+		/// per player of the room, the best first. Otherwise the user wins when the stage was cleared or more pairs
+		/// were cleared than the NPC's blocks. A win or loss moves the league record; rewards go
+		/// into the goods. Each player of a match saves it once.
 		/// </summary>
 		private object _matchSave( Req req ) {
 			string key = req.str( "matchKey" ) ?? req.str( "gamekey" );
 			Match m = _match( key );
-			if ( m.saved ) {
+			if ( m.savedBy.Contains( state.mid ) ) {
 				throw new ApiError( ErrorCode.INVALID_MATCH_ID );
 			}
 			m.saved = true;
+			m.savedBy.Add( state.mid );
 			state.spendPlayed( req.goods( "usedGoods" ) );
+			// The best player first: the result windows show record 0 as the best player.
+			List<MatchPlayer> ended = null == m.ended ? null : m.ended.OrderByDescending( p => p.winner ).ThenByDescending( p => p.removedBlocks ).ToList( );
+			MatchPlayer me = null == ended ? null : ended.FirstOrDefault( p => p.mid == state.mid );
 			int mine = req.num( "clearedBlockPairCount" ) * 2;
 			int npc = req.num( "npcClearBlocks" );
-			bool win = req.flag( "cleared" ) || npc < mine;
-			bool draw = !req.flag( "cleared" ) && npc == mine;
+			bool win = null != me ? me.winner : req.flag( "cleared" ) || npc < mine;
+			bool draw = null != me ? !ended.Any( p => p.winner ) : !req.flag( "cleared" ) && npc == mine;
 			if ( win ) {
 				state.leagueWin++;
 				state.leagueScore += LEAGUE_WIN_SCORE;
@@ -274,6 +311,25 @@ namespace GameServer {
 			Goods reward = new Goods( State.COIN , win ? 300 : 100 );
 			state.add( reward.goodsType , reward.amount );
 
+			if ( null != me ) {
+				return state.withUser( new Dictionary<string , object> {
+					{ "matchResult" , new {
+						userMatchRecords = ended.Select( p => ( object )new {
+							userMatch = p == me ? _userMatch( null , 0 ) : _userMatch( p ),
+							gainExp = p.winner ? 30 : 10,
+							winner = p.winner,
+							draw = draw,
+							remainBlocks = 0,
+							contributionRate = 1f / ended.Count,
+							rewards = state.shape( new[] { new Goods( State.COIN , p.winner ? 300 : 100 ) } ),
+						} ).ToArray( ),
+						rewards = ended.Select( p => state.shape( new[] { new Goods( State.COIN , p.winner ? 300 : 100 ) } )[ 0 ] ).ToArray( ),
+						match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ),
+						tutorialRewards = new object[ 0 ],
+					} },
+				} );
+			}
+
 			Friend rival = state.friends.FirstOrDefault( );
 			object[] records = {
 				new { userMatch = _userMatch( null , 0 ) , gainExp = exp , winner = win , draw = draw , remainBlocks = 0 , contributionRate = 0.5f , rewards = state.shape( new[] { reward } ) },
@@ -282,7 +338,7 @@ namespace GameServer {
 			return state.withUser( new Dictionary<string , object> {
 				{ "matchResult" , new {
 					userMatchRecords = records,
-					rewards = state.shape( new[] { reward } ),
+					rewards = state.shape( new[] { reward , new Goods( State.COIN , win ? 100 : 300 ) } ),
 					match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ),
 					tutorialRewards = new object[ 0 ],
 				} },
@@ -310,6 +366,28 @@ namespace GameServer {
 				level = me ? state.leagueGrade : null == f ? 1 : f.leagueGrade,
 				rankPoint = score,
 				npc = !me && null == f,
+			};
+		}
+
+		/// <summary>
+		/// The league record of another player of a match socket's room.
+		/// </summary>
+		private object _userMatch( MatchPlayer p ) {
+			return new {
+				matchRanking = new {
+					ranking = 0,
+					score = 0,
+					mine = false,
+					gameFriend = new { mid = p.mid , displayName = p.displayName , pictureUrl = "" , npc = p.npc },
+					character = state.userCharacter( 1 ),
+				},
+				win = 0,
+				lose = 0,
+				exp = 0,
+				matchGrade = 1,
+				level = 1,
+				rankPoint = 0,
+				npc = p.npc,
 			};
 		}
 

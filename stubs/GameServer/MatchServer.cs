@@ -36,13 +36,20 @@ namespace GameServer {
 		public const int CLOSED = 11;
 
 		// MatchType numbers of the game's Api.MatchType.
+		private const int MATCH_MAKING = 2;
 		private const int STAGE_COOPERATION = 3;
+		private const int TEAM_MATCH = 4;
 		private const int BINGO = 5;
 		private const int TEAM_COOPERATION = 6;
 		private const int INDIVIDUAL_COOPERATION = 7;
 
+		// The game's BoradcastType, by name or number.
 		private const string PAIRED_BLOCKS = "PairedBlocks";
 		private const int PAIRED_BLOCKS_NUMBER = 4;
+		private const string SHUFFLE_COOP = "ShuffleCoop";
+		private const int SHUFFLE_COOP_NUMBER = 17;
+		private const string SHUFFLE_AUTO_COOP = "ShuffleAutoCoop";
+		private const int SHUFFLE_AUTO_COOP_NUMBER = 18;
 
 		private static readonly object _lock = new object( );
 		private static readonly Dictionary<string , Room> _rooms = new Dictionary<string , Room>( );
@@ -85,6 +92,7 @@ namespace GameServer {
 
 		private class Room {
 			public string matchKey;
+			public Match match;
 			public int matchType;
 			public int numUser;
 			public int stageNum;
@@ -96,6 +104,9 @@ namespace GameServer {
 			public int remainBlocks = -1;
 			public List<Player> players = new List<Player>( );
 			public Dictionary<int , HashSet<int>> cleared = new Dictionary<int , HashSet<int>>( );
+			public Dictionary<int , int[][]> faces = new Dictionary<int , int[][]>( );
+			public int currentStage;
+			public Random random = new Random( 1 );
 			public Timer timer;
 			public Timer npcTimer;
 			public int npcCount;
@@ -281,11 +292,20 @@ namespace GameServer {
 					_reply( peer , id , ROOM_IS_NOT_AVAILABLE , "ROOM_IS_NOT_AVAILABLE" , null );
 					return;
 				}
+				// Matchmaking: a battle or a competition from matchmaking goes into a room of the
+				// same kind that still waits for players.
+				if ( MATCH_MAKING == room.matchType || BINGO == room.matchType ) {
+					Room waiting = _rooms.Values.FirstOrDefault( r => r.matchType == room.matchType && READY0 > r.code && r.players.Count < r.numUser
+						&& r.humans.Any( p => null != p.peer ) && !r.players.Any( p => mid == p.mid ) );
+					if ( null != waiting ) {
+						room = waiting;
+					}
+				}
 				_rooms[ matchKey ] = room;
 			}
 
 			// A player of the room that comes back (a new connection) takes its place again.
-			Player player = room.players.FirstOrDefault( p => !p.npc && mid == p.mid && ( null == p.peer || !p.left ) );
+			Player player = room.players.FirstOrDefault( p => !p.npc && !p.left && mid == p.mid );
 			if ( null == player ) {
 				if ( READY0 <= room.code ) {
 					_reply( peer , id , ROOM_IS_NOT_AVAILABLE , "ROOM_IS_NOT_AVAILABLE" , null );
@@ -337,6 +357,7 @@ namespace GameServer {
 
 			Room room = new Room( );
 			room.matchKey = matchKey;
+			room.match = m;
 			room.matchType = m.matchType;
 			room.numUser = Math.Max( 1 , m.numUser );
 			room.stageNum = m.stageNum;
@@ -556,6 +577,7 @@ namespace GameServer {
 			_notifyCounts( room , null );
 			if ( room.cooperation ) {
 				if ( 0 == room.remainBlocks ) {
+					player.finished = true;
 					_end( room );
 				}
 			}
@@ -599,9 +621,12 @@ namespace GameServer {
 			}
 
 			JToken type = message[ "messageType" ];
-			bool paired = null != type && ( PAIRED_BLOCKS == type.ToString( ) || ( JTokenType.Integer == type.Type && PAIRED_BLOCKS_NUMBER == ( int )type ) );
-			if ( paired ) {
-				int stage = null == message[ "stageNum" ] ? 0 : ( int )message[ "stageNum" ];
+			if ( _isType( type , SHUFFLE_COOP , SHUFFLE_COOP_NUMBER ) || _isType( type , SHUFFLE_AUTO_COOP , SHUFFLE_AUTO_COOP_NUMBER ) ) {
+				_shuffle( room , message );
+			}
+			if ( _isType( type , PAIRED_BLOCKS , PAIRED_BLOCKS_NUMBER ) ) {
+				int stage = null == message[ "stageNum" ] || JTokenType.Null == message[ "stageNum" ].Type ? 0 : ( int )message[ "stageNum" ];
+				room.currentStage = stage;
 				HashSet<int> cleared;
 				if ( !room.cleared.TryGetValue( stage , out cleared ) ) {
 					cleared = new HashSet<int>( );
@@ -630,6 +655,68 @@ namespace GameServer {
 			_notify( room , "onBroadcast" , notice );
 		}
 
+		private static bool _isType( JToken type , string name , int number ) {
+			if ( null == type ) {
+				return false;
+			}
+			return JTokenType.Integer == type.Type ? number == ( int )type : name == type.ToString( );
+		}
+
+		/// <summary>
+		/// A co-op shuffle: the tiles left on the current stage's board (its blocks without the cleared
+		/// cells) get their faces mixed within each block group; the message carries the board
+		/// (originData, the groups) and the faces (convertData), rows of 11 cells. A grid [r, c] of
+		/// the client is the cell [c][r] of these rows.
+		/// </summary>
+		private static void _shuffle( Room room , JObject message ) {
+			int stage = room.currentStage;
+			if ( null == room.stageInfos || room.stageInfos.Count <= stage ) {
+				return;
+			}
+			JArray blocks = room.stageInfos[ stage ][ "blocks" ] as JArray;
+			JArray convert = room.stageInfos[ stage ][ "convertBlocks" ] as JArray;
+			if ( null == blocks || null == convert ) {
+				return;
+			}
+			int[][] origin = blocks.ToObject<int[][]>( );
+			int[][] faces;
+			if ( !room.faces.TryGetValue( stage , out faces ) ) {
+				faces = convert.ToObject<int[][]>( );
+			}
+
+			HashSet<int> cleared;
+			if ( room.cleared.TryGetValue( stage , out cleared ) ) {
+				foreach ( int g in cleared ) {
+					int r = g % 1000;
+					int c = g / 1000;
+					if ( r < origin.Length && c < origin[ r ].Length ) {
+						origin[ r ][ c ] = 0;
+					}
+				}
+			}
+
+			foreach ( IGrouping<int , int[]> group in _cells( origin , faces ).GroupBy( cell => origin[ cell[ 0 ] ][ cell[ 1 ] ] ) ) {
+				List<int[]> cells = group.ToList( );
+				List<int> mixed = cells.Select( cell => faces[ cell[ 0 ] ][ cell[ 1 ] ] ).OrderBy( f => room.random.Next( ) ).ToList( );
+				for ( int i = 0 ; i < cells.Count ; ++i ) {
+					faces[ cells[ i ][ 0 ] ][ cells[ i ][ 1 ] ] = mixed[ i ];
+				}
+			}
+			room.faces[ stage ] = faces;
+			message[ "originData" ] = JArray.FromObject( origin );
+			message[ "convertData" ] = JArray.FromObject( faces );
+		}
+
+		private static IEnumerable<int[]> _cells( int[][] origin , int[][] faces ) {
+			for ( int r = 0 ; r < origin.Length && r < faces.Length ; ++r ) {
+				for ( int c = 0 ; c < origin[ r ].Length && c < faces[ r ].Length ; ++c ) {
+					if ( 0 < origin[ r ][ c ] && 0 < faces[ r ][ c ] ) {
+						yield return new[] { r , c };
+					}
+				}
+			}
+		}
+
 		/// <summary>
 		/// The match ends: every player hears END with the counts and the winners, then that the room
 		/// waits for a rematch.
@@ -645,10 +732,20 @@ namespace GameServer {
 				room.npcTimer.Dispose( );
 			}
 
+			// Teams are the slots two by two: 0 and 1, 2 and 3.
+			Player finisher = room.players.FirstOrDefault( p => p.finished );
 			if ( room.cooperation ) {
 				bool clear = 0 == room.remainBlocks;
 				foreach ( Player p in room.players ) {
-					p.winner = clear;
+					p.winner = TEAM_COOPERATION == room.matchType && null != finisher ? p.position / 2 == finisher.position / 2 : clear;
+				}
+			}
+			else if ( TEAM_MATCH == room.matchType ) {
+				int team0 = room.players.Where( p => 0 == p.position / 2 ).Sum( p => p.removedBlocks );
+				int team1 = room.players.Where( p => 1 == p.position / 2 ).Sum( p => p.removedBlocks );
+				int team = null != finisher ? finisher.position / 2 : team0 > team1 ? 0 : team1 > team0 ? 1 : -1;
+				foreach ( Player p in room.players ) {
+					p.winner = p.position / 2 == team;
 				}
 			}
 			else if ( BINGO != room.matchType ) {
@@ -657,7 +754,6 @@ namespace GameServer {
 				foreach ( Player p in room.players ) {
 					p.winner = !p.left && best == p.removedBlocks && 1 == playing.Count( q => q.removedBlocks == best );
 				}
-				Player finisher = playing.FirstOrDefault( p => p.finished );
 				if ( null != finisher ) {
 					foreach ( Player p in room.players ) {
 						p.winner = p == finisher;
@@ -666,6 +762,7 @@ namespace GameServer {
 			}
 
 			room.code = END;
+			room.match.ended = room.players.Select( p => new MatchPlayer { mid = p.mid , displayName = p.displayName , npc = p.npc , removedBlocks = p.removedBlocks , winner = p.winner } ).ToList( );
 			foreach ( Player p in room.players ) {
 				if ( null != p.peer && !( BINGO == room.matchType && p.finished ) ) {
 					p.peer.send( _notification( "onMatchStateChange" , new JObject { { "matchState" , _endState( room , END ) } } ) );
@@ -764,7 +861,9 @@ namespace GameServer {
 			if ( null != room.npcTimer ) {
 				room.npcTimer.Dispose( );
 			}
-			_rooms.Remove( room.matchKey );
+			foreach ( string matchKey in _rooms.Where( r => r.Value == room ).Select( r => r.Key ).ToList( ) ) {
+				_rooms.Remove( matchKey );
+			}
 		}
 		#endregion
 	}

@@ -209,7 +209,11 @@ namespace GameServer {
 		}
 
 		private bool _dailyReady( object[] q ) {
-			return ( int )q[ 2 ] <= state.count( ( string )q[ 1 ] ) && !state.rewarded.Contains( "daily:" + q[ 0 ] + "@" + State.today( ) );
+			return ( int )q[ 2 ] <= state.count( ( string )q[ 1 ] ) && !_dailyRewarded( q );
+		}
+
+		private bool _dailyRewarded( object[] q ) {
+			return state.rewarded.Contains( "daily:" + q[ 0 ] + "@" + State.today( ) );
 		}
 
 		private int _dailyRewardedCount( ) {
@@ -240,12 +244,13 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// Both lists, each ending in its all-clear entry (type 100), as the missions window reads them.
+		/// Both lists, each ending in its all-clear entry (type 100), as the missions window reads them;
+		/// a claimed entry's progress is -1.
 		/// </summary>
 		private Dictionary<string , object> _missions( ) {
 			List<object> dailies = _dailies.Select( q => ( object )new {
 				dailyQuestType = ( int )q[ 0 ],
-				progress = Math.Min( state.count( ( string )q[ 1 ] ) , ( int )q[ 2 ] ),
+				progress = _dailyRewarded( q ) ? -1 : Math.Min( state.count( ( string )q[ 1 ] ) , ( int )q[ 2 ] ),
 				maxProgress = ( int )q[ 2 ],
 				rewardExists = _dailyReady( q ),
 				rewardGoodsType = ( ( Goods )q[ 3 ] ).goodsType,
@@ -253,7 +258,7 @@ namespace GameServer {
 			} ).ToList( );
 			object allClear = new {
 				dailyQuestType = ALL_CLEAR,
-				progress = _dailyRewardedCount( ),
+				progress = state.rewarded.Contains( "daily:all@" + State.today( ) ) ? -1 : _dailyRewardedCount( ),
 				maxProgress = _dailies.Length,
 				rewardExists = _dailyAllClearReady( ),
 				rewardGoodsType = _dailyAllClear.goodsType,
@@ -266,7 +271,7 @@ namespace GameServer {
 				int level = Math.Min( state.total( "achieve:" + t ) , steps.Length - 1 );
 				return ( object )new {
 					achieveType = t,
-					progress = _achieveProgress( t ),
+					progress = steps.Length <= state.total( "achieve:" + t ) ? -1 : _achieveProgress( t ),
 					maxProgress = steps[ level ],
 					rewardExists = _achieveReady( t ),
 					rewardGoodsType = _achieveRewards[ t - 1 ].goodsType,
@@ -277,7 +282,7 @@ namespace GameServer {
 			int nextTotal = _achieveTotalSteps.FirstOrDefault( s => lastTotal < s );
 			object achieveAllClear = new {
 				achieveType = ALL_CLEAR,
-				progress = _achieveLevels( ),
+				progress = 0 == nextTotal ? -1 : _achieveLevels( ),
 				maxProgress = _achieveTotalSteps.Last( ),
 				rewardExists = 0 != nextTotal && nextTotal <= _achieveLevels( ),
 				rewardGoodsType = State.DIAMOND,

@@ -61,7 +61,7 @@ namespace GameServer {
 				}
 				bool couple = req.str( "receiverMid" ) == state.partnerMid;
 				if ( !couple && !req.flag( "free" ) ) {
-					state.spend( State.COIN , 100 );
+					state.spend( State.COIN , State.MESSAGE_PRICE );
 				}
 				state.countUp( "message" );
 				return state.withUser( new Dictionary<string , object> { { "couple" , _couple( ) } } );

@@ -40,7 +40,55 @@ namespace GameServer {
 		public readonly object stateLock = new object( );
 		private Dictionary<string , Func<Req , object>> _routes;
 
-		public State state = new State( );
+		/// <summary>
+		/// The header that names the client's device (Evrera.Net.Http.DEVICE_HEADER).
+		/// </summary>
+		public const string DEVICE_HEADER = "X-Device-Id";
+
+		private State _state = new State( );
+		private readonly Dictionary<string , State> _devices = new Dictionary<string , State>( );
+		[ThreadStatic]
+		private static State _current;
+
+		/// <summary>
+		/// The user of the request being answered; else the first user, whom the first device seen
+		/// takes. Setting it starts over with that one user: every other device's user is dropped.
+		/// The match keys of every user's matches are kept in one dictionary.
+		/// </summary>
+		public State state {
+			get { return _current ?? _state; }
+			set {
+				_state = value;
+				_devices.Clear( );
+			}
+		}
+
+		/// <summary>
+		/// The user of a device, made on its first request like a guest account; a request without
+		/// a device is the first user's.
+		/// </summary>
+		private State _user( string device ) {
+			if ( string.IsNullOrEmpty( device ) ) {
+				return _state;
+			}
+			State user;
+			if ( _devices.TryGetValue( device , out user ) ) {
+				return user;
+			}
+			if ( !_devices.ContainsValue( _state ) ) {
+				user = _state;
+			}
+			else {
+				int n = _devices.Count + 1;
+				user = new State( );
+				user.mid = "U" + ( 1000000 + n );
+				user.displayName = "Player " + n;
+				user.userCode = "PLAYER" + n.ToString( "D4" );
+				user.matches = _state.matches;
+			}
+			_devices[ device ] = user;
+			return user;
+		}
 		public int Port { get; private set; }
 		public string Url { get { return "http://127.0.0.1:" + Port + "/"; } }
 		public string MatchUrl { get { return "ws://127.0.0.1:" + Port + "/match"; } }
@@ -151,11 +199,26 @@ namespace GameServer {
 			try {
 				Req req = new Req( path , Json.parse( body ) );
 				object result;
+				Dictionary<string , object> user;
 				lock ( stateLock ) {
-					state.refillHearts( );
-					result = route( req );
+					_current = _user( ctx.Request.Headers[ DEVICE_HEADER ] );
+					try {
+						state.refillHearts( );
+						result = route( req );
+						user = state.withUser( );
+					}
+					finally {
+						_current = null;
+					}
 				}
 				reply = Json.reply( path , 200 , "SUCCESS" , result );
+				// Every reply carries the user's record, so Player fills from whatever the first screen asks.
+				JObject r = reply[ "result" ] as JObject;
+				foreach ( KeyValuePair<string , object> kv in user ) {
+					if ( null != r && null == r[ kv.Key ] ) {
+						r[ kv.Key ] = Json.from( kv.Value );
+					}
+				}
 			}
 			catch ( ApiError e ) {
 				reply = Json.reply( path , e.code , e.Message , null );

@@ -56,6 +56,19 @@ namespace GameServer {
 				dailyShopEndDtm = _endOfDay( ),
 			} );
 
+			// The items' products by kind, as ProductInspector fills its products map.
+			on( "shop/product/item" , req => new {
+				productsMap = new {
+					HINT = _products( "IT0001" ),
+					SHUFFLE = _products( "IT0002" ),
+					HAMMER = _products( "IT0003" ),
+					EASY_COMBO = _products( "IT1002" ),
+					EASY_MODE = _products( "IT1003" ),
+					TIME_EXTENDER = _products( "IT1004" ),
+					BOOSTER = _products( "IT1005" ),
+				},
+			} );
+
 			on( "shop/product/daily" , req => new { specialSales = _sales( _deals , "deal@" + State.today( ) + ":" ) , dailyShopEndDtm = _endOfDay( ) } );
 			on( "shop/special" , req => new { specialSales = _sales( _packages , "package:" ) , dailyShopEndDtm = _endOfDay( ) } );
 			on( "shop/product/luxury" , req => new { products = _shape( _luxury ) } );
@@ -136,18 +149,18 @@ namespace GameServer {
 			on( "shop/product/itemSpin" , req => new { itemSpinPrize = state.prizes( _timePrizes ) } );
 
 			on( "shop/item/spin" , req => {
-				if ( 0 < state.count( "timeReward" ) ) {
+				if ( State.now( ) < state.nextFreeItemSpinAt ) {
 					throw new ApiError( ErrorCode.NO_REWARD_EXISTS );
 				}
 				Goods prize = _timePrizes[ state.random( 0 , _timePrizes.Length ) ];
 				state.add( prize.goodsType , prize.amount );
-				state.countUp( "timeReward" );
+				state.nextFreeItemSpinAt = State.now( ) + State.TIME_REWARD_MS;
 				return state.withUser( new Dictionary<string , object> { { "itemSpinPrize" , state.prizes( new[] { prize } ) } } );
 			} );
 
-			// One star reward for every 10 stars collected.
+			// One star reward for every STARS_PER_REWARD stars collected.
 			on( "shop/item/spin2" , req => {
-				if ( state.star / 10 <= state.total( "starReward" ) ) {
+				if ( state.star < state.starRequireNum ) {
 					throw new ApiError( ErrorCode.LACK_OF_STAR );
 				}
 				Goods prize = _timePrizes[ state.random( 0 , _timePrizes.Length ) ];

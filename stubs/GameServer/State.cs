@@ -62,6 +62,17 @@ namespace GameServer {
 		public object stageInfos;
 		public bool started;
 		public bool saved;
+		public List<string> players = new List<string>( );	// the mids that the routes gave the match to, the host first
+		public HashSet<string> savedBy = new HashSet<string>( );
+		public List<MatchPlayer> ended;	// the players of the match socket's room when it ended, by position
+	}
+
+	public class MatchPlayer {
+		public string mid;
+		public string displayName;
+		public bool npc;
+		public int removedBlocks;
+		public bool winner;
 	}
 
 	public class State {
@@ -75,6 +86,9 @@ namespace GameServer {
 		public const int MAX_HEART = 5;
 		public const long HEART_MS = 30 * 60000L;
 		public const int MAX_FRIENDS = 50;
+		public const int MESSAGE_PRICE = 100;
+		public const int STARS_PER_REWARD = 10;
+		public const long TIME_REWARD_MS = 60 * 60000L;
 
 		// Purchase methods as Http.PURCHASE_METHODS numbers them.
 		public const int IAP = 1;
@@ -113,6 +127,7 @@ namespace GameServer {
 		public int matchExp;
 		public int adToday;
 		public int referCount;
+		public long nextFreeItemSpinAt;	// the time reward is due again then (ms); 0 when due
 		public int lastRecvReferCount;
 		private int _seq;
 		private long _heartAt = now( );
@@ -180,7 +195,8 @@ namespace GameServer {
 
 		/// <summary>
 		/// The products of the shop: the game's product table (table/product.csv, copied beside the
-		/// program, else under GAME_RESOURCES), whose item code is the goods bought, x N in the name the amount.
+		/// program, else under GAME_RESOURCES), whose item code is the goods bought, x N in the name the amount;
+		/// its package rows are left to the special sales of the shop routes.
 		/// </summary>
 		private void _loadProducts( ) {
 			string path = Path.Combine( AppContext.BaseDirectory , "table" , "product.csv" );
@@ -204,6 +220,10 @@ namespace GameServer {
 					return 0 <= n && n < cells.Length ? cells[ n ].Trim( ) : "";
 				};
 
+				// Packages are the special sales of the shop routes, not products of the lists.
+				if ( "PACKAGE" == cell( "itemcode" ) ) {
+					continue;
+				}
 				Product p = new Product( );
 				p.productId = cell( "productId" );
 				p.name = cell( "name" );
@@ -349,6 +369,13 @@ namespace GameServer {
 			get { return stages.Where( s => s.Key < 10000 ).Sum( s => s.Value.grade ); }
 		}
 
+		/// <summary>
+		/// The stars the next star reward needs.
+		/// </summary>
+		public int starRequireNum {
+			get { return ( total( "starReward" ) + 1 ) * STARS_PER_REWARD; }
+		}
+
 		public int[] clearGrades( ) {
 			int max = maxClearedStage;
 			int[] grades = new int[ max ];
@@ -386,7 +413,8 @@ namespace GameServer {
 				activeWorld = ( active - 1 ) / STAGES_PER_WORLD,
 				maxClearedStage = maxClearedStage,
 				star = star,
-				starRequireNum = ( ( active - 1 ) / STAGES_PER_WORLD + 1 ) * STAGES_PER_WORLD * 2,
+				starRequireNum = starRequireNum,
+				nextFreeItemSpinAt = now( ) < nextFreeItemSpinAt ? nextFreeItemSpinAt : 0,
 				leagueGrade = leagueGrade,
 				totalCoin = amount( COIN ),
 				totalHeart = amount( HEART ),
@@ -400,7 +428,7 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// A reply's result with the user's record and goods added, as every goods change answers.
+		/// A reply's result with the user's record, goods and characters added, as every goods change answers.
 		/// </summary>
 		public Dictionary<string , object> withUser( Dictionary<string , object> result = null ) {
 			if ( null == result ) {
@@ -408,6 +436,11 @@ namespace GameServer {
 			}
 			result[ "user" ] = user( );
 			result[ "ownGoods" ] = ownGoods( );
+			if ( null != profile && !result.ContainsKey( "userProfile" ) ) {
+				result[ "userProfile" ] = profile;
+			}
+			result[ "postMessageGoods" ] = new { productId = "POST_MESSAGE" , goodsType = "POST_MESSAGE" , amount = 1 , purchaseMethod = BY_COIN , price = MESSAGE_PRICE , currency = "COIN" };
+			result[ "ownCharacters" ] = characters.Keys.Select( c => userCharacter( c ) ).ToArray( );
 			return result;
 		}
 		#endregion
@@ -469,7 +502,7 @@ namespace GameServer {
 					grade = 1 + ( ch - 1 ) / 6,
 					startMillis = 0,
 					endMillis = 0,
-					skills = new[] { new { skill = new[] { "COIN" , "SCORE" , "HINT" }[ ch % 3 ] , baseFactor = 1f , levelFactor = 0.1f } },
+					skills = new[] { new { skill = new[] { "SK_COIN" , "SK_SCORE" , "SK_HINT" }[ ch % 3 ] , baseFactor = 1f , levelFactor = 0.1f } },
 				};
 				requires[ key ] = nextLevelRequire( ch );
 				coins[ key ] = nextLevelCoin( ch );
@@ -560,7 +593,7 @@ namespace GameServer {
 					}
 				}
 			}
-			int pairs = Math.Min( 8 + stageNum % 1000 , 24 );
+			int pairs = this.pairs( stageNum );
 			int timeLimit = 60 + rows * cols;
 			return new {
 				stageNum = stageNum,
@@ -576,6 +609,43 @@ namespace GameServer {
 				matchStage = matchStage,
 				cooperation = cooperation,
 				beginner = stageNum <= 3,
+			};
+		}
+
+		public int pairs( int stageNum ) {
+			return Math.Min( 8 + stageNum % 1000 , 24 );
+		}
+
+		/// <summary>
+		/// The last stage of each story world is a boss stage.
+		/// </summary>
+		public static bool bossStage( int stageNum ) {
+			return stageNum < 10000 && 0 == stageNum % STAGES_PER_WORLD;
+		}
+
+		/// <summary>
+		/// A boss stage: the boss of the world (the two bosses take turns), its hit points (ten a pair of the
+		/// first board) and its attacks, each on its own timer, and the boards it is fought on.
+		/// </summary>
+		public object bossPlayMap( int stageNum ) {
+			int world = stageNum / STAGES_PER_WORLD;
+			int limit = timeLimit( stageNum );
+			return new {
+				stageNum = stageNum,
+				stageInfos = new[] { playMap( stageNum ) },
+				bossMetas = new[] { new {
+					boss = 0 == world % 2 ? "PANGPANG" : "SERA",
+					name = "BOSS_" + world,
+					hp = pairs( stageNum ) * 10,
+					skills = new[] {
+						new { bossSkill = "INK_ATTACK" , skillInterval = 10 },
+						new { bossSkill = "FREEZE_ATTACK" , skillInterval = 15 },
+					},
+				} },
+				timeLimit = limit,
+				twoStarTimeLimit = limit * 2 / 3,
+				threeStarTimeLimit = limit / 3,
+				cooperation = false,
 			};
 		}
 

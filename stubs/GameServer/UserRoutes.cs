@@ -75,8 +75,11 @@ namespace GameServer {
 				StageRecord record;
 				state.stages.TryGetValue( stageNum , out record );
 				object[] rankings = state.stageRankings( stageNum );
+				// A boss stage comes as its boss map alone; the puzzle takes a stage with a play map for a normal one.
+				bool boss = State.bossStage( stageNum );
 				return state.withUser( new Dictionary<string , object> {
-					{ "playMap" , state.playMap( stageNum ) },
+					{ "playMap" , boss ? null : state.playMap( stageNum ) },
+					{ "bossPlayMap" , boss ? state.bossPlayMap( stageNum ) : null },
 					{ "stageStatus" , new {
 						clearGrade = null == record ? 0 : record.grade,
 						top3Rankings = rankings.Take( 3 ).ToArray( ),
@@ -132,10 +135,11 @@ namespace GameServer {
 				if ( key ) {
 					state.rewarded.Add( "key:" + gameKey );
 				}
-				return state.withUser( new Dictionary<string , object> {
+				// The puzzle reads the active character's skill from the metas.
+				return state.characterTables( state.withUser( new Dictionary<string , object> {
 					{ "gameStartResult" , new { gameKey = gameKey , treasureBoxKey = key , timeFreezeSeconds = 0 , characterBlockExp = 0 } },
 					{ "stageInfo" , state.playMap( stageNum ) },
-				} );
+				} ) );
 			} );
 
 			on( "game/save" , req => _gameSave( req ) );

@@ -7,7 +7,8 @@ public class UIPanel : UIRect
 	int mDepth = 0;
 	int mSortingOrder = 0;
 	string mSortingLayerName = "Default";
-	Vector4 mClipRange = Vector4.zero;
+	// NGUI's own default clip region, which a panel keeps until its prefab sets one.
+	Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
 
 	public override float alpha
 	{

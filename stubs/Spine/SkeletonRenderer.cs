@@ -1,4 +1,4 @@
-// Stands in for spine-unity's SkeletonRenderer: builds the skeleton from its SkeletonDataAsset (placeholder data
+// Stands in for spine-unity's SkeletonRenderer: builds the skeleton from its SkeletonDataAsset (a placeholder asset
 // when it has none). It draws nothing.
 using UnityEngine;
 
@@ -20,7 +20,10 @@ namespace Spine.Unity
 		{
 			if (valid && !overwrite)
 				return;
-			SkeletonData data = skeletonDataAsset != null ? skeletonDataAsset.GetSkeletonData(false) : new SkeletonData();
+			// The art that a prefab's renderer names is missing here: a placeholder asset stands for it.
+			if (skeletonDataAsset == null)
+				skeletonDataAsset = new SkeletonDataAsset();
+			SkeletonData data = skeletonDataAsset.GetSkeletonData(false);
 			skeleton = new Skeleton(data);
 			if (!string.IsNullOrEmpty(initialSkinName))
 				skeleton.SetSkin(initialSkinName);

@@ -1,5 +1,5 @@
 // Stands in for the engine's core services: Time (fixed step set by Engine), Debug (log to the console),
-// Application, Screen, Input, PlayerPrefs (in memory), and their enums.
+// Application, SystemInfo, Screen, Input, PlayerPrefs (in memory), and their enums.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -142,6 +142,15 @@ namespace UnityEngine
 		{
 			isQuitting = true;
 		}
+	}
+
+	public static class SystemInfo
+	{
+		/// <summary>
+		/// The device's own id: env GAME_DEVICE_ID, else one made for this process, as each device has its own.
+		/// </summary>
+		public static readonly string deviceUniqueIdentifier = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DEVICE_ID"))
+			? Guid.NewGuid().ToString("N") : Environment.GetEnvironmentVariable("GAME_DEVICE_ID");
 	}
 
 	public sealed class SleepTimeout

@@ -136,9 +136,26 @@ namespace UnityEngine
 
 		internal Component AddForPlaceholder(Type type)
 		{
-			if (!isPlaceholder || destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface)
+			if (!isPlaceholder || destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || OtherOfKind(type))
 				return null;
 			return AddComponent(type);
+		}
+
+		// A prefab's object holds one component of each abstract kind of the game's own (one window, one grid cell): asked for
+		// another of the kind that it already holds (a window looked up by type on another window), it has none.
+		bool OtherOfKind(Type type)
+		{
+			foreach (Component c in components)
+			{
+				if (c.destroyed || c.GetType().Assembly == typeof(GameObject).Assembly)
+					continue;
+				for (Type b = type.BaseType; b != null && b != typeof(MonoBehaviour); b = b.BaseType)
+				{
+					if (b.IsAbstract && b.IsInstanceOfType(c))
+						return true;
+				}
+			}
+			return false;
 		}
 
 		public T[] GetComponents<T>()

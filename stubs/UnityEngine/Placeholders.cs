@@ -1,6 +1,6 @@
 // Stands in for the engine's loading of serialized scene and prefab content: a new component's serialized
 // arrays, lists, strings and serializable classes start empty, and on a placeholder object its unset component and GameObject fields
-// get placeholder children named after the field.
+// get placeholder children named after the field, with the children that a prefab description under the resources folder lists.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,6 +55,100 @@ namespace UnityEngine
 			}
 		}
 
+		// A component of the game's own on a root object of the scene (a scene's controller, as the story world's StoryMode) lies
+		// outside any prefab, so a prefab's reference to one is unset until code sets it.
+		static bool SceneController(Type t)
+		{
+			if (!typeof(MonoBehaviour).IsAssignableFrom(t) || t.Assembly == typeof(Placeholders).Assembly)
+				return false;
+			foreach (GameObject root in Engine.Roots)
+			{
+				if (root.GetComponents(t).Length > 0)
+					return true;
+			}
+			return false;
+		}
+
+		// A prefab that the game's code looks into by component rather than by path: the file prefab/<component type>.txt
+		// under the resources folder lists its children, one "path: Type, Type" a line. Such a field holds the prefab
+		// asset, which stays out of the scene until instantiated; null where there is no description.
+		static Component Prefab(string name, Type type)
+		{
+			string file = System.IO.Path.Combine(Resources.Folder, "prefab", type.Name + ".txt");
+			if (!System.IO.File.Exists(file))
+				return null;
+			GameObject go = new GameObject(name, true);
+			go.isPlaceholder = true;
+			foreach (string line in System.IO.File.ReadAllLines(file))
+			{
+				int colon = line.IndexOf(':');
+				if (colon < 0)
+					continue;
+				Transform t = go.transform;
+				foreach (string part in line.Substring(0, colon).Trim().Split('/'))
+				{
+					Transform next = t.FindExisting(part);
+					t = next != null ? next : GameObject.Placeholder(part, t).transform;
+				}
+				foreach (string typeName in line.Substring(colon + 1).Split(','))
+				{
+					Type ct = FindType(typeName.Trim());
+					if (ct != null && t.gameObject.GetComponents(ct).Length == 0)
+						t.gameObject.AddComponent(ct);
+				}
+			}
+			return go.AddComponent(type);
+		}
+
+		// An array of objects that a prefab holds: the lines "field[0]: Type", "field[1]: Type" … of the description
+		// prefab/<component type>.txt give its elements, children of the component's object named so; empty without them.
+		static Array Elements(Component c, string field, Type element)
+		{
+			List<object> items = new List<object>();
+			string file = System.IO.Path.Combine(Resources.Folder, "prefab", c.GetType().Name + ".txt");
+			bool objects = element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element);
+			if (objects && System.IO.File.Exists(file))
+			{
+				foreach (string line in System.IO.File.ReadAllLines(file))
+				{
+					string path = line.Split(':')[0].Trim();
+					if (path != field + "[" + items.Count + "]")
+						continue;
+					Transform t = c.transform.FindExisting(path);
+					GameObject go = t != null ? t.gameObject : GameObject.Placeholder(path, c.transform);
+					items.Add(element == typeof(GameObject) ? go : element == typeof(Transform) ? go.transform : (object)(go.GetComponent(element) ?? go.AddComponent(element)));
+				}
+			}
+			Array array = Array.CreateInstance(element, items.Count);
+			for (int i = 0; i < items.Count; i++)
+				array.SetValue(items[i], i);
+			return array;
+		}
+
+		static Type FindType(string name)
+		{
+			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				Type[] types;
+				try
+				{
+					types = a.GetTypes();
+				}
+				catch (ReflectionTypeLoadException e)
+				{
+					types = e.Types;
+				}
+				foreach (Type t in types)
+				{
+					if (t == null)
+						continue;
+					if ((t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t))
+						return t;
+				}
+			}
+			return null;
+		}
+
 		internal static void Fill(Component c)
 		{
 			Type type = c.GetType();
@@ -70,7 +164,7 @@ namespace UnityEngine
 					if (ft == typeof(string))
 						f.SetValue(c, "");
 					else if (ft.IsArray)
-						f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+						f.SetValue(c, placeholder ? Elements(c, f.Name, ft.GetElementType()) : Array.CreateInstance(ft.GetElementType(), 0));
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
 						f.SetValue(c, Activator.CreateInstance(ft));
 					else if (SerializableClass(ft))
@@ -79,8 +173,13 @@ namespace UnityEngine
 						f.SetValue(c, GameObject.Placeholder(f.Name, c.transform));
 					else if (placeholder && ft == typeof(Transform))
 						f.SetValue(c, GameObject.Placeholder(f.Name, c.transform).transform);
-					else if (placeholder && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !filling.Contains(ft))
-						f.SetValue(c, GameObject.Placeholder(f.Name, c.transform).AddComponent(ft));
+					else if (placeholder && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !filling.Contains(ft) && !SceneController(ft))
+					{
+					{
+						Component prefab = Prefab(f.Name, ft);
+						f.SetValue(c, prefab != null ? prefab : GameObject.Placeholder(f.Name, c.transform).AddComponent(ft));
+					}
+					}
 				}
 			}
 			finally

@@ -3,7 +3,8 @@
 // Wire format (the server stand-in answers in the same form):
 //   request  GET or POST, as the caller names it, to <GameConfig.serverUrl>/<route>,
 //            e.g. POST http://127.0.0.1:8090/game/save.
-//            Content-Type: application/json. The body is one JSON object: the values set on the Http by
+//            Content-Type: application/json; X-Device-Id: the device's id (SystemInfo.deviceUniqueIdentifier),
+//            which the server keeps its user by. The body is one JSON object: the values set on the Http by
 //            key (http["postId"] = …) and the public fields and properties of every model given to
 //            addParam, a later key overwriting an earlier one; enums by name. "{}" when there are none.
 //            A GET carries its body the same way.
@@ -43,6 +44,11 @@ namespace Evrera.Net {
 		}
 
 		private const float TIMEOUT = 20f;
+
+		/// <summary>
+		/// The header that names the device: the server keeps one user per device.
+		/// </summary>
+		public const string DEVICE_HEADER = "X-Device-Id";
 
 		private string _route;
 		private __CallBack _callback;
@@ -89,6 +95,7 @@ namespace Evrera.Net {
 
 			CustomHttp http = new CustomHttp( new Uri( url ) , methods , isKeepAlive , localCache , _onRequestFinished );
 			http.AddHeader( "Content-Type" , "application/json" );
+			http.AddHeader( DEVICE_HEADER , UnityEngine.SystemInfo.deviceUniqueIdentifier );
 			http.RawData = Encoding.UTF8.GetBytes( body );
 			http.Timeout = TimeSpan.FromSeconds( TIMEOUT );
 			http.Send( );
@@ -136,6 +143,8 @@ namespace Evrera.Net {
 			}
 
 			if ( ( int )HTTP_STATUS.OK == res.code ) {
+				Game.Player.instance.onLoadServiceInfo( res );
+				Game.UserStatusUI.update( res );
 				if ( null != _callback ) {
 					_callback( res );
 				}

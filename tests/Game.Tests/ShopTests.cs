@@ -1,0 +1,316 @@
+using System;
+using System.Linq;
+using Evrera;
+using Game;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ShopTests : GameTest
+	{
+		static void Dump(Transform t, string indent, System.Text.StringBuilder sb)
+		{
+			UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
+			string text = label != null && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : "";
+			sb.AppendLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + text + " [" + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
+			for (int i = 0; i < t.childCount; i++)
+				Dump(t.GetChild(i), indent + "  ", sb);
+		}
+
+		static void Save(string name)
+		{
+			var sb = new System.Text.StringBuilder();
+			foreach (GameObject root in Engine.Roots.ToList())
+				Dump(root.transform, "", sb);
+			System.IO.File.WriteAllText("/tmp/shop/" + name + ".txt", sb.ToString());
+			System.IO.File.WriteAllText("/tmp/shop/" + name + "-errors.txt", string.Join("\n----\n", Engine.errors.Select(e => e.ToString())));
+		}
+
+		/// <summary>
+		/// The state after sign-in: a fresh Player, filled from the first reply of the server.
+		/// </summary>
+		public ShopTests()
+		{
+			Player._instance = null;
+			ButtonForNGUI.globalEnable = true;
+			DeviceInputManager.instance.enable = true;
+			bool done = false;
+			new Evrera.Net.Http().send("character/meta", "get", res => done = true);
+			Assert.True(Run(() => done));
+		}
+
+		static T Find<T>() where T : Component
+		{
+			return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<T>(false)).FirstOrDefault();
+		}
+
+		/// <summary>
+		/// The object at the path under the window, or null: unlike Finder and Transform.Find, never a placeholder.
+		/// </summary>
+		static Transform At(Component window, string path)
+		{
+			Transform t = window.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform next = null;
+				for (int i = 0; i < t.childCount && next == null; i++)
+					if (t.GetChild(i).name == name)
+						next = t.GetChild(i);
+				if (next == null)
+					return null;
+				t = next;
+			}
+			return t;
+		}
+
+		static string Text(Component window, string path)
+		{
+			Transform t = At(window, path);
+			return t == null ? null : t.GetComponent<UILabel>().text;
+		}
+
+		static void Tap(Component window, string path)
+		{
+			Transform t = At(window, path);
+			Assert.True(t != null, path);
+			UICamera.Tap(t.gameObject);
+		}
+
+		/// <summary>
+		/// Answers the open question dialog with its OK button.
+		/// </summary>
+		static void Confirm()
+		{
+			bool shown = Engine.RunUntil(() => Find<Dialogue2ButtonWindow>() != null, 60);
+			if (!shown) Save("confirm-fail");
+			Assert.True(shown);
+			Tap(Find<Dialogue2ButtonWindow>(), "btnOK");
+		}
+
+		static UIItemShop2018 OpenItemShop()
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			WindowsManager.instance.dialogue<UIItemShop2018>("ui/ui_Itemshop_2018", param, true);
+			UIItemShop2018 shop = null;
+			Assert.True(Engine.RunUntil(() => (shop = Find<UIItemShop2018>()) != null && !string.IsNullOrEmpty(Text(shop, "Container_0/scrollview/grid/item_0/txtName")), 300));
+			return shop;
+		}
+
+		[Fact]
+		public void ItemShopListsTheTableProductsAndBuysWithCoins()
+		{
+			UIItemShop2018 shop = OpenItemShop();
+			string cell = "Container_0/scrollview/grid/item_2/";
+			Assert.Equal("IT1004x1", Text(shop, cell + "txtName"));
+			Assert.Equal("500", Text(shop, cell + "btnBuy/txtPrice"));
+			Assert.Equal("0", Text(shop, cell + "spPlayerAmount/txt"));
+
+			Tap(shop, cell + "btnBuy");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+
+			Assert.Equal("BUY_SUCCESS", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal("1", Text(shop, cell + "spPlayerAmount/txt"));
+			Assert.Equal(2500, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(2500, Player.instance.getOwnGoodsAmount("IT9002"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void ItemShopWithoutEnoughCoinsShowsTheErrorAndKeepsTheGoods()
+		{
+			server.state.goods[GameServer.State.COIN] = 100;
+			UIItemShop2018 shop = OpenItemShop();
+			string cell = "Container_0/scrollview/grid/item_2/";
+			Tap(shop, cell + "btnBuy");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Save("itemshop-lack");
+
+			Assert.Equal(100, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(0, server.state.amount("IT1004"));
+			Assert.Equal("0", Text(shop, cell + "spPlayerAmount/txt"));
+			Assert.Empty(Engine.errors);
+		}
+
+		static UIShop2018 OpenShop(string state, string cellPath)
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			param["state"] = state;
+			WindowsManager.instance.show<UIShop2018>("ui/ui_shop_2018", param, true, false);
+			UIShop2018 shop = null;
+			Assert.True(Run(() => (shop = Find<UIShop2018>()) != null && At(shop, "Container_0/scrollview/grid/item_0") != null && At(shop, "Container_0/scrollview/grid/item_0").gameObject.activeSelf));
+			return shop;
+		}
+
+		const string Grid = "Container_0/scrollview/grid/";
+
+		[Fact]
+		public void DailyDealIsBoughtOnceADayWithCoins()
+		{
+			UIShop2018 shop = OpenShop("dailydeals", Grid + "item_0");
+			Assert.Equal("IT0001", Text(shop, Grid + "item_0/txtName"));
+			Assert.Equal("x5", Text(shop, Grid + "item_0/txtItemCnt"));
+			Assert.Equal("500", Text(shop, Grid + "item_0/btnBuy/txtPrice"));
+
+			Tap(shop, Grid + "item_0/btnBuy");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("BUY_SUCCESS", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal(2500, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(8, server.state.amount("IT0001"));
+			Assert.Equal(8, Player.instance.getOwnGoodsAmount("IT0001"));
+
+			Tap(Find<DialogueBaseWindow>(), "btnOK");
+			Assert.True(Run(() => Find<DialogueBaseWindow>() == null));
+			Tap(shop, Grid + "item_0/btnBuy");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("ALREADY_PURCHASED", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal(2500, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(8, server.state.amount("IT0001"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void HeartsAreBoughtWithDiamondsAndShowTheResult()
+		{
+			UIShop2018 shop = OpenShop("heart", Grid + "item_0");
+			Assert.Equal("5", Text(shop, Grid + "item_0/btnBuy/txtPrice"));
+
+			Tap(shop, Grid + "item_0/btnBuy");
+			Confirm();
+			UIItemPurchaseResultWindow result = null;
+			Assert.True(Run(() => (result = Find<UIItemPurchaseResultWindow>()) != null));
+			Engine.RunFrames(30);
+			result = Find<UIItemPurchaseResultWindow>();
+			Assert.Equal("BUY_COMP", Text(result, "foundation/frame/spWindowTitle/spBg/Label_Title"));
+			Assert.Equal("IT9001", Text(result, "item/txtPrizeName"));
+			Assert.Equal("5", Text(result, "item/countLabel"));
+			Assert.Equal(25, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Equal(10, server.state.amount(GameServer.State.HEART));
+			Assert.Equal(25, Player.instance.getOwnGoodsAmount("IT9003"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void HeartsWithoutEnoughDiamondsShowTheErrorAndCostNothing()
+		{
+			server.state.goods[GameServer.State.DIAMOND] = 2;
+			UIShop2018 shop = OpenShop("heart", Grid + "item_0");
+			Tap(shop, Grid + "item_0/btnBuy");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("LACK_OF_DIAMOND", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Null(Find<UIItemPurchaseResultWindow>());
+			Assert.Equal(2, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Equal(5, server.state.amount(GameServer.State.HEART));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void DiamondsFromTheStoreEndUnpaid()
+		{
+			UIShop2018 shop = OpenShop("diamond", Grid + "item_0");
+			Assert.Equal("0.99", Text(shop, Grid + "item_0/btnBuy/txtPrice"));
+
+			Tap(shop, Grid + "item_0/btnBuy");
+			Confirm();
+			Engine.RunFrames(60);
+			Save("shop-diamond-unpaid");
+			Assert.Null(Find<DialogueBaseWindow>());
+			Assert.Equal(30, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Equal(0, server.state.total("iap"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void DiamondsFromTheStoreAreVerifiedWhenATestPays()
+		{
+			SelleDor.Unity.PPPlugController.paidForTest = true;
+			try
+			{
+				UIShop2018 shop = OpenShop("diamond", Grid + "item_0");
+				Tap(shop, Grid + "item_0/btnBuy");
+				Confirm();
+				Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+				Save("shop-diamond-paid");
+				Assert.Equal("BUY_SUCCESS", Text(Find<DialogueBaseWindow>(), "txtValue"));
+				Assert.Equal(40, server.state.amount(GameServer.State.DIAMOND));
+				Assert.Equal(1, server.state.total("iap"));
+				Assert.Empty(Engine.errors);
+			}
+			finally
+			{
+				SelleDor.Unity.PPPlugController.paidForTest = false;
+			}
+		}
+
+		[Fact]
+		public void PackageIsSoldOutOnceBought()
+		{
+			UIShop2018 shop = OpenShop("dailydeals", Grid + "item_0");
+			Tap(shop, "Container_0/tab_4");
+			Assert.True(Run(() => !string.IsNullOrEmpty(Text(shop, Grid + "item_0/spBG/txtName"))));
+			Tap(shop, Grid + "item_0/BtnBuy");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Save("shop-package-bought");
+			Assert.Equal("BUY_SUCCESS", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal(0, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Equal(6000, server.state.amount(GameServer.State.COIN));
+			Assert.Equal("Sold Out", Text(shop, Grid + "item_0/spBG/txtSoldOut"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void ExploreCharacterShop()
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.NONE;
+			WindowsManager.instance.show<UICharacterShop>("charactershop/ui_characterShop2018", param, false, true);
+			Engine.RunFrames(120);
+			Save("cshop");
+			UICharacterShop shop = Find<UICharacterShop>();
+			Tap(shop, "btnNormalGacha");
+			Engine.RunFrames(30);
+			Save("cshop-ask");
+			Confirm();
+			Engine.RunFrames(200);
+			Save("cshop-spin");
+		}
+
+		[Fact]
+		public void ExploreShop()
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			param["state"] = "dailydeals";
+			WindowsManager.instance.show<UIShop2018>("ui/ui_shop_2018", param, true, false);
+			Engine.RunFrames(120);
+			Save("shop-daily");
+			UIShop2018 shop = Find<UIShop2018>();
+			Tap(shop, "Container_0/tab_0");
+			Engine.RunFrames(30);
+			Save("shop-heart");
+			Tap(shop, "Container_0/tab_2");
+			Engine.RunFrames(30);
+			Save("shop-diamond");
+			Tap(shop, "Container_0/tab_4");
+			Engine.RunFrames(30);
+		}
+
+		[Fact]
+		public void ExploreItemShop()
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			WindowsManager.instance.dialogue<UIItemShop2018>("ui/ui_Itemshop_2018", param, true);
+			Engine.RunFrames(120);
+			Save("itemshop");
+		}
+	}
+}

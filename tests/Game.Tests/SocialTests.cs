@@ -1,0 +1,358 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Evrera;
+using Game;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class SocialTests : GameTest
+	{
+		public SocialTests()
+		{
+			Player.instance.Reset();
+		}
+
+		static string Text(Transform t, string path)
+		{
+			return t.Find(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// The rows that an EndlessScrollView2 shows under its grid.
+		/// </summary>
+		static List<Transform> Rows(Transform grid)
+		{
+			List<Transform> rows = new List<Transform>();
+			for (int i = 0; i < grid.childCount; i++)
+			{
+				Transform t = grid.GetChild(i);
+				if (t.name.StartsWith("item_") && t.gameObject.activeSelf)
+					rows.Add(t);
+			}
+			return rows;
+		}
+
+		static T Window<T>() where T : Component
+		{
+			return UnityEngine.Object.FindObjectsOfType<T>().LastOrDefault();
+		}
+
+		static void Tap(Transform t, string path)
+		{
+			UICamera.Tap(t.Find(path).gameObject);
+		}
+
+		/// <summary>
+		/// The text of the message dialog on top, or null when none is open.
+		/// </summary>
+		static string DialogText()
+		{
+			MonoWindow top = WindowsManager.instance.current();
+			return top is DialogueBaseWindow || top is Dialogue2ButtonWindow ? Text(top.transform, "txtValue") : null;
+		}
+
+		static string NoticeText()
+		{
+			UINotification notice = Window<UINotification>();
+			return notice == null ? null : Text(notice.transform, "txtValue");
+		}
+
+		/// <summary>
+		/// The user as the sign-in left them, linked to the social account (the friend lists ask for it).
+		/// </summary>
+		static void SignIn(bool facebook)
+		{
+			lock (server.stateLock)
+			{
+				if (facebook)
+					server.state.facebookId = "FB0001";
+				server.state.profile = new Dictionary<string, object> { { "name", server.state.displayName }, { "birth", "19900101" }, { "male", true }, { "lunar", false }, { "profileCount", 1 } };
+				Player.instance.m.mid = server.state.mid;
+				Player.instance.m.facebookId = server.state.facebookId;
+				Player.instance.userCode = server.state.userCode;
+			}
+		}
+
+		static UIPost2018 OpenPost2018()
+		{
+			// As the story world's post button opens it (StoryWorldMenu._changeMenu, POST2018).
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			param["newGift"] = Player.instance.m.newGift | Player.instance.m.newHeart | Player.instance.m.newMessage | Player.instance.m.newPostArrived;
+			param["newFriends2018"] = false;
+			WindowsManager.instance.show<UIPost2018>("storyworld/ui_post2018", param, false, true);
+			return Window<UIPost2018>();
+		}
+
+		[Fact]
+		public void PostBoxListsThePostsAndReceivingAGiftMovesItsGoodsToTheUser()
+		{
+			Transform grid = OpenPost2018().transform.Find("scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count > 0));
+			List<Transform> rows = Rows(grid);
+			Assert.Contains(rows, r => Text(r, "Label_Title") == "Joon");
+			Transform gift = rows.First(r => Text(r, "Sprite_Reward/Label_Amount") == "500");
+
+			Tap(gift, "Btn_Get");
+			Assert.True(Run(() => Player.instance.getOwnGoodsAmount(GameServer.State.COIN) == 3500));
+			Assert.Equal(3500, server.state.amount(GameServer.State.COIN));
+			Assert.DoesNotContain(server.state.posts, p => p.title == "Welcome");
+			Assert.DoesNotContain(Rows(grid), r => Text(r, "Sprite_Reward/Label_Amount") == "500");
+			Assert.Empty(Engine.errors);
+		}
+	
+		[Fact]
+		public void ReceivingAPostThatIsGoneDropsItsRowWithoutADialog()
+		{
+			Transform grid = OpenPost2018().transform.Find("scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count > 0));
+			Transform gift = Rows(grid).First(r => Text(r, "Sprite_Reward/Label_Amount") == "500");
+			lock (server.stateLock)
+				server.state.posts.RemoveAll(p => p.title == "Welcome");
+
+			Tap(gift, "Btn_Get");
+			Assert.True(Run(() => !Rows(grid).Any(r => Text(r, "Sprite_Reward/Label_Amount") == "500")));
+			Assert.Null(DialogText());
+			Assert.Equal(3000, server.state.amount(GameServer.State.COIN));
+			Assert.Empty(Engine.errors);
+		}
+
+		static UICoupon OpenCoupon(string code)
+		{
+			// As the option window's coupon button opens it (UIOption._onMouseClick).
+			WindowsManager.instance.show<UICoupon>("ui/ui_coupon", new WindowParam(), true, true);
+			UICoupon coupon = Window<UICoupon>();
+			coupon.transform.Find("CouponInput/InputCoupon").GetComponent<UIInput>().value = code;
+			return coupon;
+		}
+
+		[Fact]
+		public void CouponRedeemedPutsItsGoodsInThePostBox()
+		{
+			UICoupon coupon = OpenCoupon("WELCOME001");
+			Tap(coupon.transform, "btnSubmit");
+
+			Assert.True(Run(() => DialogText() != null));
+			Assert.Equal("COUPON_SUCCESS", DialogText());
+			Assert.Contains("WELCOME001", server.state.usedCoupons);
+			GameServer.Post post = server.state.posts.Single(p => p.postType == 9);
+			Assert.Equal(1000, post.attachments.Single(g => g.goodsType == GameServer.State.COIN).amount);
+			Assert.True(Run(() => Window<UICoupon>() == null));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void CouponThatIsUnknownUsedOrShortShowsItsErrorAndRedeemsNothing()
+		{
+			UICoupon coupon = OpenCoupon("NOSUCH0000");
+			Tap(coupon.transform, "btnSubmit");
+			Assert.True(Run(() => DialogText() != null));
+			Assert.Equal("COUPON_INVALID_STATUS", DialogText());
+			Assert.NotNull(Window<UICoupon>());
+
+			lock (server.stateLock)
+				server.state.usedCoupons.Add("WELCOME001");
+			Engine.Reset();
+			coupon = OpenCoupon("WELCOME001");
+			Tap(coupon.transform, "btnSubmit");
+			Assert.True(Run(() => DialogText() != null));
+			Assert.Equal("COUPON_USED", DialogText());
+
+			Engine.Reset();
+			coupon = OpenCoupon("SHORT");
+			Tap(coupon.transform, "btnSubmit");
+			Assert.Equal("ERR_975", DialogText());
+			Assert.DoesNotContain(server.state.posts, p => p.postType == 9);
+			Assert.Empty(Engine.errors);
+		}
+
+		static UISocial OpenSocial()
+		{
+			// As the story world's social button opens it (StoryWorldMenu._changeMenu, SOCIAL).
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			WindowsManager.instance.show<Game.UISocial>("storyworld/ui_social", param, false, true);
+			return Window<UISocial>();
+		}
+
+		[Fact]
+		public void FriendListComesFromTheServerAndSendsAHeart()
+		{
+			SignIn(true);
+			UISocial social = OpenSocial();
+			Transform grid = social.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 3));
+			Assert.Equal(new[] { "Mina", "Joon", "Sora" }, Rows(grid).Select(r => Text(r, "txtName")));
+			Assert.Equal("03/30", Text(social.transform, "Container_0/txtFriendCount"));
+
+			Transform mina = Rows(grid)[0];
+			Tap(mina, "btns/btnSend");
+			Assert.True(Run(() => NoticeText() != null));
+			Assert.Equal("HEART_SENT", NoticeText());
+			Assert.Equal(GameServer.State.today(), server.state.friends[0].heartSentDay);
+			Assert.False(mina.Find("btns/btnSend").gameObject.activeSelf);
+			Assert.True(mina.Find("btns/btnSendDis").gameObject.activeSelf);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void FriendListWithoutASocialLinkAsksToSignInAndSendsNothing()
+		{
+			SignIn(false);
+			UISocial social = OpenSocial();
+			Engine.RunFrames(5);
+			Assert.Empty(Rows(social.transform.Find("Container_0/scrollview/grid")));
+			Assert.True(social.transform.Find("Container_0/scrollview/empty").gameObject.activeSelf);
+			Assert.Equal("FB_FRIEND_REC_LOGIN", Text(social.transform, "Container_0/scrollview/empty/txt"));
+			Assert.Equal("FB_FRIEND_LOGIN", Text(social.transform, "Container_0/btnFindFriend/txt"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void RemovingAFriendAsksFirstAndThenDropsTheFriend()
+		{
+			SignIn(true);
+			Transform grid = OpenSocial().transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 3));
+
+			Tap(Rows(grid)[1], "btns/btnRemove");
+			Assert.True(Run(() => DialogText() != null));
+			Tap(WindowsManager.instance.current().transform, "btnCancel");
+			Engine.RunFrames(30);
+			Assert.Equal(3, server.state.friends.Count);
+
+			Tap(Rows(grid)[1], "btns/btnRemove");
+			Assert.True(Run(() => DialogText() != null));
+			Tap(WindowsManager.instance.current().transform, "btnOK");
+			Assert.True(Run(() => Rows(grid).Count == 2));
+			Assert.Equal(new[] { "Mina", "Sora" }, Rows(grid).Select(r => Text(r, "txtName")));
+			Assert.DoesNotContain(server.state.friends, f => f.displayName == "Joon");
+			Assert.Equal("REMOVE_FRIEND", NoticeText());
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void FriendRequestsAreAcceptedOrDenied()
+		{
+			SignIn(true);
+			lock (server.stateLock)
+				server.state.requested.Add(server.state.users[0]);
+			UISocial social = OpenSocial();
+			Transform grid = social.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 3));
+			Tap(social.transform, "Container_0/tab_2");
+			Assert.True(Run(() => Rows(grid).Count == 2));
+			Assert.Equal(new[] { "Hana", "Tae" }, Rows(grid).Select(r => Text(r, "txtName")));
+
+			Tap(Rows(grid)[0], "btnYes");
+			Assert.True(Run(() => Rows(grid).Count == 1));
+			Assert.Equal("ACCEPT_FRIEND", NoticeText());
+			Assert.Contains(server.state.friends, f => f.displayName == "Hana");
+			Assert.Equal("Hana", UserDB.instance.findGameFriend("U0000005").displayName);
+
+			Tap(Rows(grid)[0], "btnNo");
+			Assert.True(Run(() => Rows(grid).Count == 0));
+			Assert.Equal("DENY_FRIEND", NoticeText());
+			Assert.DoesNotContain(server.state.friends, f => f.displayName == "Tae");
+			Assert.Empty(server.state.requested);
+			Assert.Empty(Engine.errors);
+		}
+	
+		[Fact]
+		public void FriendProfileOpensFromTheListAndSendsALike()
+		{
+			SignIn(true);
+			Transform grid = OpenSocial().transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 3));
+
+			Tap(Rows(grid)[0], "profilePic");
+			Assert.True(Run(() => Window<UIMiniProfile_Couple>() != null));
+			UIMiniProfile_Couple profile = Window<UIMiniProfile_Couple>();
+			Assert.Equal("Mina", Text(profile.transform, "txtName"));
+			Assert.Equal("12", Text(profile.transform, "txtStage"));
+
+			Tap(profile.transform, "buttons/btnLike");
+			Assert.True(Run(() => server.state.friends[0].likes == 1));
+			Engine.RunFrames(5);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void MessageIsReadFromThePostBoxAndAReplyIsSent()
+		{
+			SignIn(true);
+			// As the story world's old post button opens it (StoryWorldMenu._changeMenu, POST).
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			WindowsManager.instance.show<Game.UIPost>("storyworld/ui_post", param, false, true);
+			UIPost post = Window<UIPost>();
+			Transform grid = post.transform.Find("scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 1));
+			Tap(post.transform, "tab_2");
+			Assert.True(Run(() => Rows(grid).Count == 1));
+			Assert.Equal("Sora", Text(Rows(grid)[0], "Label_Nick"));
+			Assert.Equal("Good luck on the next world!", Text(Rows(grid)[0], "Label_Msg"));
+
+			Tap(Rows(grid)[0], "btnRead");
+			Assert.True(Run(() => Window<MessageViewWindow>() != null));
+			MessageViewWindow view = Window<MessageViewWindow>();
+			Assert.Equal("Sora", Text(view.transform, "Container_0/Label_Mid"));
+			Assert.Equal("Good luck on the next world!", Text(view.transform, "Container_0/Label_Msg"));
+
+			Tap(view.transform, "Container_0/normal/Btn_Reply");
+			Assert.True(Run(() => Window<MessageSendWindow>() != null));
+			MessageSendWindow send = Window<MessageSendWindow>();
+			Assert.Equal("Sora", Text(send.transform, "Container_1/Label_Mid"));
+
+			// Sending before anything is written is refused.
+			Tap(send.transform, "Container_1/Button_Send");
+			Assert.Equal("MESSAGE_WRITENONE", DialogText());
+			Assert.Equal(0, server.state.total("message"));
+			Tap(WindowsManager.instance.current().transform, "btnOK");
+			Assert.True(Run(() => WindowsManager.instance.current() == send));
+
+			// What the user types goes into the field and shows in its label.
+			send.transform.Find("Container_1/UI_InputMsg").GetComponent<UIInput>().value = "Thanks!";
+			send.transform.Find("Container_1/UI_InputMsg/Label_Message").GetComponent<UILabel>().text = "Thanks!";
+			Engine.RunFrames(20);
+			Tap(send.transform, "Container_1/Button_Send");
+			Assert.True(Run(() => DialogText() == "MESSAGE_SEND"));
+			Assert.Equal(1, server.state.total("message"));
+			Assert.True(Run(() => Window<MessageSendWindow>() == null));
+			Assert.Empty(Engine.errors);
+		}
+	
+		static UIRank OpenRank()
+		{
+			// As the story world's ranking button opens it (StoryWorldMenu._changeMenu, RANK2018).
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			WindowsManager.instance.show<UIRank>("storyworld/ui_rank", param, false, true);
+			return Window<UIRank>();
+		}
+
+		[Fact]
+		public void RankingShowsTheStarRankingsAndSendsAFriendAHeart()
+		{
+			SignIn(true);
+			UIRank rank = OpenRank();
+			Transform grid = rank.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count > 0));
+			// The global ranking: every user by stars, most first.
+			Assert.Equal("Tae", Text(Rows(grid)[0], "txtName"));
+			Assert.Equal("60", Text(Rows(grid)[0], "txtScore"));
+			Assert.Equal("Player", Text(rank.transform, "Container_0/myRank/txtName"));
+
+			Tap(rank.transform, "Container_0/tab_1");
+			Engine.RunFrames(2);
+			Assert.Equal(new[] { "Sora", "Mina", "Joon", "Player" }, Rows(grid).Select(r => Text(r, "txtName")));
+			Tap(Rows(grid)[0], "btnSendHeart");
+			Assert.True(Run(() => NoticeText() == "HEART_SENT"));
+			Assert.Equal(GameServer.State.today(), server.state.friends.Single(f => f.displayName == "Sora").heartSentDay);
+			Assert.Empty(Engine.errors);
+		}
+	}
+}
