@@ -15,6 +15,7 @@ namespace Api {
 		public STSajuProfile userProfile { get; set; }
 		public STGoodsList[] ownGoods { get; set; }
 		public STUserCharacter[] ownCharacters { get; set; }
+		public STRingMeta[] ringMetas { get; set; }
 		public STUserPart[] ownParts { get; set; }
 		public STCouple couple { get; set; }
 		public string[] clearTutorials { get; set; }

@@ -340,6 +340,7 @@ namespace Game {
             this._myWeeklyRank = res.result.normalLeagueMyRanking;
             this._arrLeagueRank = res.result.leagueScoreRankings;
             this._myLeagueRank = res.result.leagueScoreMyRanking;
+            PreLoader.instance.miniLoading(false);
         }
 
         /// <summary>

@@ -207,6 +207,10 @@ namespace Game
 			{
 				ownCharacters = result.ownCharacters;
 			}
+			if (result.ringMetas != null)
+			{
+				GameMetaData.instance.ringMetas = result.ringMetas;
+			}
 			if (result.characterMetas != null)
 			{
 				CharacterInspector.instance.setCharacterMetas(result.characterMetas);

@@ -82,7 +82,7 @@ namespace Game {
 			param.aniType = WindowAniType.POP;
 			param["product"] = product;
 			param["type"] = _routeType;
-			WindowsManager.instance.show<UILuxuryShopBuy>("storyworld/ui_luxuryShopConfirm", param);
+			WindowsManager.instance.show<UILuxuryShopBuy>("storyworld/ui_luxuryShopConfirm", param, true);
 		}
 
 		private void _openUILuxuryShopCouple(STProduct product) {
@@ -91,7 +91,7 @@ namespace Game {
 			param.aniType = WindowAniType.POP;
 			param["product"] = product;
 			param["partnerGameFriend"] = _partnerGameFriend;
-			WindowsManager.instance.show<UILuxuryShopCouple>("storyworld/ui_luxuryShopConfirm", param);
+			WindowsManager.instance.show<UILuxuryShopCouple>("storyworld/ui_luxuryShopConfirm", param, true);
 		}
 
 		#region callback

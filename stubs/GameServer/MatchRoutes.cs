@@ -357,7 +357,7 @@ namespace GameServer {
 					score = score,
 					mine = me,
 					gameFriend = me ? state.gameFriend( null ) : null == f ? null : state.gameFriend( f ),
-					character = me ? state.userCharacter( state.activeCharacter ) : null,
+					character = me ? state.userCharacter( state.activeCharacter ) : null == f ? null : new { character = f.character , level = 1 + f.activeStage / 10 , amount = 1 , addamount = 0 },
 				},
 				win = me ? state.leagueWin : null == f ? 0 : f.activeStage / 3,
 				lose = me ? state.leagueLose : null == f ? 0 : f.activeStage / 5,

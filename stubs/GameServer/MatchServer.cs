@@ -318,7 +318,9 @@ namespace GameServer {
 				player = new Player( );
 				player.mid = mid;
 				player.displayName = ( string )param[ "displayName" ] ?? mid;
-				player.position = _freePosition( room );
+				// The slot that the match routes gave the player in its join token, when it is free.
+				int given = null == room.match ? -1 : room.match.players.IndexOf( mid );
+				player.position = 0 <= given && !room.players.Any( p => p.position == given ) ? given : _freePosition( room );
 				room.players.Add( player );
 				room.players.Sort( ( a , b ) => a.position.CompareTo( b.position ) );
 				room.code = PLAYER_CHANGE;

@@ -20,10 +20,10 @@ namespace GameServer {
 				bundle = new[] { new Goods( "IT1004" , 3 ) , new Goods( "IT1002" , 3 ) } },
 		};
 
-		// Summons of the character shop.
+		// Summons of the character shop, told apart by their goods: IT8001 the normal, IT8002 the premium summon.
 		private static readonly Product[] _spins = {
-			new Product { productId = "CS0001" , name = "Summon" , goodsType = "CHARACTER" , amount = 1 , price = 1000 , purchaseMethod = State.BY_COIN },
-			new Product { productId = "CS0002" , name = "Premium Summon" , goodsType = "CHARACTER" , amount = 1 , price = 30 , purchaseMethod = State.BY_DIAMOND },
+			new Product { productId = "CS0001" , name = "Summon" , goodsType = "IT8001" , amount = 1 , price = 1000 , purchaseMethod = State.BY_COIN },
+			new Product { productId = "CS0002" , name = "Premium Summon" , goodsType = "IT8002" , amount = 1 , price = 30 , purchaseMethod = State.BY_DIAMOND },
 		};
 
 		// Parts (profile skins) and couple rings.
@@ -35,6 +35,12 @@ namespace GameServer {
 		private static readonly Product[] _luxury = {
 			new Product { productId = "LX0001" , name = "Silver Ring" , goodsType = "RING_1" , amount = 1 , price = 50 , purchaseMethod = State.BY_DIAMOND },
 			new Product { productId = "LX0002" , name = "Gold Ring" , goodsType = "RING_2" , amount = 1 , price = 100 , purchaseMethod = State.BY_DIAMOND },
+		};
+
+		// The couple rings: days a ring lasts, free posts and co-op plays that it gives.
+		private static readonly object[] _ringMetas = {
+			new { ring = 1 , ringId = "RING_1" , expireDays = 30 , freePostSendCount = 3 , freeCooperationPlay = 3 },
+			new { ring = 2 , ringId = "RING_2" , expireDays = 90 , freePostSendCount = 5 , freeCooperationPlay = 5 },
 		};
 
 		private void _addShopRoutes( ) {
@@ -71,7 +77,7 @@ namespace GameServer {
 
 			on( "shop/product/daily" , req => new { specialSales = _sales( _deals , "deal@" + State.today( ) + ":" ) , dailyShopEndDtm = _endOfDay( ) } );
 			on( "shop/special" , req => new { specialSales = _sales( _packages , "package:" ) , dailyShopEndDtm = _endOfDay( ) } );
-			on( "shop/product/luxury" , req => new { products = _shape( _luxury ) } );
+			on( "shop/product/luxury" , req => new { products = _shape( _luxury ) , ringMetas = _ringMetas } );
 
 			on( "shop/part" , req => new {
 				products = _shape( _parts ),

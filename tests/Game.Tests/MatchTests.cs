@@ -111,6 +111,14 @@ namespace Game.Tests
 					return received.Where(match).ToList();
 			}
 
+			/// <summary>
+			/// Waits (in real time: the server answers on its own threads) until a message that matches has come.
+			/// </summary>
+			public bool WaitFor(Func<JObject, bool> match)
+			{
+				return SpinWait.SpinUntil(() => Heard(match).Any(), 5000);
+			}
+
 			public void Dispose()
 			{
 				socket.Abort();
@@ -157,94 +165,161 @@ namespace Game.Tests
 			return code == null ? 0 : (int)code;
 		}
 
-		[Fact]
-		public void PvpMatch()
+		static string Text(Transform t, string path)
 		{
-			var o = new System.IO.StringWriter();
+			return t.Find(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// The text of the message dialog on top, or null when none is open.
+		/// </summary>
+		static string DialogText()
+		{
+			MonoWindow top = WindowsManager.instance.current();
+			return top is DialogueBaseWindow ? Text(top.transform, "txtValue") : null;
+		}
+
+		/// <summary>
+		/// Runs frames until the puzzle plays, the rival getting ready when the room starts its countdown.
+		/// </summary>
+		bool PlayPuzzle(Rival rival)
+		{
+			bool ready = rival == null;
+			return Run(() =>
+			{
+				if (!ready && rival.Heard(m => StateCode(m) == 3).Any())
+				{
+					ready = true;
+					rival.Send("setReady");
+				}
+				return loaded == "PUZZLE" && ScenePuzzle.Instance.State == GameState.Game;
+			}, 2400);
+		}
+
+		[Fact]
+		public void PvpRoomMatchThroughTheSocketToTheResult()
+		{
 			using (Rival rival = new Rival())
 			{
+				// The league screen's start button asks for a match and opens the room.
 				Player.instance.profile = new Api.STSajuProfile();
-				GameObject league = new GameObject("league");
-				league.isPlaceholder = true;
-				UIBattleLeagueInfo info = league.AddComponent<UIBattleLeagueInfo>();
-				info.Show(MatchLeagueType.NORMAL);
+				GameObject screen = new GameObject("league");
+				screen.isPlaceholder = true;
+				screen.AddComponent<UIBattleLeagueInfo>().Show(MatchLeagueType.NORMAL);
 				Engine.RunFrames(5);
-				UICamera.Tap(league.transform.Find("btns/btnStart_1").gameObject);
+				UICamera.Tap(screen.transform.Find("btns/btnStart_1").gameObject);
 				Assert.True(Run(() => WindowsManager.instance.current() is PVPRoomWindow, 60));
-				Engine.RunFrames(10);
+				Transform room = WindowsManager.instance.current().transform;
 
-				JObject made = rival.Call("match/matchMaking", new JObject { ["difficulty"] = "EASY", ["mode"] = 2 });
+				// The other device's matchmaking joins the room that this player made.
+				JObject token = (JObject)rival.Call("match/matchMaking", new JObject { ["difficulty"] = "EASY", ["mode"] = 2 })["result"]["matchJoinToken"];
+				Assert.Equal(SharedPVPJoinData.instance.joinToken.matchKey, (string)token["matchKey"]);
+				Assert.NotEqual(Player.instance.m.mid, rival.mid);
+				rival.Join(token);
+				bool shown = Run(() => Text(room, "container_0/ContainerPlayer/PlayerSlot_1/Player/Name") == "Rival", 60);
+				if (!shown) { var o = new System.IO.StringWriter(); Dump(o, room, ""); System.IO.File.WriteAllText("/tmp/room.txt", o.ToString()); }
+				Assert.True(shown);
 
-				rival.Join((JObject)made["result"]["matchJoinToken"]);
-				bool ready = false;
-				Run(() =>
-				{
-					if (!ready && rival.Heard(m => StateCode(m) == 3).Any())
-					{
-						ready = true;
-						rival.Send("setReady");
-					}
-					return loaded == "PUZZLE";
-				}, 1200);
-				o.WriteLine("loaded " + loaded + " errors " + Engine.errors.Count);
-				foreach (var e in Engine.errors.Take(5)) o.WriteLine(e);
-				Engine.errors.Clear();
-				Engine.RunFrames(120);
-				o.WriteLine("state " + ScenePuzzle.Instance.State + " remain " + BoardManager.Instance.GetRemainTilesCount());
+				// The host's countdown starts the match.
+				Assert.True(PlayPuzzle(rival), loaded + " " + (loaded == "PUZZLE" ? ScenePuzzle.Instance.State.ToString() : "") + " " + WindowsManager.instance.current() + string.Join(",", rival.Heard(m => true).Select(m => StateCode(m))) + string.Join("\n", Engine.errors));
+				int total = ScenePuzzle.Instance.GetTotalBlockCount();
+
+				// This player's pair reaches the rival; the rival's count reaches this player, whose
+				// screen warns when the rival is near the end.
 				TouchPair();
-				Engine.RunFrames(30);
-				o.WriteLine("state " + ScenePuzzle.Instance.State + " remain " + BoardManager.Instance.GetRemainTilesCount());
-				o.WriteLine("after: errors " + Engine.errors.Count);
-				rival.Send("setProgress", new JObject { ["removedBlocks"] = 80 });
-				Engine.RunFrames(10);
-				o.WriteLine("warning " + Finder.find<WarningPanel>("UI/Camera/BoardPanel/WarningPanel").IsWarning);
-				rival.Send("setProgress", new JObject { ["removedBlocks"] = 108 });
-				Run(() => WindowsManager.instance.current() is ResultWindowPVP, 900);
-				Engine.RunFrames(60);
-				o.WriteLine("current " + WindowsManager.instance.current() + " errors " + Engine.errors.Count);
-				foreach (var e in Engine.errors.Take(8)) o.WriteLine(e);
-				var w = WindowsManager.instance.current();
-				if (w != null) Dump(o, w.transform, "");
-				foreach (var e in Engine.errors.Take(8)) o.WriteLine(e);
-				foreach (var m in rival.Heard(m => true)) o.WriteLine("R " + m.ToString(Newtonsoft.Json.Formatting.None));
-				System.IO.File.WriteAllText("/tmp/pvp-scratch.txt", o.ToString());
+				Assert.True(Run(() => rival.Heard(m => m["param"]?["removedBlocks"]?.ToString(Newtonsoft.Json.Formatting.None) == "[2,0]").Any(), 30));
+				WarningPanel warning = Finder.find<WarningPanel>("UI/Camera/BoardPanel/WarningPanel");
+				Assert.False(warning.IsWarning);
+				rival.Send("setProgress", new JObject { ["removedBlocks"] = total * 3 / 4 });
+				Assert.True(Run(() => warning.IsWarning, 30));
+
+				// The rival clears every block and wins.
+				rival.Send("setProgress", new JObject { ["removedBlocks"] = total });
+				Assert.True(Run(() => WindowsManager.instance.current() is UIBattleBestPlayer && WindowsManager.instance.current().initialized, 900));
+				Transform result = WindowsManager.instance.current().transform;
+				Assert.Equal("Rival", Text(result, "name/Label"));
+				Assert.Equal("txt_lose", result.Find("popup/ContainerPlayer/item_1/spResultType").GetComponent<UISprite>().spriteName);
+				Assert.Equal(Player.instance.m.displayName, Text(result, "popup/ContainerPlayer/item_1/txtName"));
+				lock (server.stateLock)
+					Assert.Equal(1, server.state.leagueLose);
+				Assert.Empty(Engine.errors);
 			}
 		}
 
 		[Fact]
-		public void CoopScratch()
+		public void CoopMatchWithTheNpcPartner()
 		{
-			var o = new System.IO.StringWriter();
+			// The character metas as the story world holds them; the stage's ready window opens the invitation.
+			new Evrera.Net.Http().send("character/meta", "get", null);
+			Engine.RunFrames(2);
 			SharedIngameData.instance.playmap = new Api.STPlayMap { stageNum = 1 };
-			WindowParam wp = new WindowParam();
-			wp["stEquipStateList"] = new List<Api.STGoodsList>();
-			wp["stageNum"] = 1;
-			WindowsManager.instance.show<UIInviteCoop>("ui/ui_inviteCoop", wp);
+			WindowParam param = new WindowParam();
+			param["stEquipStateList"] = new List<Api.STGoodsList>();
+			param["stageNum"] = 1;
+			WindowsManager.instance.show<UIInviteCoop>("ui/ui_inviteCoop", param);
+			Assert.True(Run(() => WindowsManager.instance.current().initialized, 60));
 			Engine.RunFrames(10);
+
+			// A random partner: nobody joins, so the room's start fills the slot with the NPC partner.
 			UICamera.Tap(WindowsManager.instance.current().transform.Find("scrollview/grid/item_0/btnInvite").gameObject);
-			bool r = Run(() => WindowsManager.instance.current() is CooperationWindow, 60);
-			o.WriteLine("coop window " + r + " errors " + Engine.errors.Count);
-			foreach (var e in Engine.errors.Take(5)) o.WriteLine(e);
-			Engine.errors.Clear();
-			r = Run(() => loaded == "PUZZLE", 1500);
-			o.WriteLine("puzzle " + r + " errors " + Engine.errors.Count + " cur " + WindowsManager.instance.current());
-			foreach (var e in Engine.errors.Take(5)) o.WriteLine(e);
-			Engine.errors.Clear();
-			Engine.RunFrames(150);
-			o.WriteLine("state " + ScenePuzzle.Instance.State + " type " + ScenePuzzle.Instance.GameType + " remain " + BoardManager.Instance.GetRemainTilesCount());
-			for (int k = 0; k < 40 && ScenePuzzle.Instance != null && BoardManager.Instance.GetRemainTilesCount() > 0 && ScenePuzzle.Instance.State == GameState.Game; k++)
+			Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60), WindowsManager.instance.current() + " m=" + server.state.matches.Count + " touch=" + TouchConfig.enable + " g=" + typeof(ButtonForNGUI).GetField("_globalEnable", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null) + " pre=" + PreLoader.instance.isMiniLoading() + string.Join("\n", Engine.errors));
+			Assert.True(PlayPuzzle(null));
+
+			int tiles = BoardManager.Instance.GetRemainTilesCount();
+			int touched = 0;
+			while (ScenePuzzle.Instance.State == GameState.Game && BoardManager.Instance.GetRemainTilesCount() > 0 && touched < tiles)
 			{
 				TouchPair();
+				touched += 2;
 				Engine.RunFrames(20);
-				o.WriteLine("state " + ScenePuzzle.Instance.State + " remain " + BoardManager.Instance.GetRemainTilesCount() + " errors " + Engine.errors.Count);
 			}
-			foreach (var e in Engine.errors.Take(5)) o.WriteLine(e);
-			Engine.errors.Clear();
-			Engine.RunFrames(600);
-			o.WriteLine("end cur " + WindowsManager.instance.current() + " loaded " + loaded + " errors " + Engine.errors.Count);
-			foreach (var e in Engine.errors.Take(5)) o.WriteLine(e);
-			if (WindowsManager.instance.current() != null) Dump(o, WindowsManager.instance.current().transform, "");
-			System.IO.File.WriteAllText("/tmp/coop-scratch.txt", o.ToString());
+			Assert.True(Run(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
+			Assert.True(touched < tiles, "the NPC partner cleared none of the blocks");
+			Assert.NotEmpty(Text(WindowsManager.instance.current().transform, "Container_0/Top/Score/Label"));
+			Assert.Empty(Engine.errors);
+		}
+
+		/// <summary>
+		/// The room window tells why a room cannot be joined, and its close leaves for the battle world.
+		/// </summary>
+		[Theory]
+		[InlineData("full", "MATCH_IS_FULL")]
+		[InlineData("started", "PVP_ROOM_NOT_INFO")]
+		[InlineData("unknown", "PVP_ROOM_NOT_INFO")]
+		public void RoomThatCannotBeJoined(string room, string message)
+		{
+			using (Rival first = new Rival())
+			using (Rival second = new Rival())
+			{
+				JObject token = new JObject { ["matchKey"] = "M999999", ["key"] = GameServer.Server.aesKey("M999999") };
+				if (room != "unknown")
+				{
+					token = (JObject)first.Call("match/create")["result"]["matchJoinToken"];
+					first.Join(token);
+					if (room == "full")
+					{
+						second.Call("service/heart");
+						second.Join(token);
+					}
+					else
+						first.Send("start");
+					Assert.True((room == "full" ? second : first).WaitFor(m => room == "full" ? m["id"] != null : StateCode(m) == 3));
+				}
+
+				// As the league screen opens the room with a join token.
+				SharedPVPJoinData.instance.pvpMode = SharedPVPJoinData.PVPMode.ONE;
+				SharedPVPJoinData.instance.joinToken.matchKey = (string)token["matchKey"];
+				SharedPVPJoinData.instance.joinToken.key = (string)token["key"];
+				WindowParam prm = new WindowParam();
+				prm.aniType = WindowAniType.NONE;
+				WindowsManager.instance.show<PVPRoomWindow>("ui/ui_roomPVPWindow", prm, false, true);
+
+				Assert.True(Run(() => DialogText() != null, 60));
+				Assert.Equal(Languages.instance.find(message), DialogText());
+				UICamera.Tap(WindowsManager.instance.current().transform.Find("btnOK").gameObject);
+				Assert.True(Run(() => loaded == "BATTLEWORLD", 30));
+				Assert.Empty(Engine.errors);
+			}
 		}
 	}
 }

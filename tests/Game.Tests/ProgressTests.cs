@@ -351,13 +351,21 @@ namespace Game.Tests
 			Assert.Equal(LanguageType.ko, Languages.instance.language);
 
 			// A restart: the statics that hold the cache and the language go, and load from the file again.
-			typeof(LocalCache).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-			typeof(Languages).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+			DropCacheStatics();
 			Assert.Equal("ko", LocalCache.instance.m.selectNation);
 			Assert.Equal(0f, LocalCache.instance.m.bgmVolume);
 			Assert.Equal(LanguageType.ko, Languages.instance.language);
 			Dump();
 			Assert.Empty(Engine.errors);
+
+			LocalCache.instance.delete(true);
+			DropCacheStatics();
+		}
+
+		static void DropCacheStatics()
+		{
+			typeof(LocalCache).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+			typeof(Languages).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
 		}
 
 		[Fact]

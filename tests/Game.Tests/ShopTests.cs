@@ -266,6 +266,136 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
+		static UICharacterShop OpenCharacterShop()
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.NONE;
+			WindowsManager.instance.show<UICharacterShop>("charactershop/ui_characterShop2018", param, false, true);
+			UICharacterShop shop = null;
+			Assert.True(Run(() => (shop = Find<UICharacterShop>()) != null && !string.IsNullOrEmpty(Text(shop, "btnPreminumGacha/Price/txtPrice")) || shop != null && At(shop, "btnPreminumGacha/Coupon").gameObject.activeSelf && !At(shop, "btnPreminumGacha/Price").gameObject.activeSelf));
+			return shop;
+		}
+
+		[Fact]
+		public void NormalSummonPaysCoinsAndShowsTheNewCharacter()
+		{
+			UICharacterShop shop = OpenCharacterShop();
+			Assert.Equal("1000", Text(shop, "btnNormalGacha/Price/txtPrice"));
+			Assert.Equal("30", Text(shop, "btnPreminumGacha/Price/txtPrice"));
+
+			Tap(shop, "btnNormalGacha");
+			Confirm();
+			UICharacterSpinResult result = null;
+			Assert.True(Run(() => (result = Find<UICharacterSpinResult>()) != null));
+			Engine.RunFrames(60);
+			result = Find<UICharacterSpinResult>();
+
+			int got = server.state.characters.Keys.Single(c => c != 1);
+			Assert.Equal("CHARACTER_" + got, Text(result, "ResultCamera/itemOrigin/txt"));
+			Assert.Equal("x1", Text(result, "ResultCamera/itemOrigin/cnt"));
+			Assert.Equal(2000, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(2000, Player.instance.getOwnGoodsAmount("IT9002"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void PremiumSummonTakesTheCouponBeforeDiamonds()
+		{
+			server.state.goods[GameServer.State.SUMMON_COUPON] = 1;
+			UICharacterShop shop = OpenCharacterShop();
+			Assert.Equal("1", Text(shop, "btnPreminumGacha/Coupon/txtPriceCoupon"));
+
+			Tap(shop, "btnPreminumGacha");
+			Confirm();
+			Assert.True(Run(() => Find<UICharacterSpinResult>() != null));
+			Assert.Equal(0, server.state.amount(GameServer.State.SUMMON_COUPON));
+			Assert.Equal(30, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Equal(2, server.state.characters.Count);
+			Assert.True(At(shop, "btnPreminumGacha/Price").gameObject.activeSelf);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void PremiumSummonWithoutDiamondsShowsTheErrorAndGivesNothing()
+		{
+			server.state.goods[GameServer.State.DIAMOND] = 10;
+			UICharacterShop shop = OpenCharacterShop();
+			Tap(shop, "btnPreminumGacha");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("LACK_OF_DIAMOND", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Null(Find<UICharacterSpinResult>());
+			Assert.Equal(10, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Single(server.state.characters);
+			Assert.Empty(Engine.errors);
+		}
+
+		static UILuxuryShop OpenLuxuryShop()
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.POP;
+			WindowsManager.instance.show<UILuxuryShop>("ui/ui_luxuryshop", param, true, true);
+			UILuxuryShop shop = null;
+			Assert.True(Run(() => (shop = Find<UILuxuryShop>()) != null && !string.IsNullOrEmpty(Text(shop, "scrollview/grid/item_0/txtName"))));
+			return shop;
+		}
+
+		[Fact]
+		public void LuxuryRingIsBoughtWithDiamondsAndCounted()
+		{
+			UILuxuryShop shop = OpenLuxuryShop();
+			Assert.Equal("Silver Ring", Text(shop, "scrollview/grid/item_0/txtName"));
+			Assert.Equal("30 days", Text(shop, "scrollview/grid/item_0/txtDay"));
+			Assert.Equal("50", Text(shop, "scrollview/grid/item_0/btnBuy/txtPrice"));
+			Assert.False(At(shop, "scrollview/grid/item_0/btnBuy/amountBg").gameObject.activeSelf);
+
+			server.state.goods[GameServer.State.DIAMOND] = 60;
+			Tap(shop, "scrollview/grid/item_0/btnBuy");
+			UILuxuryShopBuy buy = null;
+			bool opened = Run(() => (buy = Find<UILuxuryShopBuy>()) != null);
+			Assert.True(opened);
+			Assert.Equal("Silver Ring", Text(buy, "Container_0/itemDesc/txtName"));
+			Tap(buy, "Container_0/buy/btnBuy");
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("BUY_SUCCESS", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Tap(Find<DialogueBaseWindow>(), "btnOK");
+			Assert.True(Run(() => Find<UILuxuryShopBuy>() == null));
+
+			Assert.Equal(10, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Equal(1, server.state.amount("RING_1"));
+			Assert.True(At(shop, "scrollview/grid/item_0/btnBuy/amountBg").gameObject.activeSelf);
+			Assert.Equal("1", Text(shop, "scrollview/grid/item_0/btnBuy/amountBg/txtAmount"));
+
+			Tap(shop, "scrollview/grid/item_0/btnBuy");
+			Assert.True(Run(() => (buy = Find<UILuxuryShopBuy>()) != null));
+			Tap(buy, "Container_0/buy/btnBuy");
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("LACK_OF_DIAMOND", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal(1, server.state.amount("RING_1"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void AdAskedForReportsThatNoneIsAvailable()
+		{
+			// As the story world's AD button asks: the view counts first, then the video.
+			AdsRequest ads = new AdsRequest();
+			bool counted = false;
+			ads.onResponseAdView = res => counted = true;
+			ads.RequestAdView(Api.eAdRequestType.SEQUENCE);
+			Assert.True(Run(() => counted));
+			Assert.Equal(5, ads.MaxView);
+
+			int coins = server.state.amount(GameServer.State.COIN);
+			ads.ShowVideo();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null, 300));
+			Assert.Equal("AD_FAIL", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.False(AdsMgr.Inst.IsReadyVedioAds());
+			Assert.Equal(0, server.state.count("ad"));
+			Assert.Equal(coins, server.state.amount(GameServer.State.COIN));
+			Assert.Empty(Engine.errors);
+		}
+
 		[Fact]
 		public void ExploreCharacterShop()
 		{

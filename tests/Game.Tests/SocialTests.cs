@@ -13,6 +13,8 @@ namespace Game.Tests
 		public SocialTests()
 		{
 			Player.instance.Reset();
+			// Left off by a window that showed the loading spinner when the last test ended.
+			ButtonForNGUI.globalEnable = true;
 		}
 
 		static string Text(Transform t, string path)
@@ -74,6 +76,14 @@ namespace Game.Tests
 				Player.instance.m.facebookId = server.state.facebookId;
 				Player.instance.userCode = server.state.userCode;
 			}
+		}
+
+		static void DumpTree(Transform t, string indent, System.Text.StringBuilder sb)
+		{
+			UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
+			sb.AppendLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + (label != null ? " \"" + label.text + "\"" : "") + " [" + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
+			for (int i = 0; i < t.childCount; i++)
+				DumpTree(t.GetChild(i), indent + "  ", sb);
 		}
 
 		static UIPost2018 OpenPost2018()
@@ -352,6 +362,64 @@ namespace Game.Tests
 			Tap(Rows(grid)[0], "btnSendHeart");
 			Assert.True(Run(() => NoticeText() == "HEART_SENT"));
 			Assert.Equal(GameServer.State.today(), server.state.friends.Single(f => f.displayName == "Sora").heartSentDay);
+			Assert.Empty(Engine.errors);
+		}
+	
+		[Fact]
+		public void RankingBattleTabShowsTheLeagueRanking()
+		{
+			SignIn(true);
+			UIRank rank = OpenRank();
+			Transform grid = rank.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count > 0 && !Game.PreLoader.instance.isMiniLoading()));
+
+			Tap(rank.transform, "Container_0/tab_2");
+			Engine.RunFrames(2);
+			Assert.Equal(new[] { "Sora", "Mina", "Joon", "Player" }, Rows(grid).Select(r => Text(r, "txtName")));
+			Assert.Equal(new[] { "300", "200", "100", "0" }, Rows(grid).Select(r => Text(r, "txtScore")));
+			Assert.Equal("Player", Text(rank.transform, "Container_0/myRank/txtName"));
+			Assert.Empty(Engine.errors);
+		}
+	
+		[Fact]
+		public void StageReadyShowsTheFriendsRankingOfTheStage()
+		{
+			SignIn(true);
+			// As the stage detail's start button opens it (StageDetailWindow._onClickStart).
+			WindowParam param = new WindowParam();
+			param["stage"] = 1;
+			param.aniType = WindowAniType.THREAD_DROP;
+			WindowsManager.instance.show<UIStageReady>("ui/ui_stageReady", param);
+			Assert.True(Run(() => Window<UIStageRank>() != null));
+			Transform grid = Window<UIStageRank>().transform.Find("grid");
+			Assert.True(Run(() => Rows(grid).Count == 4));
+			Assert.Equal(new[] { "Sora", "Joon", "Mina" }, Rows(grid).Take(3).Select(r => Text(r, "txtName")));
+			Assert.Equal(new[] { "5,537", "4,037", "1,037" }, Rows(grid).Take(3).Select(r => Text(r, "txtScore")));
+			Assert.Equal("Playe..", Text(Rows(grid)[3], "txtName"));
+			Assert.Empty(Engine.errors);
+		}
+	
+		[Fact]
+		public void InvitationRewardsAreReceivedForTheReferralsReached()
+		{
+			SignIn(true);
+			// As the story world's invite button opens it (StoryWorldMenu._changeMenu, INVITE).
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			WindowsManager.instance.show<UIRecommenderCodeReward>("ui/ui_recommenderCodeReward", param, false, true);
+			UIRecommenderCodeReward window = Window<UIRecommenderCodeReward>();
+			Assert.True(Run(() => Text(window.transform, "progressbar/txtCount") != ""));
+			Assert.Equal("[88CCFFFF]3[-]/10", Text(window.transform, "progressbar/txtCount"));
+			Assert.Equal("PLAYER0001", Text(window.transform, "content/txtUserCode"));
+			ButtonForNGUI receive = window.transform.Find("btnReceive").GetComponent<ButtonForNGUI>();
+			Assert.True(receive.enable);
+
+			// The steps of 1 and 3 referrals: 500 and 1500 coins.
+			UICamera.Tap(receive.gameObject);
+			Assert.True(Run(() => Player.instance.getOwnGoodsAmount(GameServer.State.COIN) == 5000));
+			Assert.Equal(5000, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(3, server.state.lastRecvReferCount);
+			Assert.False(receive.enable);
 			Assert.Empty(Engine.errors);
 		}
 	}

@@ -11,6 +11,13 @@ namespace Game.Tests
 	/// </summary>
 	public class WindowTests : GameTest
 	{
+		public WindowTests()
+		{
+			// A scene change in the middle of a show (the intro's) leaves taps off.
+			ButtonForNGUI.globalEnable = true;
+			TouchConfig.enable = true;
+		}
+
 		static MonoWindow Current
 		{
 			get { return WindowsManager.instance.current(); }
@@ -214,6 +221,10 @@ namespace Game.Tests
 			param.aniType = WindowAniType.THREAD_DROP;
 			WindowsManager.instance.show<StageDetailWindow>("worldmap/stageDetailWindow", param);
 			Assert.Equal("1", Label(Current, "foundation/txtStage"));
+			// It drops in from above and comes to rest in its place.
+			Assert.True(Current.transform.localPosition.y > 0f);
+			Engine.RunFrames(30);
+			Assert.Equal(0f, Current.transform.localPosition.y);
 			Tap(Current, "btnStart");
 			Assert.True(Run(() => Current is UIStageReady && Current.initialized));
 

@@ -1,0 +1,318 @@
+using System.Collections.Generic;
+using System.Linq;
+using Evrera;
+using Game;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Puzzle play: a stage started from the story world, the board played by touch, its items,
+	/// the end in the result window, and a boss stage.
+	/// </summary>
+	public class PuzzleTests : GameTest
+	{
+		/// <summary>
+		/// Loads a scene as the engine's scene files would: a root object with the scene's own component.
+		/// </summary>
+		static void LoadScene(string name)
+		{
+			GameObject root = new GameObject(name);
+			root.isPlaceholder = true;
+			if (name == "STORYWORLD")
+				root.AddComponent<SceneStoryMode>();
+			else if (name == "PUZZLE")
+				root.AddComponent<ScenePuzzleInter>();
+		}
+
+		/// <summary>
+		/// The story world with the stages before the given one cleared.
+		/// </summary>
+		void OpenStoryWorld(int clearedStages)
+		{
+			lock (server.stateLock)
+			{
+				for (int i = 1; i <= clearedStages; i++)
+					server.state.stages[i] = new GameServer.StageRecord { grade = 3, score = 1000 };
+			}
+			Engine.sceneLoader = LoadScene;
+			SceneChanger.instance.change(SCENE.STORYWORLD, true, false);
+			Assert.True(Run(() => Object.FindObjectsOfType<Evrera.ButtonForNGUI2>().Length > 0));
+		}
+
+		static void TapStage(int stageNum)
+		{
+			UICamera.Tap(Object.FindObjectsOfType<Evrera.ButtonForNGUI2>().First(b => b.stageIndex == stageNum).gameObject);
+			Engine.RunFrames(10);
+		}
+
+		/// <summary>
+		/// Taps the stage in the story world and the start button of its ready window, then plays
+		/// until the board takes touches (skipping the stage's tutorial where one shows).
+		/// </summary>
+		void StartStage(int stageNum)
+		{
+			OpenStoryWorld(stageNum - 1);
+			TapStage(stageNum);
+			UIStageReady ready = WindowsManager.instance.current() as UIStageReady;
+			Assert.NotNull(ready);
+			Assert.True(Run(() => ready.transform.Find("container_0/BtnSolo").gameObject.activeInHierarchy));
+			UICamera.Tap(ready.transform.Find("container_0/BtnSolo").gameObject);
+			Assert.True(Run(() => Object.FindObjectOfType<ScenePuzzle>() != null));
+			Engine.errors.Clear();
+			Assert.True(Run(() => ScenePuzzle.Instance.State == GameState.Game || ScenePuzzle.Instance.State == GameState.Tutorial));
+			if (ScenePuzzle.Instance.State == GameState.Tutorial)
+			{
+				Engine.RunFrames(5);
+				UICamera.Tap(WindowsManager.instance.current().transform.Find("container_0/btnSkip").gameObject);
+				Assert.True(Run(() => ScenePuzzle.Instance.State == GameState.Game));
+			}
+		}
+
+		/// <summary>
+		/// The tiles on the board by their grid: BoardManager lays a tile at ((Row − 1) × 70, −(Column − 1) × 81).
+		/// </summary>
+		static Dictionary<Grid, TileObject> Tiles()
+		{
+			Dictionary<Grid, TileObject> tiles = new Dictionary<Grid, TileObject>();
+			foreach (TileObject t in Object.FindObjectsOfType<TileObject>())
+			{
+				if (!t.gameObject.activeInHierarchy || t.transform.parent == null || t.transform.parent.name != "PuzzleBoard")
+					continue;
+				Vector3 p = t.transform.localPosition;
+				tiles[new Grid(Mathf.RoundToInt(p.x / 70f) + 1, Mathf.RoundToInt(p.y / -81f) + 1)] = t;
+			}
+			return tiles;
+		}
+
+		static int[,] Map(Dictionary<Grid, TileObject> tiles)
+		{
+			int[,] map = new int[13, 11];
+			foreach (KeyValuePair<Grid, TileObject> t in tiles)
+				map[t.Key.Column, t.Key.Row] = t.Value.FaceID;
+			return map;
+		}
+
+		static bool Connects(int[,] map, Grid a, Grid b)
+		{
+			return !a.Equals(b) && map[a.Column, a.Row] == map[b.Column, b.Row]
+				&& 2 <= new FindMapData(map, map[a.Column, a.Row], a, b).FindingPath().Count;
+		}
+
+		/// <summary>
+		/// Two tiles of one face whose path connects (or, with connected false, does not).
+		/// </summary>
+		static Grid[] FindPair(Dictionary<Grid, TileObject> tiles, bool connected)
+		{
+			int[,] map = Map(tiles);
+			foreach (Grid a in tiles.Keys)
+			{
+				foreach (Grid b in tiles.Keys)
+				{
+					if (!a.Equals(b) && map[a.Column, a.Row] == map[b.Column, b.Row] && Connects(map, a, b) == connected)
+						return new Grid[] { a, b };
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// A touch on the tile's pixel: the board takes the pixel over the UI root's scale (screen height /
+		/// active height), less half the screen and the board panel's place.
+		/// </summary>
+		static void Touch(TileObject tile)
+		{
+			float ratio = Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight;
+			Vector3 p = tile.transform.localPosition + tile.transform.parent.localPosition;
+			Input.Touch(p.x * ratio + Screen.width / 2f, p.y * ratio + Screen.height / 2f);
+			Engine.RunFrames(2);
+		}
+
+		static void TouchPair(Dictionary<Grid, TileObject> tiles, Grid[] pair)
+		{
+			Touch(tiles[pair[0]]);
+			Touch(tiles[pair[1]]);
+			Engine.RunFrames(10);
+		}
+
+		static void TapItem(ItemType type)
+		{
+			UICamera.Tap(Object.FindObjectsOfType<BottomItemSlot>().First(s => s.ItemType == type).gameObject);
+			Engine.RunFrames(3);
+		}
+
+		[Fact]
+		public void TouchedTilesGoOnlyWhenTheirPathConnects()
+		{
+			StartStage(4);
+			Dictionary<Grid, TileObject> tiles = Tiles();
+			Assert.Equal(36, tiles.Count);
+
+			TouchPair(tiles, FindPair(tiles, false));
+			Assert.Equal(36, Tiles().Count);
+
+			Grid[] pair = FindPair(tiles, true);
+			TouchPair(tiles, pair);
+			Dictionary<Grid, TileObject> left = Tiles();
+			Assert.Equal(34, left.Count);
+			Assert.False(left.ContainsKey(pair[0]) || left.ContainsKey(pair[1]));
+			PuzzleTopNormalUI top = Object.FindObjectOfType<PuzzleTopNormalUI>();
+			Assert.Equal("/34", top.transform.Find("textRemainTile").GetComponent<UILabel>().text);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void TheHintShowsAPairThatConnects()
+		{
+			lock (server.stateLock)
+				server.state.goods["IT0001"] = 2;
+			StartStage(4);
+			int[,] map = Map(Tiles());
+
+			TapItem(ItemType.Hint);
+			Assert.True(BoardManager.Instance.IsHint);
+			// The hint plays one unit left of and 27 above each of the two tiles.
+			Grid[] shown = Object.FindObjectsOfType<SpriteAnimationObject>()
+				.Where(a => a.gameObject.activeInHierarchy && a.name.StartsWith("Prefab_item_hint"))
+				.Select(a => new Grid(Mathf.RoundToInt((a.transform.localPosition.x + 1f) / 70f) + 1, Mathf.RoundToInt((a.transform.localPosition.y - 27f) / -81f) + 1))
+				.ToArray();
+			Assert.Equal(2, shown.Length);
+			Assert.True(Connects(map, shown[0], shown[1]));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void TheShuffleDealsTheSameFacesAnew()
+		{
+			lock (server.stateLock)
+				server.state.goods["IT0002"] = 2;
+			StartStage(4);
+			Dictionary<Grid, int> before = Tiles().ToDictionary(t => t.Key, t => t.Value.FaceID);
+
+			TapItem(ItemType.Shuffle);
+			Assert.True(Run(() => !BoardManager.Instance.IsShuffling && Tiles().Values.All(t => !t.IsHiding())));
+			Dictionary<Grid, int> after = Tiles().ToDictionary(t => t.Key, t => t.Value.FaceID);
+			Assert.Equal(before.Keys.OrderBy(g => g.Column * 100 + g.Row), after.Keys.OrderBy(g => g.Column * 100 + g.Row));
+			Assert.Equal(before.Values.OrderBy(f => f), after.Values.OrderBy(f => f));
+			Assert.Contains(before, t => after[t.Key] != t.Value);
+			Assert.NotNull(FindPair(Tiles(), true));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void AClearedBoardEndsInTheResultWindowWithTheSavedScore()
+		{
+			StartStage(4);
+			for (int n = 0; n < 60 && Tiles().Count > 0; n++)
+			{
+				Dictionary<Grid, TileObject> tiles = Tiles();
+				Grid[] pair = FindPair(tiles, true);
+				if (pair == null)
+					Engine.RunFrames(30);
+				else
+					TouchPair(tiles, pair);
+			}
+			Assert.Empty(Tiles());
+			Assert.True(Run(() => WindowsManager.instance.current() is ResultStageClearWindow));
+
+			GameServer.StageRecord record = server.state.stages[4];
+			Assert.True(0 < record.score);
+			UILabel score = WindowsManager.instance.current().transform.Find("Container_0/Top/Score/Label").GetComponent<UILabel>();
+			Assert.True(Run(() => score.text == record.score.ToString("N0")));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void ABossStageAttacksOnItsTimer()
+		{
+			StartStage(15);
+			Assert.Equal(GameType.Boss, ScenePuzzle.Instance.GameType);
+			PuzzleTopBossUI_new top = Object.FindObjectOfType<PuzzleTopBossUI_new>();
+			Spine.Unity.SkeletonAnimation boss = top.transform.Find("BossSpine").GetComponent<SpineAnim>().skeletonAnimation;
+
+			// The boss's attacks come every 10 and every 15 seconds.
+			float start = Time.time;
+			Assert.False(Run(() => boss.AnimationName == "attack", 270));
+			Assert.True(Run(() => boss.AnimationName == "attack", 200));
+			Assert.InRange(Time.time - start, 10f, 15.5f);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void RunningOutOfTimeOffersMoreTimeThenEndsFailed()
+		{
+			StartStage(4);
+			Assert.True(Run(() => WindowsManager.instance.current() is TimeExtendChanceWindow, 3600));
+			MonoWindow offer = WindowsManager.instance.current();
+			UICamera.Tap(offer.transform.Find("Container_0/Btn20Sec").gameObject);
+			Engine.RunFrames(10);
+			UICamera.Tap(WindowsManager.instance.current().transform.Find("btnOK").gameObject);
+			Assert.True(Run(() => ScenePuzzle.Instance.State == GameState.Game));
+			// Twenty seconds bought with ten diamonds.
+			Assert.Equal(20, server.state.amount(GameServer.State.DIAMOND));
+			Assert.True(Run(() => ScenePuzzle.Instance.State != GameState.Game, 900));
+			Assert.InRange(ScenePuzzle.Instance.RemainTime, -1f, 1f);
+
+			Assert.True(Run(() => WindowsManager.instance.current() is TimeExtendChanceWindow));
+			UICamera.Tap(WindowsManager.instance.current().transform.Find("Container_0/foundation/btnClose").gameObject);
+			Assert.True(Run(() => WindowsManager.instance.current() is ResultStageFailedWindow));
+			Assert.Empty(server.state.games);
+			Assert.False(server.state.stages.ContainsKey(4));
+			Assert.Empty(Engine.errors);
+		}
+
+		/// <summary>
+		/// BoardManager's path rules: a pair connects along empty cells with at most two turns.
+		/// </summary>
+		[Theory]
+		[InlineData(new[] { "A..A" }, true)]
+		[InlineData(new[] { "BBBB", "AB.A", "BBBB" }, false)]
+		[InlineData(new[] { "A..", "B..", "..A" }, true)]
+		[InlineData(new[] { "AB..", "BBB.", "...A" }, true)]
+		[InlineData(new[] { "ABBB", "BA.B", "BBBB" }, false)]
+		[InlineData(new[] { "A.B.", "BBB.", "B.BB", "..BA" }, false)]
+		public void PathRules(string[] rows, bool connects)
+		{
+			int[,] map = new int[13, 11];
+			List<Grid> ends = new List<Grid>();
+			for (int c = 0; c < rows.Length; c++)
+			{
+				for (int r = 0; r < rows[c].Length; r++)
+				{
+					if (rows[c][r] == '.')
+						continue;
+					// Each board is set in from the edge, where the path may also run.
+					map[c + 1, r + 1] = rows[c][r] == 'A' ? 10 : 20;
+					if (rows[c][r] == 'A')
+						ends.Add(new Grid(r + 1, c + 1));
+				}
+			}
+			Assert.Equal(connects, Connects(map, ends[0], ends[1]));
+		}
+
+		[Fact]
+		public void AStageStartWithoutHeartsStaysInTheWorld()
+		{
+			lock (server.stateLock)
+				server.state.goods[GameServer.State.HEART] = 0;
+			OpenStoryWorld(3);
+			TapStage(4);
+			UICamera.Tap(WindowsManager.instance.current().transform.Find("container_0/BtnSolo").gameObject);
+			Engine.RunFrames(90);
+
+			Assert.Null(Object.FindObjectOfType<ScenePuzzle>());
+			Assert.NotNull(Object.FindObjectOfType<DialogueBaseWindow>());
+			Assert.Empty(server.state.games);
+			Assert.Equal(0, server.state.amount(GameServer.State.HEART));
+		}
+
+		[Fact]
+		public void ALockedStageOpensNothing()
+		{
+			OpenStoryWorld(3);
+			TapStage(5);
+			Assert.Null(WindowsManager.instance.current() as UIStageReady);
+		}
+	}
+}
