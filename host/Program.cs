@@ -31,7 +31,7 @@ public static class Program
 			Environment.SetEnvironmentVariable("GAME_MATCH_URL", server.MatchUrl);
 		}
 		Engine.sceneLoader = LoadScene;
-		LoadScene(scene);
+		Game.SceneChanger.instance.change((SCENE)Enum.Parse(typeof(SCENE), scene), false, false);
 		Engine.RunFrames(1);
 		ShowAll();
 		string line;
@@ -84,16 +84,36 @@ public static class Program
 			root.AddComponent(type);
 	}
 
+	/// <summary>
+	/// Walks existing objects only (a window's name is its asset path and holds '/'), so a wrong path
+	/// finds nothing instead of making a placeholder.
+	/// </summary>
 	static GameObject FindPath(string path)
 	{
-		string[] parts = path.Split('/');
 		foreach (GameObject root in Engine.Roots)
 		{
-			if (root.name != parts[0])
+			if (!path.StartsWith(root.name) || (path.Length > root.name.Length && path[root.name.Length] != '/'))
 				continue;
-			Transform t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
-			if (t != null)
-				return t.gameObject;
+			Transform found = FindBelow(root.transform, path.Substring(Math.Min(path.Length, root.name.Length + 1)));
+			if (found != null)
+				return found.gameObject;
+		}
+		return null;
+	}
+
+	static Transform FindBelow(Transform t, string rest)
+	{
+		if (rest.Length == 0)
+			return t;
+		for (int i = 0; i < t.childCount; i++)
+		{
+			Transform child = t.GetChild(i);
+			string name = child.name;
+			if (!rest.StartsWith(name) || (rest.Length > name.Length && rest[name.Length] != '/'))
+				continue;
+			Transform found = FindBelow(child, rest.Substring(Math.Min(rest.Length, name.Length + 1)));
+			if (found != null)
+				return found;
 		}
 		return null;
 	}

@@ -7,7 +7,8 @@ namespace Evrera {
 	/// A window that WindowsManager opens: it sets id, param and onInitialized, then calls init and
 	/// show. A window sets _initialized once its parts are ready, at the end of init or later, and
 	/// onInitialized is then called once. hide asks WindowsManager to close the window, which runs
-	/// threadClose, calls param.onClose and then destroy.
+	/// threadClose, calls param.onClose and then destroy. Only its subclasses are windows, so a
+	/// search for the window above a part (mother, getMother) never finds a bare MonoWindow.
 	/// </summary>
 	public abstract class MonoWindow : MonoContainer {
 		public delegate void __onInitialized( MonoWindow w );

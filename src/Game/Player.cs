@@ -215,6 +215,10 @@ namespace Game
 			{
 				CharacterInspector.instance.setCharacterMetas(result.characterMetas);
 			}
+			if (result.productsMap != null && result.productsMap.TIME_EXTENDER != null)
+			{
+				ProductInspector.instance.SetTimeExtendedProductInfo(result.productsMap.TIME_EXTENDER);
+			}
 			if (result.userProfile != null)
 			{
 				profile = result.userProfile;

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 
 namespace Game {
 	/// <summary>
-	/// Changes the scene the game plays and remembers its name.
+	/// Changes the scene the game plays, behind the loading screen when asked, and remembers its name.
 	/// </summary>
 	public class SceneChanger {
 		private static SceneChanger _instance = null;
@@ -23,6 +23,9 @@ namespace Game {
 
 		public void change( SCENE scene, bool showLoading = true, bool miniLoading = false ) {
 			currentSceneName = scene.ToString( );
+			// The loading screen stays up until the new scene hides it.
+			if ( showLoading )
+				PreLoader.instance.show( string.Empty );
 			SceneManager.LoadScene( currentSceneName );
 			if ( onProgress != null )
 				onProgress( 1f );

@@ -135,10 +135,12 @@ namespace GameServer {
 				if ( key ) {
 					state.rewarded.Add( "key:" + gameKey );
 				}
-				// The puzzle reads the active character's skill from the metas.
+				// The puzzle reads the active character's skill from the metas, and its time-extend offer the
+				// prices of the extensions that game/extend/second charges.
 				return state.characterTables( state.withUser( new Dictionary<string , object> {
 					{ "gameStartResult" , new { gameKey = gameKey , treasureBoxKey = key , timeFreezeSeconds = 0 , characterBlockExp = 0 } },
 					{ "stageInfo" , state.playMap( stageNum ) },
+					{ "productsMap" , new { TIME_EXTENDER = new[] { _extender( "IT3002" , 5 ) , _extender( "IT3004" , 10 ) } } },
 				} ) );
 			} );
 
@@ -182,6 +184,13 @@ namespace GameServer {
 			else {
 				state.spend( State.DIAMOND , diamonds );
 			}
+		}
+
+		private object _extender( string goodsType , int diamonds ) {
+			return new {
+				productId = goodsType , name = goodsType , goodsType = goodsType , amount = 1 ,
+				purchaseMethod = State.BY_DIAMOND , price = diamonds , discountedPrice = diamonds , currency = "DIAMOND" ,
+			};
 		}
 
 		private Goods _adReward( Req req ) {

@@ -69,16 +69,14 @@ namespace UnityEngine
 			return false;
 		}
 
-		// A prefab that the game's code looks into by component rather than by path: the file prefab/<component type>.txt
-		// under the resources folder lists its children, one "path: Type, Type" a line. Such a field holds the prefab
-		// asset, which stays out of the scene until instantiated; null where there is no description.
-		static Component Prefab(string name, Type type)
+		// The children that the game's code finds by their components rather than by a path, in a prefab or scene object
+		// that is not here: the file prefab/<component type>.txt under the resources folder lists them, one
+		// "path: Type, Type" a line. False where there is no description.
+		internal static bool Content(GameObject go, Type type)
 		{
 			string file = System.IO.Path.Combine(Resources.Folder, "prefab", type.Name + ".txt");
 			if (!System.IO.File.Exists(file))
-				return null;
-			GameObject go = new GameObject(name, true);
-			go.isPlaceholder = true;
+				return false;
 			foreach (string line in System.IO.File.ReadAllLines(file))
 			{
 				int colon = line.IndexOf(':');
@@ -97,7 +95,15 @@ namespace UnityEngine
 						t.gameObject.AddComponent(ct);
 				}
 			}
-			return go.AddComponent(type);
+			return true;
+		}
+
+		// A field of such a type holds the prefab asset, which stays out of the scene until instantiated.
+		static Component Prefab(string name, Type type)
+		{
+			GameObject go = new GameObject(name, true);
+			go.isPlaceholder = true;
+			return Content(go, type) ? go.AddComponent(type) : null;
 		}
 
 		// An array of objects that a prefab holds: the lines "field[0]: Type", "field[1]: Type" … of the description
@@ -175,10 +181,8 @@ namespace UnityEngine
 						f.SetValue(c, GameObject.Placeholder(f.Name, c.transform).transform);
 					else if (placeholder && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !filling.Contains(ft) && !SceneController(ft))
 					{
-					{
 						Component prefab = Prefab(f.Name, ft);
 						f.SetValue(c, prefab != null ? prefab : GameObject.Placeholder(f.Name, c.transform).AddComponent(ft));
-					}
 					}
 				}
 			}

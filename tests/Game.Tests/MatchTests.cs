@@ -126,37 +126,49 @@ namespace Game.Tests
 			}
 		}
 
-		static object Field(object o, string name)
+		/// <summary>
+		/// Runs frames until done() holds, a few milliseconds apart: what another player sends comes
+		/// in real time, not with the frames.
+		/// </summary>
+		static bool RunPaced(Func<bool> done, int maxFrames)
 		{
-			return o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+			return Run(() =>
+			{
+				Thread.Sleep(2);
+				return done();
+			}, maxFrames);
 		}
 
 		/// <summary>
-		/// Touches the two tiles of the pair that the board's own hint picks, at their pixels on the screen.
+		/// Touches two tiles of one face whose path connects, by the board's own path finder: the
+		/// board takes a touch's pixel over the UI root's scale, less half the screen and the board's place.
 		/// </summary>
 		static void TouchPair()
 		{
-			BoardManager board = BoardManager.Instance;
-			board.HintAuto(3f);
-			Engine.RunFrames(2);
-			List<Grid> hint = new List<Grid>((List<Grid>)Field(board, "m_hintGridList"));
-			Dictionary<Grid, TileObject> tiles = (Dictionary<Grid, TileObject>)Field(board, "m_usedTileObjList");
-			Vector2 boardPos = (Vector2)Field(board, "m_puzzleBoardPos");
-			float ratio = ScenePuzzle.Instance.ResolutionRatio;
-			foreach (Grid g in hint.Take(2))
+			Dictionary<Grid, TileObject> tiles = new Dictionary<Grid, TileObject>();
+			int[,] map = new int[13, 11];
+			foreach (TileObject t in UnityEngine.Object.FindObjectsOfType<TileObject>())
 			{
-				Vector3 local = tiles[g].transform.localPosition;
-				Input.Touch((local.x + boardPos.x) * ratio + Screen.width * 0.5f, (local.y + boardPos.y) * ratio + Screen.height * 0.5f);
-				Engine.RunFrames(3);
+				if (!t.gameObject.activeInHierarchy || t.transform.parent == null || t.transform.parent.name != "PuzzleBoard")
+					continue;
+				Vector3 p = t.transform.localPosition;
+				Grid g = new Grid(Mathf.RoundToInt(p.x / 70f) + 1, Mathf.RoundToInt(p.y / -81f) + 1);
+				tiles[g] = t;
+				map[g.Column, g.Row] = t.FaceID;
 			}
-		}
-
-		static void Dump(System.IO.TextWriter o, Transform t, string ind)
-		{
-			UILabel l = t.GetComponents<UILabel>().FirstOrDefault();
-			UISprite sp = t.GetComponents<UISprite>().FirstOrDefault();
-			o.WriteLine(ind + t.name + (t.gameObject.activeSelf ? "" : " (off)") + (l != null && !string.IsNullOrEmpty(l.text) ? " \"" + l.text + "\"" : "") + (sp != null ? " sprite=" + sp.spriteName : ""));
-			for (int i = 0; i < t.childCount; i++) Dump(o, t.GetChild(i), ind + "  ");
+			Grid[] pair = (from a in tiles.Keys
+						   from b in tiles.Keys
+						   where !a.Equals(b) && map[a.Column, a.Row] == map[b.Column, b.Row]
+							   && 2 <= new FindMapData(map, map[a.Column, a.Row], a, b).FindingPath().Count
+						   select new[] { a, b }).First();
+			float ratio = Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight;
+			foreach (Grid g in pair)
+			{
+				Vector3 p = tiles[g].transform.localPosition + tiles[g].transform.parent.localPosition;
+				Input.Touch(p.x * ratio + Screen.width / 2f, p.y * ratio + Screen.height / 2f);
+				Engine.RunFrames(2);
+			}
+			Engine.RunFrames(10);
 		}
 
 		static int StateCode(JObject m)
@@ -185,14 +197,14 @@ namespace Game.Tests
 		bool PlayPuzzle(Rival rival)
 		{
 			bool ready = rival == null;
-			return Run(() =>
+			return RunPaced(() =>
 			{
 				if (!ready && rival.Heard(m => StateCode(m) == 3).Any())
 				{
 					ready = true;
 					rival.Send("setReady");
 				}
-				return loaded == "PUZZLE" && ScenePuzzle.Instance.State == GameState.Game;
+				return loaded == "PUZZLE" && ScenePuzzle.Instance.State == GameState.Game && BoardManager.Instance.GetEnable();
 			}, 2400);
 		}
 
@@ -210,32 +222,34 @@ namespace Game.Tests
 				UICamera.Tap(screen.transform.Find("btns/btnStart_1").gameObject);
 				Assert.True(Run(() => WindowsManager.instance.current() is PVPRoomWindow, 60));
 				Transform room = WindowsManager.instance.current().transform;
+				Assert.True(Run(() => Text(room, "container_0/ContainerPlayer/PlayerSlot_0/Player/Name") == Player.instance.m.displayName, 60));
 
 				// The other device's matchmaking joins the room that this player made.
 				JObject token = (JObject)rival.Call("match/matchMaking", new JObject { ["difficulty"] = "EASY", ["mode"] = 2 })["result"]["matchJoinToken"];
 				Assert.Equal(SharedPVPJoinData.instance.joinToken.matchKey, (string)token["matchKey"]);
 				Assert.NotEqual(Player.instance.m.mid, rival.mid);
 				rival.Join(token);
-				bool shown = Run(() => Text(room, "container_0/ContainerPlayer/PlayerSlot_1/Player/Name") == "Rival", 60);
-				if (!shown) { var o = new System.IO.StringWriter(); Dump(o, room, ""); System.IO.File.WriteAllText("/tmp/room.txt", o.ToString()); }
-				Assert.True(shown);
+				Assert.True(rival.WaitFor(m => (int?)m["code"] == 200));
+				Assert.True(RunPaced(() => Text(room, "container_0/ContainerPlayer/PlayerSlot_1/Player/Name") == "Rival", 300));
 
 				// The host's countdown starts the match.
-				Assert.True(PlayPuzzle(rival), loaded + " " + (loaded == "PUZZLE" ? ScenePuzzle.Instance.State.ToString() : "") + " " + WindowsManager.instance.current() + string.Join(",", rival.Heard(m => true).Select(m => StateCode(m))) + string.Join("\n", Engine.errors));
+				Assert.True(PlayPuzzle(rival));
 				int total = ScenePuzzle.Instance.GetTotalBlockCount();
 
 				// This player's pair reaches the rival; the rival's count reaches this player, whose
 				// screen warns when the rival is near the end.
+				int before = BoardManager.Instance.GetRemainTilesCount();
 				TouchPair();
-				Assert.True(Run(() => rival.Heard(m => m["param"]?["removedBlocks"]?.ToString(Newtonsoft.Json.Formatting.None) == "[2,0]").Any(), 30));
+				Assert.Equal(before - 2, BoardManager.Instance.GetRemainTilesCount());
+				Assert.True(rival.WaitFor(m => m["param"]?["removedBlocks"]?.ToString(Newtonsoft.Json.Formatting.None) == "[2,0]"));
 				WarningPanel warning = Finder.find<WarningPanel>("UI/Camera/BoardPanel/WarningPanel");
 				Assert.False(warning.IsWarning);
 				rival.Send("setProgress", new JObject { ["removedBlocks"] = total * 3 / 4 });
-				Assert.True(Run(() => warning.IsWarning, 30));
+				Assert.True(RunPaced(() => warning.IsWarning, 300));
 
 				// The rival clears every block and wins.
 				rival.Send("setProgress", new JObject { ["removedBlocks"] = total });
-				Assert.True(Run(() => WindowsManager.instance.current() is UIBattleBestPlayer && WindowsManager.instance.current().initialized, 900));
+				Assert.True(RunPaced(() => WindowsManager.instance.current() is UIBattleBestPlayer && WindowsManager.instance.current().initialized, 1200));
 				Transform result = WindowsManager.instance.current().transform;
 				Assert.Equal("Rival", Text(result, "name/Label"));
 				Assert.Equal("txt_lose", result.Find("popup/ContainerPlayer/item_1/spResultType").GetComponent<UISprite>().spriteName);
@@ -257,12 +271,12 @@ namespace Game.Tests
 			param["stEquipStateList"] = new List<Api.STGoodsList>();
 			param["stageNum"] = 1;
 			WindowsManager.instance.show<UIInviteCoop>("ui/ui_inviteCoop", param);
-			Assert.True(Run(() => WindowsManager.instance.current().initialized, 60));
-			Engine.RunFrames(10);
+			Transform grid = WindowsManager.instance.current().transform.Find("scrollview/grid");
+			Assert.True(Run(() => Enumerable.Range(0, grid.childCount).Any(i => grid.GetChild(i).name == "item_0"), 60));
 
 			// A random partner: nobody joins, so the room's start fills the slot with the NPC partner.
-			UICamera.Tap(WindowsManager.instance.current().transform.Find("scrollview/grid/item_0/btnInvite").gameObject);
-			Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60), WindowsManager.instance.current() + " m=" + server.state.matches.Count + " touch=" + TouchConfig.enable + " g=" + typeof(ButtonForNGUI).GetField("_globalEnable", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null) + " pre=" + PreLoader.instance.isMiniLoading() + string.Join("\n", Engine.errors));
+			UICamera.Tap(grid.Find("item_0/btnInvite").gameObject);
+			Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60));
 			Assert.True(PlayPuzzle(null));
 
 			int tiles = BoardManager.Instance.GetRemainTilesCount();
@@ -273,7 +287,7 @@ namespace Game.Tests
 				touched += 2;
 				Engine.RunFrames(20);
 			}
-			Assert.True(Run(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
+			Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
 			Assert.True(touched < tiles, "the NPC partner cleared none of the blocks");
 			Assert.NotEmpty(Text(WindowsManager.instance.current().transform, "Container_0/Top/Score/Label"));
 			Assert.Empty(Engine.errors);
@@ -314,7 +328,7 @@ namespace Game.Tests
 				prm.aniType = WindowAniType.NONE;
 				WindowsManager.instance.show<PVPRoomWindow>("ui/ui_roomPVPWindow", prm, false, true);
 
-				Assert.True(Run(() => DialogText() != null, 60));
+				Assert.True(RunPaced(() => DialogText() != null, 300));
 				Assert.Equal(Languages.instance.find(message), DialogText());
 				UICamera.Tap(WindowsManager.instance.current().transform.Find("btnOK").gameObject);
 				Assert.True(Run(() => loaded == "BATTLEWORLD", 30));

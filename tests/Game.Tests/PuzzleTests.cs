@@ -251,13 +251,14 @@ namespace Game.Tests
 			Assert.True(Run(() => ScenePuzzle.Instance.State == GameState.Game));
 			// Twenty seconds bought with ten diamonds.
 			Assert.Equal(20, server.state.amount(GameServer.State.DIAMOND));
-			Assert.True(Run(() => ScenePuzzle.Instance.State != GameState.Game, 900));
-			Assert.InRange(ScenePuzzle.Instance.RemainTime, -1f, 1f);
+			float resumed = Time.time;
+			Assert.True(Run(() => WindowsManager.instance.current() is TimeExtendChanceWindow, 900));
+			Assert.InRange(Time.time - resumed, 19f, 23f);
 
-			Assert.True(Run(() => WindowsManager.instance.current() is TimeExtendChanceWindow));
 			UICamera.Tap(WindowsManager.instance.current().transform.Find("Container_0/foundation/btnClose").gameObject);
 			Assert.True(Run(() => WindowsManager.instance.current() is ResultStageFailedWindow));
-			Assert.Empty(server.state.games);
+			// The failed game is saved, and no record of the stage comes of it.
+			Assert.True(Run(() => server.state.games.Count == 0));
 			Assert.False(server.state.stages.ContainsKey(4));
 			Assert.Empty(Engine.errors);
 		}

@@ -9,24 +9,6 @@ namespace Game.Tests
 {
 	public class ShopTests : GameTest
 	{
-		static void Dump(Transform t, string indent, System.Text.StringBuilder sb)
-		{
-			UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
-			string text = label != null && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : "";
-			sb.AppendLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + text + " [" + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
-			for (int i = 0; i < t.childCount; i++)
-				Dump(t.GetChild(i), indent + "  ", sb);
-		}
-
-		static void Save(string name)
-		{
-			var sb = new System.Text.StringBuilder();
-			foreach (GameObject root in Engine.Roots.ToList())
-				Dump(root.transform, "", sb);
-			System.IO.File.WriteAllText("/tmp/shop/" + name + ".txt", sb.ToString());
-			System.IO.File.WriteAllText("/tmp/shop/" + name + "-errors.txt", string.Join("\n----\n", Engine.errors.Select(e => e.ToString())));
-		}
-
 		/// <summary>
 		/// The state after sign-in: a fresh Player, filled from the first reply of the server.
 		/// </summary>
@@ -82,9 +64,7 @@ namespace Game.Tests
 		/// </summary>
 		static void Confirm()
 		{
-			bool shown = Engine.RunUntil(() => Find<Dialogue2ButtonWindow>() != null, 60);
-			if (!shown) Save("confirm-fail");
-			Assert.True(shown);
+			Assert.True(Run(() => Find<Dialogue2ButtonWindow>() != null, 60));
 			Tap(Find<Dialogue2ButtonWindow>(), "btnOK");
 		}
 
@@ -127,7 +107,6 @@ namespace Game.Tests
 			Tap(shop, cell + "btnBuy");
 			Confirm();
 			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
-			Save("itemshop-lack");
 
 			Assert.Equal(100, server.state.amount(GameServer.State.COIN));
 			Assert.Equal(0, server.state.amount("IT1004"));
@@ -220,7 +199,6 @@ namespace Game.Tests
 			Tap(shop, Grid + "item_0/btnBuy");
 			Confirm();
 			Engine.RunFrames(60);
-			Save("shop-diamond-unpaid");
 			Assert.Null(Find<DialogueBaseWindow>());
 			Assert.Equal(30, server.state.amount(GameServer.State.DIAMOND));
 			Assert.Equal(0, server.state.total("iap"));
@@ -237,7 +215,6 @@ namespace Game.Tests
 				Tap(shop, Grid + "item_0/btnBuy");
 				Confirm();
 				Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
-				Save("shop-diamond-paid");
 				Assert.Equal("BUY_SUCCESS", Text(Find<DialogueBaseWindow>(), "txtValue"));
 				Assert.Equal(40, server.state.amount(GameServer.State.DIAMOND));
 				Assert.Equal(1, server.state.total("iap"));
@@ -258,7 +235,6 @@ namespace Game.Tests
 			Tap(shop, Grid + "item_0/BtnBuy");
 			Confirm();
 			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
-			Save("shop-package-bought");
 			Assert.Equal("BUY_SUCCESS", Text(Find<DialogueBaseWindow>(), "txtValue"));
 			Assert.Equal(0, server.state.amount(GameServer.State.DIAMOND));
 			Assert.Equal(6000, server.state.amount(GameServer.State.COIN));
@@ -330,6 +306,28 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
+		[Fact]
+		public void SpecialShopPackageWithoutEnoughCoinsShowsTheErrorAndStaysOnSale()
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.POP;
+			WindowsManager.instance.show<SpecialShop>("storyworld/ui_specialShop", param, false, true);
+			SpecialShop shop = null;
+			Assert.True(Run(() => (shop = Find<SpecialShop>()) != null && !string.IsNullOrEmpty(Text(shop, "scrollview/grid/item_1/spBG/txtName"))));
+			Assert.Equal("SP0002", Text(shop, "scrollview/grid/item_1/spBG/txtName"));
+			Assert.Equal("5000", Text(shop, "scrollview/grid/item_1/BtnBuy/Lebel_ItemNum"));
+
+			Tap(shop, "scrollview/grid/item_1/BtnBuy");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("LACK_OF_COIN", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal(3000, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(0, server.state.amount("IT1004"));
+			Assert.DoesNotContain("package:SP0002", server.state.rewarded);
+			Assert.False(At(shop, "scrollview/grid/item_1/BtnBuy/Lebel_SoldOut").gameObject.activeSelf);
+			Assert.Empty(Engine.errors);
+		}
+
 		static UILuxuryShop OpenLuxuryShop()
 		{
 			WindowParam param = new WindowParam();
@@ -396,51 +394,53 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
-		[Fact]
-		public void ExploreCharacterShop()
+		static WindowParam Products(string item1, string item2, string item3)
 		{
 			WindowParam param = new WindowParam();
-			param.aniType = WindowAniType.NONE;
-			WindowsManager.instance.show<UICharacterShop>("charactershop/ui_characterShop2018", param, false, true);
-			Engine.RunFrames(120);
-			Save("cshop");
-			UICharacterShop shop = Find<UICharacterShop>();
-			Tap(shop, "btnNormalGacha");
-			Engine.RunFrames(30);
-			Save("cshop-ask");
+			param.aniType = WindowAniType.POP;
+			param["ITEM1"] = item1;
+			param["ITEM2"] = item2;
+			param["ITEM3"] = item3;
+			return param;
+		}
+
+		[Fact]
+		public void BuyItemWindowBuysTheTappedProduct()
+		{
+			WindowsManager.instance.show<BuyItemWindow>("ui/ui_buyItemWindow", Products("PD0001", "PD0002", "PD0003"), true, true);
+			BuyItemWindow window = null;
+			Assert.True(Run(() => (window = Find<BuyItemWindow>()) != null));
+			Assert.Equal("Hint", Text(window, "Container_0/WindowBase/ContainerTitle/TxtTitle"));
+			Assert.Equal("STAGE_LABEL_READY_ITEMPOP_HINTTEXT", Text(window, "Container_0/ContainerPreView/labelItemInfo"));
+			Assert.Equal("300", Text(window, "Container_0/ContainerButton/Btn2/txtPrice"));
+
+			Tap(window, "Container_0/ContainerButton/Btn2");
 			Confirm();
-			Engine.RunFrames(200);
-			Save("cshop-spin");
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("BUY_SUCCESS", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal(2700, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(6, server.state.amount("IT0002"));
+			Assert.Equal(3, server.state.amount("IT0001"));
+			Assert.Empty(Engine.errors);
 		}
 
 		[Fact]
-		public void ExploreShop()
+		public void EquipItemWindowWithoutEnoughCoinsShowsTheErrorAndBuysNothing()
 		{
-			WindowParam param = new WindowParam();
-			param.aniType = WindowAniType.THREAD_DROP;
-			param["state"] = "dailydeals";
-			WindowsManager.instance.show<UIShop2018>("ui/ui_shop_2018", param, true, false);
-			Engine.RunFrames(120);
-			Save("shop-daily");
-			UIShop2018 shop = Find<UIShop2018>();
-			Tap(shop, "Container_0/tab_0");
-			Engine.RunFrames(30);
-			Save("shop-heart");
-			Tap(shop, "Container_0/tab_2");
-			Engine.RunFrames(30);
-			Save("shop-diamond");
-			Tap(shop, "Container_0/tab_4");
-			Engine.RunFrames(30);
-		}
+			server.state.goods[GameServer.State.COIN] = 499;
+			WindowsManager.instance.show<EquipItemWindow>("ui/ui_equipItemWindow", Products("PD1004", "PD1002", "PD1003"), true, true);
+			EquipItemWindow window = null;
+			Assert.True(Run(() => (window = Find<EquipItemWindow>()) != null));
+			Assert.Equal("STAGE_LABEL_READY_ITEMADDTIME", Text(window, "Container_0/WindowBase/ContainerTitle/TxtTitle"));
+			Assert.Equal("500", Text(window, "Container_0/ContainerButton/Btn1/txtPrice"));
 
-		[Fact]
-		public void ExploreItemShop()
-		{
-			WindowParam param = new WindowParam();
-			param.aniType = WindowAniType.THREAD_DROP;
-			WindowsManager.instance.dialogue<UIItemShop2018>("ui/ui_Itemshop_2018", param, true);
-			Engine.RunFrames(120);
-			Save("itemshop");
+			Tap(window, "Container_0/ContainerButton/Btn1");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("LACK_OF_COIN", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal(499, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(0, server.state.amount("IT1004"));
+			Assert.Empty(Engine.errors);
 		}
 	}
 }

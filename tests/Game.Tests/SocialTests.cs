@@ -10,13 +10,6 @@ namespace Game.Tests
 {
 	public class SocialTests : GameTest
 	{
-		public SocialTests()
-		{
-			Player.instance.Reset();
-			// Left off by a window that showed the loading spinner when the last test ended.
-			ButtonForNGUI.globalEnable = true;
-		}
-
 		static string Text(Transform t, string path)
 		{
 			return t.Find(path).GetComponent<UILabel>().text;
@@ -63,7 +56,8 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The user as the sign-in left them, linked to the social account (the friend lists ask for it).
+		/// The user as the server keeps them, with a profile and, when linked, the social account
+		/// (the friend lists ask for it); Player holds what the sign-in left.
 		/// </summary>
 		static void SignIn(bool facebook)
 		{
@@ -76,14 +70,6 @@ namespace Game.Tests
 				Player.instance.m.facebookId = server.state.facebookId;
 				Player.instance.userCode = server.state.userCode;
 			}
-		}
-
-		static void DumpTree(Transform t, string indent, System.Text.StringBuilder sb)
-		{
-			UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
-			sb.AppendLine(indent + t.name + (t.gameObject.activeSelf ? "" : " (off)") + (label != null ? " \"" + label.text + "\"" : "") + " [" + string.Join(",", t.GetComponents<Component>().Select(c => c.GetType().Name)) + "]");
-			for (int i = 0; i < t.childCount; i++)
-				DumpTree(t.GetChild(i), indent + "  ", sb);
 		}
 
 		static UIPost2018 OpenPost2018()
@@ -157,24 +143,21 @@ namespace Game.Tests
 		[Fact]
 		public void CouponThatIsUnknownUsedOrShortShowsItsErrorAndRedeemsNothing()
 		{
-			UICoupon coupon = OpenCoupon("NOSUCH0000");
-			Tap(coupon.transform, "btnSubmit");
-			Assert.True(Run(() => DialogText() != null));
-			Assert.Equal("COUPON_INVALID_STATUS", DialogText());
-			Assert.NotNull(Window<UICoupon>());
-
 			lock (server.stateLock)
 				server.state.usedCoupons.Add("WELCOME001");
-			Engine.Reset();
-			coupon = OpenCoupon("WELCOME001");
-			Tap(coupon.transform, "btnSubmit");
-			Assert.True(Run(() => DialogText() != null));
-			Assert.Equal("COUPON_USED", DialogText());
-
-			Engine.Reset();
-			coupon = OpenCoupon("SHORT");
-			Tap(coupon.transform, "btnSubmit");
-			Assert.Equal("ERR_975", DialogText());
+			UICoupon coupon = OpenCoupon("NOSUCH0000");
+			UIInput input = coupon.transform.Find("CouponInput/InputCoupon").GetComponent<UIInput>();
+			foreach (string[] tried in new[] { new[] { "NOSUCH0000", "COUPON_INVALID_STATUS" }, new[] { "WELCOME001", "COUPON_USED" }, new[] { "SHORT", "ERR_975" } })
+			{
+				input.value = tried[0];
+				Tap(coupon.transform, "btnSubmit");
+				Assert.True(Run(() => DialogText() != null));
+				Assert.Equal(tried[1], DialogText());
+				Tap(WindowsManager.instance.current().transform, "btnOK");
+				Assert.True(Run(() => WindowsManager.instance.current() == coupon));
+				// The button takes one tap in half a second.
+				Engine.RunFrames(15);
+			}
 			Assert.DoesNotContain(server.state.posts, p => p.postType == 9);
 			Assert.Empty(Engine.errors);
 		}
@@ -209,7 +192,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void FriendListWithoutASocialLinkAsksToSignInAndSendsNothing()
+		public void FriendListWithoutASocialLinkAsksToSignIn()
 		{
 			SignIn(false);
 			UISocial social = OpenSocial();
@@ -272,6 +255,25 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void CoupleRequestIsAccepted()
+		{
+			SignIn(true);
+			UISocial social = OpenSocial();
+			Transform grid = social.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 3));
+			Tap(social.transform, "Container_0/tab_4");
+			Assert.True(Run(() => Rows(grid).Count == 1));
+			Assert.Equal("Joon", Text(Rows(grid)[0], "txtName"));
+
+			Tap(Rows(grid)[0], "btnYes");
+			Assert.True(Run(() => Rows(grid).Count == 0));
+			Assert.Equal("ACCEPT_FRIEND", NoticeText());
+			Assert.Equal("U0000003", server.state.partnerMid);
+			Assert.Empty(server.state.ringRequests);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void FriendProfileOpensFromTheListAndSendsALike()
 		{
 			SignIn(true);
@@ -290,15 +292,74 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
+		static UIPost OpenPost()
+		{
+			// As the story world's older post button opens it (StoryWorldMenu._changeMenu, POST).
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			WindowsManager.instance.show<Game.UIPost>("storyworld/ui_post", param, false, true);
+			return Window<UIPost>();
+		}
+
+		[Fact]
+		public void HeartPostIsReceivedIntoTheUsersHearts()
+		{
+			Transform grid = OpenPost().transform.Find("scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 1));
+			Assert.Equal("Mina", Text(Rows(grid)[0], "Label_Nick"));
+			Assert.Equal("1", Text(Rows(grid)[0], "Sprite_Reward/Label_Amount"));
+
+			Tap(Rows(grid)[0], "Btn_Get");
+			Assert.True(Run(() => Rows(grid).Count == 0));
+			Assert.Equal(6, Player.instance.getOwnGoodsAmount(GameServer.State.HEART));
+			Assert.Equal(6, server.state.amount(GameServer.State.HEART));
+			Assert.DoesNotContain(server.state.posts, p => p.postType == 2);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void GiftOfItemsIsReceivedWithANotice()
+		{
+			UIPost post = OpenPost();
+			Transform grid = post.transform.Find("scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 1));
+			Tap(post.transform, "tab_1");
+			Assert.True(Run(() => Rows(grid).Count == 2 && Rows(grid).All(r => r.Find("Label_Msg").GetComponent<UILabel>().text.StartsWith("POST_ITEM"))));
+			Transform items = Rows(grid).Single(r => Text(r, "Label_Msg") == "POST_ITEM,POST_ITEM");
+
+			Tap(items, "Btn_Get");
+			Assert.True(Run(() => Rows(grid).Count == 1));
+			Assert.Equal("POST_GIFT_MANY_MSG", NoticeText());
+			Assert.Equal(5, Player.instance.getOwnGoodsAmount("IT0001"));
+			Assert.Equal(1, Player.instance.getOwnGoodsAmount("IT1004"));
+			Assert.Equal(5, server.state.amount("IT0001"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void HeartRequestIsAnsweredWithAHeart()
+		{
+			UIPost post = OpenPost();
+			Transform grid = post.transform.Find("scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 1));
+			Tap(post.transform, "tab_4");
+			Assert.True(Run(() => Rows(grid).Count == 1 && Text(Rows(grid)[0], "Label_Nick") == "Joon"));
+
+			Tap(Rows(grid)[0], "Btn_Get");
+			Assert.True(Run(() => DialogText() == "HEART_SENT"));
+			Assert.Equal(1, server.state.total("heartSend"));
+			Assert.DoesNotContain(server.state.posts, p => p.postType == 1);
+			Assert.Single(Rows(grid));
+			Tap(WindowsManager.instance.current().transform, "btnOK");
+			Assert.True(Run(() => Rows(grid).Count == 0));
+			Assert.Empty(Engine.errors);
+		}
+
 		[Fact]
 		public void MessageIsReadFromThePostBoxAndAReplyIsSent()
 		{
 			SignIn(true);
-			// As the story world's old post button opens it (StoryWorldMenu._changeMenu, POST).
-			WindowParam param = new WindowParam();
-			param.aniType = WindowAniType.THREAD_DROP;
-			WindowsManager.instance.show<Game.UIPost>("storyworld/ui_post", param, false, true);
-			UIPost post = Window<UIPost>();
+			UIPost post = OpenPost();
 			Transform grid = post.transform.Find("scrollview/grid");
 			Assert.True(Run(() => Rows(grid).Count == 1));
 			Tap(post.transform, "tab_2");
@@ -331,6 +392,8 @@ namespace Game.Tests
 			Tap(send.transform, "Container_1/Button_Send");
 			Assert.True(Run(() => DialogText() == "MESSAGE_SEND"));
 			Assert.Equal(1, server.state.total("message"));
+			// Sent free, as the user's record allows (freePostMessage).
+			Assert.Equal(3000, server.state.amount(GameServer.State.COIN));
 			Assert.True(Run(() => Window<MessageSendWindow>() == null));
 			Assert.Empty(Engine.errors);
 		}

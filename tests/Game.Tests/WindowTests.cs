@@ -11,13 +11,6 @@ namespace Game.Tests
 	/// </summary>
 	public class WindowTests : GameTest
 	{
-		public WindowTests()
-		{
-			// A scene change in the middle of a show (the intro's) leaves taps off.
-			ButtonForNGUI.globalEnable = true;
-			TouchConfig.enable = true;
-		}
-
 		static MonoWindow Current
 		{
 			get { return WindowsManager.instance.current(); }
@@ -130,6 +123,8 @@ namespace Game.Tests
 		{
 			LoadStoryWorld();
 			Assert.Null(Current);
+			// Nothing in src/ makes the back key's manager before a window opens: it is made here
+			// as a scene object of the game's start would be.
 			Assert.NotNull(DeviceInputManager.instance);
 
 			BackKey();
@@ -148,8 +143,6 @@ namespace Game.Tests
 		[Fact]
 		public void ProfileButtonWithoutAProfileAsksForOneThenShowsIt()
 		{
-			Player.instance.profile = null;
-			Player.instance.sajuProfileEditGoods = null;
 			LoadStoryWorld();
 
 			TapMenu("btn_profile");
@@ -179,33 +172,25 @@ namespace Game.Tests
 		[Fact]
 		public void ShopLawButtonShowsTheNoticeOverTheShopThenTheShopCloses()
 		{
-			string language = Languages.instance.language.ToString();
 			Languages.instance.SetLanguageType("jp");
-			try
-			{
-				WindowParam param = new WindowParam();
-				param.aniType = WindowAniType.THREAD_DROP;
-				param["state"] = "dailydeals";
-				WindowsManager.instance.show<UIShop2018>("ui/ui_shop_2018", param, true, false);
-				MonoWindow shop = Current;
-				Assert.IsType<UIShop2018>(shop);
-				Engine.RunFrames(30);
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.THREAD_DROP;
+			param["state"] = "dailydeals";
+			WindowsManager.instance.show<UIShop2018>("ui/ui_shop_2018", param, true, false);
+			MonoWindow shop = Current;
+			Assert.IsType<UIShop2018>(shop);
+			Engine.RunFrames(30);
 
-				// The notice's button shows on the diamond tab for Japanese players.
-				Tap(shop, "Container_0/tab_2");
-				Tap(shop, "Container_0/btnlaw");
-				Assert.IsType<DialogueJapanLawMessage>(Current);
-				Tap(Current, "btnOK");
-				Assert.True(Run(() => shop == Current, 60));
+			// The notice's button shows on the diamond tab for Japanese players.
+			Tap(shop, "Container_0/tab_2");
+			Tap(shop, "Container_0/btnlaw");
+			Assert.IsType<DialogueJapanLawMessage>(Current);
+			Tap(Current, "btnOK");
+			Assert.True(Run(() => shop == Current, 60));
 
-				Tap(shop, "Container_0/foundation/btnClose");
-				Assert.True(Run(() => null == Current, 60));
-				Assert.Empty(Engine.errors);
-			}
-			finally
-			{
-				Languages.instance.SetLanguageType(language);
-			}
+			Tap(shop, "Container_0/foundation/btnClose");
+			Assert.True(Run(() => null == Current, 60));
+			Assert.Empty(Engine.errors);
 		}
 
 		[Fact]
