@@ -13,8 +13,8 @@ public static class Program
 	{
 		{ "INTRO", "Game.SceneIntro" },
 		{ "STORYWORLD", "Game.SceneStoryMode" },
-		{ "PUZZLE", "Game.ScenePuzzle" },
-		{ "QUESTWORLD", "Game.SceneQuestWorld" },
+		{ "PUZZLE", "Game.ScenePuzzleInter" },
+		{ "QUESTWORLD", "Game.QuestWorld.SceneQuestWorld" },
 		{ "EVERYDAY", "Game.SceneEveryday" },
 		{ "BATTLEWORLD", "Game.SceneWorldMap3D" },
 		{ "EVENT_CUT", "Game.SceneEventCut" },

@@ -203,17 +203,18 @@ namespace GameServer {
 
 		/// <summary>
 		/// A new match with this user as host in slot 0: its join token and the stages it plays. A
-		/// battle or competition from matchmaking first joins another user's match of its kind that
-		/// has not started and has a free slot. The token's key is the match's AES key (base64 of the
+		/// battle or competition from matchmaking, or a co-op stage with a random partner, first joins
+		/// another user's match of its kind (and stage) that has not started and has a free slot. The token's key is the match's AES key (base64 of the
 		/// SHA-256 of its match key), which the match socket encrypts the players' records with.
 		/// Match keys run on across all users and states, so that no room of the match socket is
 		/// taken for another match.
 		/// </summary>
 		private object _matchReply( Req req , int matchType , int numUser ) {
 			Match m = null;
-			if ( MATCH_MAKING == matchType || BINGO == matchType ) {
+			bool random = MATCH_MAKING == matchType || BINGO == matchType || ( STAGE_COOPERATION == matchType && string.IsNullOrEmpty( req.str( "joinMids" ) ) );
+			if ( random ) {
 				m = state.matches.Values.FirstOrDefault( w => w.matchType == matchType && !w.started && w.players.Count < w.numUser
-					&& !w.players.Contains( state.mid ) );
+					&& !w.players.Contains( state.mid ) && ( STAGE_COOPERATION != matchType || w.stageNum == req.num( "stageNum" ) ) );
 			}
 			if ( null == m ) {
 				m = new Match( );
@@ -228,7 +229,9 @@ namespace GameServer {
 			matchType = m.matchType;
 			numUser = m.numUser;
 			bool coop = STAGE_COOPERATION == matchType || TEAM_COOPERATION == matchType || INDIVIDUAL_COOPERATION == matchType;
-			object[] stageInfos = _stageInfos( m.stageNum , coop );
+			// A partner plays the stages that the host set (match/stage/init), faces and all.
+			Newtonsoft.Json.Linq.JArray set = m.stageInfos as Newtonsoft.Json.Linq.JArray;
+			object[] stageInfos = null != set && 0 < set.Count ? set.Cast<object>( ).ToArray( ) : _stageInfos( m.stageNum , coop );
 			return state.withUser( new Dictionary<string , object> {
 				{ "matchJoinToken" , new {
 					matchKey = m.matchKey,

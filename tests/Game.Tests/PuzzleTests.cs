@@ -60,7 +60,6 @@ namespace Game.Tests
 			Assert.True(Run(() => ready.transform.Find("container_0/BtnSolo").gameObject.activeInHierarchy));
 			UICamera.Tap(ready.transform.Find("container_0/BtnSolo").gameObject);
 			Assert.True(Run(() => Object.FindObjectOfType<ScenePuzzle>() != null));
-			Engine.errors.Clear();
 			Assert.True(Run(() => ScenePuzzle.Instance.State == GameState.Game || ScenePuzzle.Instance.State == GameState.Tutorial));
 			if (ScenePuzzle.Instance.State == GameState.Tutorial)
 			{

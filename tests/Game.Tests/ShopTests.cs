@@ -10,13 +10,11 @@ namespace Game.Tests
 	public class ShopTests : GameTest
 	{
 		/// <summary>
-		/// The state after sign-in: a fresh Player, filled from the first reply of the server.
+		/// The state after sign-in: Player filled from a first reply of the server, as the shops'
+		/// windows read it when they open.
 		/// </summary>
 		public ShopTests()
 		{
-			Player._instance = null;
-			ButtonForNGUI.globalEnable = true;
-			DeviceInputManager.instance.enable = true;
 			bool done = false;
 			new Evrera.Net.Http().send("character/meta", "get", res => done = true);
 			Assert.True(Run(() => done));
@@ -74,7 +72,7 @@ namespace Game.Tests
 			param.aniType = WindowAniType.THREAD_DROP;
 			WindowsManager.instance.dialogue<UIItemShop2018>("ui/ui_Itemshop_2018", param, true);
 			UIItemShop2018 shop = null;
-			Assert.True(Engine.RunUntil(() => (shop = Find<UIItemShop2018>()) != null && !string.IsNullOrEmpty(Text(shop, "Container_0/scrollview/grid/item_0/txtName")), 300));
+			Assert.True(Run(() => (shop = Find<UIItemShop2018>()) != null && !string.IsNullOrEmpty(Text(shop, "Container_0/scrollview/grid/item_0/txtName"))));
 			return shop;
 		}
 

@@ -1,0 +1,185 @@
+using System;
+using System.Linq;
+using Api;
+using Evrera;
+using Game;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class CharacterTests : GameTest
+	{
+		/// <summary>
+		/// The state after sign-in: Player filled from a first reply of the server.
+		/// </summary>
+		public CharacterTests()
+		{
+			bool done = false;
+			new Evrera.Net.Http().send("character/meta", "get", res => done = true);
+			Assert.True(Run(() => done));
+		}
+
+		static T Find<T>() where T : Component
+		{
+			return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<T>(false)).FirstOrDefault();
+		}
+
+		/// <summary>
+		/// The object at the path under the window, or null: unlike Finder and Transform.Find, never a placeholder.
+		/// </summary>
+		static Transform At(Component window, string path)
+		{
+			Transform t = window.transform;
+			foreach (string name in path.Split('/'))
+			{
+				Transform next = null;
+				for (int i = 0; i < t.childCount && next == null; i++)
+					if (t.GetChild(i).name == name)
+						next = t.GetChild(i);
+				if (next == null)
+					return null;
+				t = next;
+			}
+			return t;
+		}
+
+		static string Text(Component window, string path)
+		{
+			Transform t = At(window, path);
+			return t == null ? null : t.GetComponent<UILabel>().text;
+		}
+
+		static void Tap(Component window, string path)
+		{
+			Transform t = At(window, path);
+			Assert.True(t != null, path);
+			UICamera.Tap(t.gameObject);
+		}
+
+		static void Confirm()
+		{
+			Assert.True(Run(() => Find<Dialogue2ButtonWindow>() != null, 60));
+			Tap(Find<Dialogue2ButtonWindow>(), "btnOK");
+		}
+
+		static UICharacterShop OpenCharacterShop()
+		{
+			WindowParam param = new WindowParam();
+			param.aniType = WindowAniType.NONE;
+			WindowsManager.instance.show<UICharacterShop>("charactershop/ui_characterShop2018", param, false, true);
+			UICharacterShop shop = null;
+			Assert.True(Run(() => (shop = Find<UICharacterShop>()) != null && !string.IsNullOrEmpty(Text(shop, "mainCharacter/txtName"))));
+			return shop;
+		}
+
+		[Fact]
+		public void LevelUpPaysCoinsAndPiecesAndShowsTheGradeUp()
+		{
+			server.state.characters[1] = new[] { 1, 2 };
+			UICharacterShop shop = OpenCharacterShop();
+			Assert.Equal("1", Text(shop, "mainCharacter/level/txt"));
+			Assert.Equal("2/2", Text(shop, "mainCharacter/amount/gauge/txt"));
+			Assert.True(At(shop, "btnLevelUp").gameObject.activeSelf);
+			Assert.Equal("1,000", Text(shop, "btnLevelUp/txtprice"));
+
+			Tap(shop, "btnLevelUp");
+			Confirm();
+			Assert.True(Run(() => Find<UIGradeUp>() != null));
+			Engine.RunFrames(10);
+
+			Assert.Equal(2000, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(new[] { 2, 0 }, server.state.characters[1]);
+			Assert.Equal(2000, Player.instance.getOwnGoodsAmount("IT9002"));
+			Assert.Equal("2", Text(shop, "mainCharacter/level/txt"));
+			Assert.Equal("0/3", Text(shop, "mainCharacter/amount/gauge/txt"));
+			Assert.False(At(shop, "btnLevelUp").gameObject.activeSelf);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void LevelUpWithoutEnoughCoinsShowsTheErrorAndKeepsTheCharacter()
+		{
+			server.state.characters[1] = new[] { 1, 2 };
+			server.state.goods[GameServer.State.COIN] = 500;
+			UICharacterShop shop = OpenCharacterShop();
+			Tap(shop, "btnLevelUp");
+			Confirm();
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+
+			Assert.Equal("LACK_OF_COIN", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Null(Find<UIGradeUp>());
+			Assert.Equal(new[] { 1, 2 }, server.state.characters[1]);
+			Assert.Equal(500, server.state.amount(GameServer.State.COIN));
+			Assert.Equal("1", Text(shop, "mainCharacter/level/txt"));
+			Assert.Empty(Engine.errors);
+		}
+
+		static Transform Cell(UICharacterShop shop, EnumCharacter character)
+		{
+			int i = Array.IndexOf(CharacterInspector.instance.allCharacters, character);
+			Transform cell = At(shop, "scrollview/grid/item_" + i);
+			Assert.True(cell != null && cell.gameObject.activeSelf, character.ToString());
+			return cell;
+		}
+
+		[Fact]
+		public void ClosingTheShopEquipsTheOwnedCharacterLastPicked()
+		{
+			server.state.addCharacter(3, 1);
+			UICharacterShop shop = OpenCharacterShop();
+			Assert.Equal("1", Text(Cell(shop, EnumCharacter.CHARACTER_3), "txtLevel"));
+
+			UICamera.Tap(Cell(shop, EnumCharacter.CHARACTER_3).gameObject);
+			Engine.RunFrames(2);
+			Assert.Equal(Languages.instance.findCharacterName("CHARACTER_3"), Text(shop, "mainCharacter/txtName"));
+			UICamera.Tap(Cell(shop, EnumCharacter.CHARACTER_5).gameObject);
+			Engine.RunFrames(2);
+			Assert.Equal("", Text(shop, "mainCharacter/level/txt"));
+
+			Tap(shop, "btnClose");
+			Assert.True(Run(() => Find<UICharacterShop>() == null));
+			Assert.Equal(3, server.state.activeCharacter);
+			Assert.Equal(EnumCharacter.CHARACTER_3, Player.instance.m.activeCharacter);
+			Assert.Empty(Engine.errors);
+		}
+
+		static Character.CharacterShopCollection OpenCollection(UICharacterShop shop)
+		{
+			Tap(shop, "btnCollection");
+			Character.CharacterShopCollection window = null;
+			Assert.True(Run(() => (window = Find<Character.CharacterShopCollection>()) != null && At(window, "scrollview/grid/item_0") != null && At(window, "scrollview/grid/item_0").gameObject.activeSelf));
+			return window;
+		}
+
+		[Fact]
+		public void CollectionRewardIsClaimedOnceWhenAllItsCharactersAreOwned()
+		{
+			server.state.addCharacter(2, 1);
+			server.state.addCharacter(3, 1);
+			UICharacterShop shop = OpenCharacterShop();
+			Character.CharacterShopCollection collection = OpenCollection(shop);
+			string row = "scrollview/grid/item_0/", other = "scrollview/grid/item_1/";
+			Assert.Equal("COLLECTION_1", Text(collection, row + "Label"));
+			Assert.Equal("15", Text(collection, row + "Item_Item/txtAmount"));
+			Assert.True(At(collection, row + "btnReward").GetComponent<ButtonForNGUI>().enable);
+			Assert.False(At(collection, other + "btnReward").GetComponent<ButtonForNGUI>().enable);
+
+			Tap(collection, other + "btnReward");
+			Tap(collection, row + "btnReward");
+			Assert.True(Run(() => Find<UIItemPurchaseResultWindow>() != null));
+			Assert.Equal(45, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Equal(45, Player.instance.getOwnGoodsAmount("IT9001"));
+			Assert.Equal("RW_COMP", Text(collection, row + "btnReward/Label"));
+			Assert.True(At(collection, row + "Item_Item/complete").gameObject.activeSelf);
+
+			Tap(collection, "BG/btnClose");
+			Assert.True(Run(() => Find<Character.CharacterShopCollection>() == null));
+			collection = OpenCollection(shop);
+			Assert.Equal("RW_COMP", Text(collection, row + "btnReward/Label"));
+			Assert.False(At(collection, row + "btnReward").GetComponent<ButtonForNGUI>().enable);
+			Assert.Equal(45, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Empty(Engine.errors);
+		}
+	}
+}
