@@ -18,6 +18,7 @@ public static class Program
 		{ "EVERYDAY", "Game.SceneEveryday" },
 		{ "BATTLEWORLD", "Game.SceneWorldMap3D" },
 		{ "EVENT_CUT", "Game.SceneEventCut" },
+		{ "LEAGUE", "Game.SceneLeague" },
 	};
 
 	public static int Main(string[] args)

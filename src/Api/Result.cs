@@ -38,6 +38,7 @@ namespace Api {
 		public STGoodsList[] characterCollectionRewarded { get; set; }
 		public string[] rewardedCharacterCollections { get; set; }
 		public STGoodsList[] produceGoods { get; set; }
+		public Dictionary<string, STAssetProduceInfo> assetProduceInfo { get; set; }
 
 		////////////////////////////////
 		// 상점

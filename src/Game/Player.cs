@@ -207,6 +207,10 @@ namespace Game
 			{
 				ownCharacters = result.ownCharacters;
 			}
+			if (result.assetProduceInfo != null)
+			{
+				assetProduceInfo = result.assetProduceInfo;
+			}
 			if (result.ringMetas != null)
 			{
 				GameMetaData.instance.ringMetas = result.ringMetas;

@@ -1,31 +1,21 @@
 using UnityEngine;
-using DG.Tweening;
 
 namespace Game
 {
 	/// <summary>
-	/// Top panel for normal stages and the types that share it (co-op normal, competition): tile
-	/// counts, the time bar with its three star hurdles, the rope mission, the remaining tries of
-	/// the infinity-time stages and the remaining users of a competition.
+	/// Top panel for normal stages and the types that share it (co-op normal, competition): the
+	/// PvP panel's tile counts and time bar, plus the bar's three star hurdles, the rope mission,
+	/// the remaining tries of the infinity-time stages and the remaining users of a competition.
 	/// </summary>
-	public class PuzzleTopNormalUI : PuzzleTopBaseUI
+	public class PuzzleTopNormalUI : PuzzleTopPvPUI
 	{
-		private const float constUI_POS_START = 860f;
-		private const float constUI_POS_END = 540f;
-		private const float constUI_ANI_TIME = 0.3f;
-
 		private const string SPRITE_NAME_STAR_GOLD = "ic_star_level";
 		private const string SPRITE_NAME_STAR_GRAY = "ic_star_level_g";
 
-		private UILabel m_textRemainTileCount;
-		private UILabel m_textPairedTilesCount;
-		private UILabel m_textRemainTime;
 		private UILabel m_textRemainUser;
 		private UILabel m_textRemainCount;
 
-		private UISpriteObject m_spriteTimeBar;
 		private UISpriteObject m_spriteRemainTimeProgress;
-		private UISpriteObject m_spriteClockIcon;
 
 		private UISpriteObject m_spriteHurdle1;
 		private UISpriteObject m_spriteHurdle2;
@@ -59,12 +49,7 @@ namespace Game
 			m_rating2 = 0f;
 			m_rating3 = 0f;
 
-			m_textRemainTileCount = Finder.findChild<UILabel>(transform, "textRemainTile");
-			m_textPairedTilesCount = Finder.findChild<UILabel>(transform, "textPairedTiles");
-
-			m_spriteTimeBar = Finder.findChild<UISpriteObject>(transform, "spTimeBar");
 			m_spriteRemainTimeProgress = Finder.findChild<UISpriteObject>(m_spriteTimeBar.transform, "spRemainTimeProgress");
-			m_spriteClockIcon = Finder.findChild<UISpriteObject>(m_spriteTimeBar.transform, "spClockIcon");
 
 			m_spriteHurdle1 = Finder.findChild<UISpriteObject>(m_spriteTimeBar.transform, "spHurdle1");
 			m_spriteHurdle2 = Finder.findChild<UISpriteObject>(m_spriteTimeBar.transform, "spHurdle2");
@@ -77,8 +62,6 @@ namespace Game
 			m_spriteStar1.spriteName = SPRITE_NAME_STAR_GOLD;
 			m_spriteStar2.spriteName = SPRITE_NAME_STAR_GOLD;
 			m_spriteStar3.spriteName = SPRITE_NAME_STAR_GOLD;
-
-			m_textRemainTime = Finder.findChild<UILabel>(m_spriteTimeBar.transform, "textRemainTime");
 
 			m_tnsRemainUser = Finder.findChild<Transform>(transform, "RemainUser");
 			m_textRemainUser = Finder.findChild<UILabel>(m_tnsRemainUser, "textRemainUser");
@@ -115,19 +98,14 @@ namespace Game
 			}
 		}
 
-		public Vector3 GetClockIconPos()
-		{
-			return transform.localPosition + m_spriteTimeBar.transform.localPosition + m_spriteClockIcon.transform.localPosition;
-		}
-
 		public void OpenTopNormalUI()
 		{
-			transform.DOLocalMoveY(constUI_POS_END, constUI_ANI_TIME);
+			OpenTopPVPUI();
 		}
 
 		public void CloseTopNormalUI()
 		{
-			transform.DOLocalMoveY(constUI_POS_START, constUI_ANI_TIME);
+			CloseTopPVPUI();
 		}
 
 		public void BreakRopeBlock(int nBlockID)
@@ -146,35 +124,9 @@ namespace Game
 			m_textRemainUser.text = string.Format("{0}/{1}", _remainUserCount, _totalUserCount);
 		}
 
-		public void SetRemainTileCount(int _count)
+		public override void SetTime(float _currentTime, float _limitTime, bool _useProgressBar = true)
 		{
-			string countText = string.Format("/{0:00}", _count);
-
-			Vector3 pos = m_textRemainTileCount.transform.localPosition;
-			pos.x = m_textPairedTilesCount.transform.localPosition.x + m_textPairedTilesCount.width / 2 + m_textRemainTileCount.width / 2 + 5;
-			m_textRemainTileCount.transform.localPosition = pos;
-
-			m_textRemainTileCount.text = countText;
-		}
-
-		public void SetPairedTilesCount(int _count)
-		{
-			m_textPairedTilesCount.text = _count.ToString();
-		}
-
-		public void SetTime(float _currentTime, float _limitTime, bool _useProgressBar = true)
-		{
-			if (_useProgressBar == true)
-			{
-				appliedProgressBar(_currentTime, _limitTime);
-			}
-
-			string strTime = Mathf.FloorToInt(_currentTime).ToString();
-
-			if (m_textRemainTime.text.Equals(strTime) == false)
-			{
-				m_textRemainTime.text = strTime;
-			}
+			base.SetTime(_currentTime, _limitTime, _useProgressBar);
 
 			if (m_isUnderHurdle3.Equals(false) && (_currentTime < m_rating3))
 			{
@@ -228,13 +180,6 @@ namespace Game
 				m_spriteHurdle2.transform.localPosition = hurde2Pos;
 				m_spriteHurdle3.transform.localPosition = hurde3Pos;
 			}
-		}
-
-		private void appliedProgressBar(float _currentValue, float _totalValue)
-		{
-			float nowRate = Mathf.Clamp(_currentValue, 0f, _totalValue) / _totalValue;
-
-			m_spriteTimeBar.GetComponent<UIProgressBar>().value = nowRate;
 		}
 	}
 }

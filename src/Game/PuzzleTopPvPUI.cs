@@ -62,7 +62,7 @@ namespace Game
 			m_textPairedTilesCount.text = _count.ToString();
 		}
 
-		public void SetTime(float _currentTime, float _limitTime, bool _useProgressBar = true)
+		public virtual void SetTime(float _currentTime, float _limitTime, bool _useProgressBar = true)
 		{
 			if (_useProgressBar == true)
 			{

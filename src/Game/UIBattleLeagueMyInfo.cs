@@ -48,7 +48,8 @@ namespace Game
 			_weekly = Finder.findChild<MyScore>(transform, "weekly");
 			_league = Finder.findChild<MyScore>(transform, "league");
 
-			_txtName.text = Player.instance.profile.name;
+			if (null != Player.instance.profile)
+				_txtName.text = Player.instance.profile.name;
 		}
 
 		public void SetUI(Api.STUserMatch weekInfo, Api.STMatchRanking leagueInfo)

@@ -38,24 +38,12 @@ namespace DG.Tweening
 
 		public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
 		{
-			float start = 0f;
-			return DOTween.Add(target, duration, () => start = target.localPosition.x, f =>
-			{
-				Vector3 pos = target.localPosition;
-				pos.x = _snap(start + (endValue - start) * f, snapping);
-				target.localPosition = pos;
-			});
+			return _localMoveAxis(target, 0, endValue, duration, snapping);
 		}
 
 		public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
 		{
-			float start = 0f;
-			return DOTween.Add(target, duration, () => start = target.localPosition.y, f =>
-			{
-				Vector3 pos = target.localPosition;
-				pos.y = _snap(start + (endValue - start) * f, snapping);
-				target.localPosition = pos;
-			});
+			return _localMoveAxis(target, 1, endValue, duration, snapping);
 		}
 
 		public static Tweener DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
@@ -133,6 +121,18 @@ namespace DG.Tweening
 			Color start = Color.white;
 			return DOTween.Add(target, duration, () => start = target.color,
 				f => target.color = start + (endValue - start) * f);
+		}
+
+		// Tweens one axis (0 x, 1 y) of the local position and leaves the others as they are.
+		static Tweener _localMoveAxis(Transform target, int axis, float endValue, float duration, bool snapping)
+		{
+			float start = 0f;
+			return DOTween.Add(target, duration, () => start = target.localPosition[axis], f =>
+			{
+				Vector3 pos = target.localPosition;
+				pos[axis] = _snap(start + (endValue - start) * f, snapping);
+				target.localPosition = pos;
+			});
 		}
 
 		static Quaternion _rotation(Quaternion startRot, Vector3 startEuler, Vector3 endValue, RotateMode mode, float f)

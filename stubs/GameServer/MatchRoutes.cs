@@ -65,7 +65,10 @@ namespace GameServer {
 				}
 				m.savedBy.Add( state.mid );
 				state.spendPlayed( req.goods( "usedGoods" ) );
-				int rank = 1 + state.random( 0 , m.numUser );
+				// The place that the match socket's room gave: the first to clear every block first.
+				List<MatchPlayer> ended = null == m.ended ? null : m.ended.OrderByDescending( p => p.winner ).ThenByDescending( p => p.removedBlocks ).ToList( );
+				int place = null == ended ? -1 : ended.FindIndex( p => p.mid == state.mid );
+				int rank = 0 <= place ? 1 + place : 1 + state.random( 0 , m.numUser );
 				Goods reward = 1 == rank ? new Goods( State.DIAMOND , 5 ) : 2 == rank ? new Goods( State.COIN , 1000 ) : new Goods( State.COIN , 300 );
 				state.add( reward.goodsType , reward.amount );
 				state.matchExp += 10;
@@ -151,6 +154,10 @@ namespace GameServer {
 				} ).ToArray( ),
 				leagueMyWeeklyRanking = _userMatch( null , 0 ),
 				leagueMyRanking = new { ranking = _myLeagueRank( ) , score = state.leagueScore , mine = true , gameFriend = state.gameFriend( null ) },
+				leagueStartCoin = LEAGUE_NORMAL_COIN,
+				leagueStartHeart = LEAGUE_PREMIUM_HEART,
+				todayLeagueCount = state.count( "league:NORMAL" ),
+				maxTodayLeagueCount = LEAGUE_NORMAL_MAX,
 			} );
 
 			on( "match/league/reward" , req => {

@@ -444,6 +444,8 @@ namespace GameServer {
 			ranking[ "gameFriend" ] = friend;
 			ranking[ "character" ] = new JObject { { "character" , "1" } , { "level" , 1 } , { "grade" , 1 } };
 			JObject info = new JObject( );
+			info[ "mid" ] = p.mid;
+			info[ "name" ] = p.displayName;
 			info[ "matchRanking" ] = ranking;
 			info[ "win" ] = 0;
 			info[ "lose" ] = 0;

@@ -192,11 +192,11 @@ namespace GameServer {
 				return _collectionMeta( state.withUser( new Dictionary<string , object> { { "characterCollectionRewarded" , state.shape( new[] { g } ) } } ) );
 			} );
 
-			// An owned character makes coins once a day, more at higher levels.
+			// An owned character of a producing skill makes coins once a day, more at higher levels.
 			on( "character/produce/reward" , req => {
 				int ch = req.character( "character" );
 				int[] c;
-				if ( !state.characters.TryGetValue( ch , out c ) ) {
+				if ( !state.characters.TryGetValue( ch , out c ) || !State.produces( ch ) ) {
 					throw new ApiError( ErrorCode.HAVE_NO_SUCH_PRODUCE_SKILL );
 				}
 				if ( !state.rewarded.Add( "produce:" + ch + "@" + State.today( ) ) ) {
@@ -309,7 +309,8 @@ namespace GameServer {
 		private Dictionary<string , object> _collectionMeta( Dictionary<string , object> result ) {
 			result[ "characterCollectionMetas" ] = _collections;
 			result[ "characterCollectionRewards" ] = _collections.Keys.ToDictionary( k => k , k => state.shape( new[] { _collectionReward( k ) } ) );
-			result[ "rewardedCharacterCollections" ] = state.rewarded.Where( r => r.StartsWith( "collection:" ) ).Select( r => r.Substring( 11 ) ).ToArray( );
+			// Claimed collections go without their "COLLECTION" prefix ("COLLECTION3" → "3"), as the window compares them.
+			result[ "rewardedCharacterCollections" ] = state.rewarded.Where( r => r.StartsWith( "collection:COLLECTION" ) ).Select( r => r.Substring( 21 ) ).ToArray( );
 			return result;
 		}
 	}

@@ -124,6 +124,7 @@ namespace GameServer {
 			server._addSocialRoutes( );
 			server._addMatchRoutes( );
 			server._addMissionRoutes( );
+			server._addWorldRoutes( );
 
 			server._listener = new HttpListener( );
 			server._listener.Prefixes.Add( server.Url );

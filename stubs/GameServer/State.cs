@@ -128,6 +128,8 @@ namespace GameServer {
 		public int adToday;
 		public int referCount;
 		public long nextFreeItemSpinAt;	// the time reward is due again then (ms); 0 when due
+		public bool questRunning = true;	// a quest world is on
+		public long questCreated = now( ) - 86400000L;	// when the quest world on was made (ms)
 		public int lastRecvReferCount;
 		private int _seq;
 		private long _heartAt = now( );
@@ -441,6 +443,7 @@ namespace GameServer {
 			}
 			result[ "postMessageGoods" ] = new { productId = "POST_MESSAGE" , goodsType = "POST_MESSAGE" , amount = 1 , purchaseMethod = BY_COIN , price = MESSAGE_PRICE , currency = "COIN" };
 			result[ "ownCharacters" ] = characters.Keys.Select( c => userCharacter( c ) ).ToArray( );
+			result[ "assetProduceInfo" ] = characters.Keys.Where( produces ).ToDictionary( c => c.ToString( ) , c => produceInfo( c ) );
 			return result;
 		}
 		#endregion
@@ -486,6 +489,26 @@ namespace GameServer {
 			return c[ 0 ] * 1000;
 		}
 
+		/// <summary>
+		/// The characters whose skill (SK016) makes coins, once a day.
+		/// </summary>
+		public static bool produces( int character ) {
+			return 0 == character % 6;
+		}
+
+		/// <summary>
+		/// Today's coins are ready from the start of the day until they are taken; then the next are due at midnight.
+		/// </summary>
+		public object produceInfo( int character ) {
+			long midnight = new DateTimeOffset( DateTime.UtcNow.Date ).ToUnixTimeMilliseconds( );
+			bool taken = rewarded.Contains( "produce:" + character + "@" + today( ) );
+			return new {
+				beginDtm = taken ? now( ) : midnight - 86400000L,
+				endDtm = taken ? midnight + 86400000L : midnight,
+				rewards = shape( new[] { new Goods( COIN , 100 * characters[ character ][ 0 ] ) } ),
+			};
+		}
+
 		public float skillFactor( int character ) {
 			int[] c;
 			return characters.TryGetValue( character , out c ) ? 1f + 0.1f * ( c[ 0 ] - 1 ) : 1f;
@@ -502,7 +525,7 @@ namespace GameServer {
 					grade = 1 + ( ch - 1 ) / 6,
 					startMillis = 0,
 					endMillis = 0,
-					skills = new[] { new { skill = new[] { "SK_COIN" , "SK_SCORE" , "SK_HINT" }[ ch % 3 ] , baseFactor = 1f , levelFactor = 0.1f } },
+					skills = new[] { new { skill = produces( ch ) ? "SK016" : new[] { "SK_COIN" , "SK_SCORE" , "SK_HINT" }[ ch % 3 ] , baseFactor = 1f , levelFactor = 0.1f } },
 				};
 				requires[ key ] = nextLevelRequire( ch );
 				coins[ key ] = nextLevelCoin( ch );

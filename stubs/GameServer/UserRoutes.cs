@@ -89,26 +89,10 @@ namespace GameServer {
 				} );
 			} );
 
-			on( "world/quest" , req => {
-				int[] grades = new int[ State.STAGES_PER_WORLD ];
-				for ( int i = 0 ; i < grades.Length ; ++i ) {
-					StageRecord r;
-					grades[ i ] = state.stages.TryGetValue( 10001 + i , out r ) ? r.grade : 0;
-				}
-				return new {
-					questWorld = new {
-						stageType = 1,
-						create = State.now( ) - 86400000L,
-						end = State.now( ) + 6 * 86400000L,
-						clearGrades = grades,
-						questReward = new { goodsType = State.DIAMOND , amount = 10 },
-						stageClearRewards = Enumerable.Range( 0 , grades.Length ).Select( i => new { stageNum = 10001 + i , goodsType = State.COIN , amount = 100 } ).ToArray( ),
-					},
-				};
-			} );
+			on( "world/quest" , req => new { questWorld = _questWorld( ) , friendsLocations = _questFriends( ) } );
 
 			on( "world/reward/bingo/view" , req => new {
-				bingoEntranceCoin = 500,
+				bingoEntranceCoin = COMPETITION_COIN,
 				bingoRewards = new[] {
 					new { rangeMin = 1 , rangeMax = 1 , rewards = new[] { new { goodsType = State.DIAMOND , amount = 5 } } },
 					new { rangeMin = 2 , rangeMax = 2 , rewards = new[] { new { goodsType = State.COIN , amount = 1000 } } },
@@ -242,6 +226,8 @@ namespace GameServer {
 			int gradeCoin = grade * 50;
 			List<Goods> worldRewards = new List<Goods>( );
 			object treasure = null;
+			object stageClearReward = null;
+			object questReward = null;
 			if ( cleared ) {
 				if ( null == record ) {
 					record = new StageRecord( );
@@ -255,6 +241,7 @@ namespace GameServer {
 					state.add( State.DIAMOND , 5 );
 				}
 				state.countUp( "clear" );
+				_questRewards( stageNum , firstClear , out stageClearReward , out questReward );
 				if ( state.rewarded.Remove( "key:" + gameKey ) && req.flag( "treasureBoxKey" ) ) {
 					treasure = new { goodsType = State.TREASURE_KEY , amount = 1 };
 					state.add( State.TREASURE_KEY , 1 );
@@ -283,6 +270,8 @@ namespace GameServer {
 					boosterScore = 0,
 					becameTopRanker = false,
 					treasureRandomBox = treasure,
+					stageClearReward = stageClearReward,
+					questReward = questReward,
 				} },
 				{ "clearGrades" , state.clearGrades( ) },
 			} );

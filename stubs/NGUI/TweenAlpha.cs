@@ -32,11 +32,7 @@ public class TweenAlpha : UITweener
 		comp.from = comp.value;
 		comp.to = alpha;
 		comp.delay = delay;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
+		comp._endIfInstant(duration);
 		return comp;
 	}
 }

@@ -1,6 +1,6 @@
 // Stands in for NGUI's UICamera: the UI's input. Tap(go) delivers a tap on an object as NGUI would: OnPress(true),
 // OnPress(false), then OnClick sent to the object's components (a UIButton's OnClick runs its onClick delegates).
-// An inactive object, or one whose button is disabled, takes no tap.
+// An inactive object, one whose button is disabled, or one whose colliders are all disabled takes no tap.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,6 +35,10 @@ public class UICamera : MonoBehaviour
 			return;
 		UIButton button = NGUITools.FindComponent<UIButton>(go);
 		if (button != null && !button.isEnabled)
+			return;
+		// NGUI's raycast hits only enabled colliders: an object whose colliders are all off is not hit.
+		Collider[] colliders = go.GetComponents<Collider>();
+		if (colliders.Length > 0 && System.Array.TrueForAll(colliders, c => !c.enabled))
 			return;
 
 		list.RemoveAll(cam => cam == null);

@@ -125,6 +125,16 @@ public abstract class UITweener : MonoBehaviour
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
+	// What the Begin methods do once from and to are set: a tween without duration shows its end at once and stops.
+	protected void _endIfInstant(float duration)
+	{
+		if (duration <= 0f)
+		{
+			Sample(1f, true);
+			enabled = false;
+		}
+	}
+
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
 		T comp = NGUITools.FindComponent<T>(go);

@@ -87,6 +87,8 @@ namespace Game.Tests
 			Confirm();
 			Assert.True(Run(() => Find<UIGradeUp>() != null));
 			Engine.RunFrames(10);
+			Assert.Equal(Languages.instance.findCharacterName("CHARACTER_1"), Text(Find<UIGradeUp>(), "Title/TxtName"));
+			Assert.Equal("LV.2", Text(Find<UIGradeUp>(), "Title/TxtValue"));
 
 			Assert.Equal(2000, server.state.amount(GameServer.State.COIN));
 			Assert.Equal(new[] { 2, 0 }, server.state.characters[1]);
@@ -98,11 +100,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LevelUpWithoutEnoughCoinsShowsTheErrorAndKeepsTheCharacter()
+		public void LevelUpIsRefusedWithoutEnoughPiecesOrCoins()
 		{
 			server.state.characters[1] = new[] { 1, 2 };
+			server.state.addCharacter(3, 1);
 			server.state.goods[GameServer.State.COIN] = 500;
 			UICharacterShop shop = OpenCharacterShop();
+			UICamera.Tap(Cell(shop, EnumCharacter.CHARACTER_3).gameObject);
+			Engine.RunFrames(2);
+			Assert.Equal("1/2", Text(shop, "mainCharacter/amount/gauge/txt"));
+			Assert.False(At(shop, "btnLevelUp").gameObject.activeSelf);
+
+			UICamera.Tap(Cell(shop, EnumCharacter.CHARACTER_1).gameObject);
+			Engine.RunFrames(2);
 			Tap(shop, "btnLevelUp");
 			Confirm();
 			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
@@ -167,18 +177,39 @@ namespace Game.Tests
 
 			Tap(collection, other + "btnReward");
 			Tap(collection, row + "btnReward");
-			Assert.True(Run(() => Find<UIItemPurchaseResultWindow>() != null));
+			Assert.True(Run(() => server.state.amount(GameServer.State.DIAMOND) == 45));
+			Engine.RunFrames(2);
 			Assert.Equal(45, server.state.amount(GameServer.State.DIAMOND));
-			Assert.Equal(45, Player.instance.getOwnGoodsAmount("IT9001"));
+			Assert.Equal(45, Player.instance.getOwnGoodsAmount("IT9003"));
 			Assert.Equal("RW_COMP", Text(collection, row + "btnReward/Label"));
 			Assert.True(At(collection, row + "Item_Item/complete").gameObject.activeSelf);
 
 			Tap(collection, "BG/btnClose");
 			Assert.True(Run(() => Find<Character.CharacterShopCollection>() == null));
+			Engine.RunFrames(30);
 			collection = OpenCollection(shop);
 			Assert.Equal("RW_COMP", Text(collection, row + "btnReward/Label"));
 			Assert.False(At(collection, row + "btnReward").GetComponent<ButtonForNGUI>().enable);
 			Assert.Equal(45, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void ProducedCoinsAreTakenFromTheCharactersBubbleOnceADay()
+		{
+			server.state.addCharacter(6, 1);
+			UICharacterShop shop = OpenCharacterShop();
+			Transform cell = Cell(shop, EnumCharacter.CHARACTER_6);
+			Assert.Null(At(Cell(shop, EnumCharacter.CHARACTER_1), "characterGauge").gameObject.activeSelf ? "gauge" : null);
+			Assert.True(Run(() => At(cell, "characterGauge/touchBubble").gameObject.activeInHierarchy));
+
+			Tap(cell, "characterGauge/touchBubble");
+			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
+			Assert.Equal("CHARACTER_GET_PRODUCE", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal(3100, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(3100, Player.instance.getOwnGoodsAmount("IT9002"));
+			Engine.RunFrames(60);
+			Assert.False(At(cell, "characterGauge/touchBubble").gameObject.activeSelf);
 			Assert.Empty(Engine.errors);
 		}
 	}

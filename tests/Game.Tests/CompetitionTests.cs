@@ -1,7 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
 using Evrera;
+using Newtonsoft.Json.Linq;
 using Game;
 using UnityEngine;
 using Xunit;
@@ -63,6 +68,143 @@ namespace Game.Tests
 			Engine.RunFrames(1);
 		}
 
+		/// <summary>
+		/// Runs frames until done() holds, a few milliseconds apart: the match server answers in real
+		/// time, not with the frames.
+		/// </summary>
+		static bool RunPaced(Func<bool> done, int maxFrames)
+		{
+			return Run(() =>
+			{
+				Thread.Sleep(2);
+				return done();
+			}, maxFrames);
+		}
+
+		/// <summary>
+		/// Touches two tiles of one face whose path connects, by the board's own path finder: the
+		/// board takes a touch's pixel over the UI root's scale, less half the screen and the board's place.
+		/// </summary>
+		static void TouchPair()
+		{
+			Dictionary<Grid, TileObject> tiles = new Dictionary<Grid, TileObject>();
+			int[,] map = new int[13, 11];
+			foreach (TileObject t in UnityEngine.Object.FindObjectsOfType<TileObject>())
+			{
+				if (!t.gameObject.activeInHierarchy || t.transform.parent == null || t.transform.parent.name != "PuzzleBoard")
+					continue;
+				Vector3 p = t.transform.localPosition;
+				Grid g = new Grid(Mathf.RoundToInt(p.x / 70f) + 1, Mathf.RoundToInt(p.y / -81f) + 1);
+				tiles[g] = t;
+				map[g.Column, g.Row] = t.FaceID;
+			}
+			Grid[] pair = (from a in tiles.Keys
+						   from b in tiles.Keys
+						   where !a.Equals(b) && map[a.Column, a.Row] == map[b.Column, b.Row]
+							   && 2 <= new FindMapData(map, map[a.Column, a.Row], a, b).FindingPath().Count
+						   select new[] { a, b }).FirstOrDefault();
+			if (pair == null)
+			{
+				Engine.RunFrames(10);
+				return;
+			}
+			float ratio = Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight;
+			foreach (Grid g in pair)
+			{
+				Vector3 p = tiles[g].transform.localPosition + tiles[g].transform.parent.localPosition;
+				Input.Touch(p.x * ratio + Screen.width / 2f, p.y * ratio + Screen.height / 2f);
+				Engine.RunFrames(2);
+			}
+			Engine.RunFrames(10);
+		}
+
+		/// <summary>
+		/// Another player on another device: a competition of two made on the server and its room
+		/// joined through a raw match socket.
+		/// </summary>
+		sealed class Entrant : IDisposable
+		{
+			readonly string device = "entrant-" + Guid.NewGuid().ToString("N");
+			readonly ClientWebSocket socket = new ClientWebSocket();
+			readonly List<JObject> received = new List<JObject>();
+
+			public JObject Call(string route, JObject body)
+			{
+				using (HttpClient http = new HttpClient())
+				{
+					HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, server.Url + route);
+					req.Headers.Add(GameServer.Server.DEVICE_HEADER, device);
+					req.Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json");
+					return JObject.Parse(http.Send(req).Content.ReadAsStringAsync().Result);
+				}
+			}
+
+			/// <summary>
+			/// Joins the room of the token and waits for the answer.
+			/// </summary>
+			public void Join(JObject token)
+			{
+				socket.ConnectAsync(new Uri(server.MatchUrl), CancellationToken.None).Wait();
+				new Thread(Receive) { IsBackground = true }.Start();
+				Send("join", new JObject { ["matchKey"] = token["matchKey"], ["key"] = token["key"], ["mid"] = device, ["displayName"] = device });
+				Assert.True(SpinWait.SpinUntil(() => { lock (received) return received.Any(m => (int?)m["id"] == 1); }, 5000));
+			}
+
+			/// <summary>
+			/// Waits (in real time) until the room has told this player a state that matches.
+			/// </summary>
+			public bool Heard(Func<JToken, bool> match)
+			{
+				return SpinWait.SpinUntil(() => { lock (received) return received.Any(m => m["param"]?["matchState"] is JObject state && match(state)); }, 5000);
+			}
+
+			public void Send(string method, JObject param = null)
+			{
+				JObject doc = new JObject { ["id"] = method == "join" ? 1 : 2, ["method"] = method, ["param"] = param ?? new JObject() };
+				byte[] bytes = Encoding.UTF8.GetBytes(doc.ToString());
+				socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+			}
+
+			void Receive()
+			{
+				byte[] buffer = new byte[65536];
+				StringBuilder text = new StringBuilder();
+				try
+				{
+					while (socket.State == WebSocketState.Open)
+					{
+						WebSocketReceiveResult r = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
+						if (r.MessageType == WebSocketMessageType.Close)
+							break;
+						text.Append(Encoding.UTF8.GetString(buffer, 0, r.Count));
+						if (!r.EndOfMessage)
+							continue;
+						lock (received)
+							received.Add(JObject.Parse(text.ToString()));
+						text.Clear();
+					}
+				}
+				catch (Exception)
+				{
+				}
+			}
+
+			public void Dispose()
+			{
+				socket.Abort();
+				socket.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// The text of the message dialog on top, or null when none is open.
+		/// </summary>
+		static string DialogText()
+		{
+			MonoWindow top = WindowsManager.instance.current();
+			return top is DialogueBaseWindow || top is Dialogue2ButtonWindow ? Text(top.transform, "txtValue") : null;
+		}
+
 		void Dump()
 		{
 			foreach (Exception e in Engine.errors)
@@ -95,15 +237,174 @@ namespace Game.Tests
 		{
 			lock (server.stateLock)
 				server.state.goods[GameServer.State.COIN] = 3000;
+			int diamonds = Goods(GameServer.State.DIAMOND);
 			UIEnterCompetition entry = OpenEntry();
 			Assert.Equal("1,000", Text(entry.transform, "btnOK/txtAmount"));
+			// The rank rewards of the server, one row each.
+			Transform rows = entry.transform.Find("scroll/grid");
+			Assert.Equal("5", Text(rows, "item_0/txtAmount"));
+			string rank4 = Languages.instance.find("COMPETITION_RESULT_RANK4");
+			Assert.Equal(string.Format(rank4, 3) + "~" + string.Format(rank4, 4), Text(rows, "item_2/txtRank"));
 
 			Tap(entry.transform, "btnOK");
 			CompetitionWindow room = null;
 			Assert.True(Run(() => (room = WindowsManager.instance.current() as CompetitionWindow) != null && room.initialized, 120), "the room did not open");
 			Assert.Equal(2000, Goods(GameServer.State.COIN));
+			Assert.True(Run(() => Text(room.transform, "container_0/ContainerCharacterSlot/ContainerSlotMe/ContainerInfo/TxtName") == Player.instance.m.displayName, 60));
+			Assert.True(RunPaced(() => Text(room.transform, "container_0/ContainerCharacterSlot/ContainerSlotOther/ContainerInfo/TxtCount") == "100", 2400), "the field was not filled");
+
+			// Nobody else comes: the host's wait sends start, the server fills the room, the window
+			// counts dummy entrants up to the field and the puzzle plays.
+			Assert.True(RunPaced(() => loaded == "PUZZLE" && ScenePuzzle.Instance.State == GameState.Game && BoardManager.Instance.GetEnable(), 2400), "the puzzle did not start");
+			Assert.Equal(GameType.Competition, ScenePuzzle.Instance.GameType);
+
+			// Every board of the field's maps cleared, one after another.
+			for (int frames = 0; !(WindowsManager.instance.current() is CompetitionResultWindow) && frames < 6000; frames++)
+			{
+				if (ScenePuzzle.Instance.State == GameState.Game && BoardManager.Instance.GetEnable())
+					TouchPair();
+				else
+				{
+					Thread.Sleep(2);
+					Engine.Frame();
+				}
+			}
+
+			// The first to clear every block wins the field: the result shows this player on the
+			// podium alone with the first place's diamonds, which the server has paid.
+			Assert.IsType<CompetitionResultWindow>(WindowsManager.instance.current());
+			Assert.True(Run(() => WindowsManager.instance.current().initialized, 120));
+			Transform result = WindowsManager.instance.current().transform;
+			Assert.Equal(Player.instance.m.displayName, Text(result, "firstPlace/profile/txtName"));
+			Assert.Equal(Languages.instance.find("RANK_1"), Text(result, "firstPlace/txtRank"));
+			Assert.False(result.Find("myPlace").gameObject.activeSelf);
+			Assert.True(Run(() => result.Find("reward/item").gameObject.activeInHierarchy, 300));
+			Assert.Equal("x5", Text(result, "reward/item/txtValue"));
+			Assert.Equal(5, Goods(GameServer.State.DIAMOND) - diamonds);
+
+			// Its close leaves the socket for the daily worlds.
+			Tap(result, "btnOK");
+			Assert.True(Run(() => loaded == "EVERYDAY", 120));
 			Dump();
 			Assert.Empty(Engine.errors);
+		}
+
+		/// <summary>
+		/// Short of the entry's coins, the confirm asks first and its yes opens the coin shop; no
+		/// competition is asked for and no coin is taken.
+		/// </summary>
+		[Fact]
+		public void EntryWithoutEnoughCoinsOffersTheCoinShop()
+		{
+			lock (server.stateLock)
+				server.state.goods[GameServer.State.COIN] = GameConfig.competitonCoin - 1;
+			UIEnterCompetition entry = OpenEntry();
+			Tap(entry.transform, "btnOK");
+			Assert.True(Run(() => DialogText() != null, 60));
+			Assert.Equal(Languages.instance.find("COMPETITION_JOIN_COIN_SHORTAGE"), DialogText());
+
+			Tap(WindowsManager.instance.current().transform, "btnOK");
+			UIShop2018 shop = null;
+			Assert.True(Run(() => (shop = Find<UIShop2018>()) != null, 120), "the shop did not open");
+			Engine.RunFrames(10);
+			Assert.Equal(GameConfig.competitonCoin - 1, Goods(GameServer.State.COIN));
+			lock (server.stateLock)
+				Assert.Empty(server.state.matches);
+			Assert.Null(Find<CompetitionWindow>());
+			Dump();
+			Assert.Empty(Engine.errors);
+		}
+
+		/// <summary>
+		/// Spent meanwhile on another device: the server refuses the entry, its error shows and no
+		/// room opens.
+		/// </summary>
+		[Fact]
+		public void EntryThatTheServerRefusesOpensNoRoom()
+		{
+			lock (server.stateLock)
+				server.state.goods[GameServer.State.COIN] = GameConfig.competitonCoin;
+			UIEnterCompetition entry = OpenEntry();
+			lock (server.stateLock)
+				server.state.goods[GameServer.State.COIN] = GameConfig.competitonCoin - 1;
+			Tap(entry.transform, "btnOK");
+			Assert.True(Run(() => DialogText() != null, 60));
+			Assert.False(string.IsNullOrEmpty(DialogText()));
+			Engine.RunFrames(30);
+			Assert.Null(Find<CompetitionWindow>());
+			Assert.Equal(GameConfig.competitonCoin - 1, Goods(GameServer.State.COIN));
+			lock (server.stateLock)
+				Assert.Empty(server.state.matches);
+			Dump();
+			Assert.Empty(Engine.errors);
+		}
+
+		/// <summary>
+		/// The room's close before the start leaves the room: the other player hears the slot freed.
+		/// </summary>
+		[Fact]
+		public void ClosingTheRoomBeforeTheStartLeavesIt()
+		{
+			using (Entrant other = new Entrant())
+			{
+				other.Join((JObject)other.Call("match/bingo", new JObject { ["numUser"] = 2 })["result"]["matchJoinToken"]);
+				UIEnterCompetition entry = OpenEntry();
+				Tap(entry.transform, "btnOK");
+				CompetitionWindow room = null;
+				Assert.True(Run(() => (room = WindowsManager.instance.current() as CompetitionWindow) != null && room.initialized, 120), "the room did not open");
+				Assert.True(other.Heard(state => state["players"].Count() == 2));
+
+				Tap(room.transform, "foundation/btnClose");
+				Assert.True(RunPaced(() => Find<CompetitionWindow>() == null, 120));
+				Assert.True(other.Heard(state => state["players"].Count() == 1 && (int)state["code"] == 2));
+				Dump();
+				Assert.Empty(Engine.errors);
+			}
+		}
+
+		/// <summary>
+		/// The room tells why it cannot be joined: full, already started or unknown to the match server.
+		/// </summary>
+		[Theory]
+		[InlineData("full", "MATCH_IS_FULL")]
+		[InlineData("started", "PVP_ROOM_NOT_INFO")]
+		[InlineData("unknown", "PVP_ROOM_NOT_INFO")]
+		public void RoomThatCannotBeJoined(string room, string message)
+		{
+			using (Entrant first = new Entrant())
+			using (Entrant second = new Entrant())
+			{
+				JObject token = new JObject { ["matchKey"] = "M999999", ["key"] = GameServer.Server.aesKey("M999999"), ["uri"] = server.MatchUrl };
+				if (room != "unknown")
+				{
+					token = (JObject)first.Call("match/bingo", new JObject { ["numUser"] = 2 })["result"]["matchJoinToken"];
+					first.Join(token);
+					if (room == "full")
+						second.Join(token);
+					else
+					{
+						first.Send("start");
+						Assert.True(first.Heard(state => (int)state["code"] == 3));
+					}
+				}
+
+				// As the entry's confirm opens the room with the join token (_competitionStartCallBack).
+				SharedPVPJoinData.instance.joinToken.matchKey = (string)token["matchKey"];
+				SharedPVPJoinData.instance.joinToken.uri = (string)token["uri"];
+				SharedPVPJoinData.instance.joinToken.key = (string)token["key"];
+				SharedPVPJoinData.instance.pvpMode = SharedPVPJoinData.PVPMode.COMPETITION;
+				WindowParam param = new WindowParam();
+				param.aniType = WindowAniType.THREAD_DROP;
+				WindowsManager.instance.show<CompetitionWindow>("ui/ui_roomCompetitionWindow", param, true, true);
+
+				Assert.True(RunPaced(() => DialogText() != null, 300));
+				Assert.Equal(Languages.instance.find(message), DialogText());
+				Tap(WindowsManager.instance.current().transform, "btnOK");
+				Engine.RunFrames(10);
+				Assert.False(WindowsManager.instance.current() is DialogueBaseWindow);
+				Dump();
+				Assert.Empty(Engine.errors);
+			}
 		}
 	}
 }

@@ -29,6 +29,8 @@ namespace Game.Tests
 				Directory.CreateDirectory(data);
 				Environment.SetEnvironmentVariable("GAME_DATA_PATH", data);
 			}
+			// The replies that the last test's requests still wait for arrive in its own world.
+			Engine.RunFrames(3);
 			lock (server.stateLock)
 				server.state = new GameServer.State();
 			Engine.Reset();

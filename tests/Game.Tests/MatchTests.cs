@@ -21,15 +21,16 @@ namespace Game.Tests
 		{
 			Player.instance.Reset();
 			SharedPVPJoinData.instance.clear();
+			// Loads a scene as the engine's scene files would: a root object with the scene's own component.
 			Engine.sceneLoader = name =>
 			{
 				loaded = name;
+				GameObject root = new GameObject(name);
+				root.isPlaceholder = true;
 				if (name == "PUZZLE")
-				{
-					GameObject root = new GameObject(name);
-					root.isPlaceholder = true;
-					root.AddComponent<ScenePuzzle>();
-				}
+					root.AddComponent<ScenePuzzleInter>();
+				else if (name == "LEAGUE")
+					root.AddComponent<SceneLeague>();
 			};
 		}
 
@@ -43,7 +44,6 @@ namespace Game.Tests
 			readonly ClientWebSocket socket = new ClientWebSocket();
 			readonly List<JObject> received = new List<JObject>();
 			int nextId;
-			public JObject token;
 			public string mid;
 
 			public JObject Call(string route, JObject body = null)
@@ -61,9 +61,8 @@ namespace Game.Tests
 				}
 			}
 
-			public void Join(JObject joinToken)
+			public void Join(JObject token)
 			{
-				token = joinToken;
 				socket.ConnectAsync(new Uri(server.MatchUrl), CancellationToken.None).Wait();
 				new Thread(Receive) { IsBackground = true }.Start();
 				Send("join", new JObject { ["matchKey"] = token["matchKey"], ["key"] = token["key"], ["mid"] = mid, ["displayName"] = "Rival" });
@@ -213,13 +212,13 @@ namespace Game.Tests
 		{
 			using (Rival rival = new Rival())
 			{
-				// The league screen's start button asks for a match and opens the room.
+				// The league lobby (which shows the signed-in player's profile) asks for a match by its
+				// start button and opens the room.
 				Player.instance.profile = new Api.STSajuProfile();
-				GameObject screen = new GameObject("league");
-				screen.isPlaceholder = true;
-				screen.AddComponent<UIBattleLeagueInfo>().Show(MatchLeagueType.NORMAL);
+				SceneChanger.instance.change(SCENE.LEAGUE, true, false);
+				Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<UIBattleLeague>() != null, 60));
 				Engine.RunFrames(5);
-				UICamera.Tap(screen.transform.Find("btns/btnStart_1").gameObject);
+				UICamera.Tap(UnityEngine.Object.FindObjectOfType<UIBattleLeague>().transform.Find("league_info/btns/btnStart_1").gameObject);
 				Assert.True(Run(() => WindowsManager.instance.current() is PVPRoomWindow, 60));
 				Transform room = WindowsManager.instance.current().transform;
 				Assert.True(Run(() => Text(room, "container_0/ContainerPlayer/PlayerSlot_0/Player/Name") == Player.instance.m.displayName, 60));

@@ -112,6 +112,7 @@ namespace Game.QuestWorld
             // story world; nothing is built and _initialized stays false.
             if (res.result.questWorld == null)
             {
+                TouchConfig.enable = true;
                 Evrera.WindowParam param = new Evrera.WindowParam();
                 param["msg"] = Languages.instance.find("QUEST_NOTTIME");
                 param.onClose = _onCloseError;
