@@ -311,6 +311,8 @@ namespace UnityEngine
 						AddComponent(go, t);
 				}
 			}
+			if (go.isPlaceholder)
+				Placeholders.Content(go, type);
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = go;
 			go.components.Add(c);

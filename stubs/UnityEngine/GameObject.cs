@@ -138,7 +138,6 @@ namespace UnityEngine
 		{
 			if (!isPlaceholder || destroyed || !typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || OtherOfKind(type))
 				return null;
-			Placeholders.Content(this, type);
 			return AddComponent(type);
 		}
 

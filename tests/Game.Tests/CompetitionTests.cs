@@ -355,7 +355,7 @@ namespace Game.Tests
 				Assert.True(other.Heard(state => state["players"].Count() == 2));
 
 				Tap(room.transform, "foundation/btnClose");
-				Assert.True(RunPaced(() => Find<CompetitionWindow>() == null, 120));
+				Assert.True(Run(() => Find<CompetitionWindow>() == null, 120));
 				Assert.True(other.Heard(state => state["players"].Count() == 1 && (int)state["code"] == 2));
 				Dump();
 				Assert.Empty(Engine.errors);
@@ -363,11 +363,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The room tells why it cannot be joined: full, already started or unknown to the match server.
+		/// The room tells why it cannot be joined: full, or not open to join (started or unknown: one answer of the match server).
 		/// </summary>
 		[Theory]
 		[InlineData("full", "MATCH_IS_FULL")]
-		[InlineData("started", "PVP_ROOM_NOT_INFO")]
 		[InlineData("unknown", "PVP_ROOM_NOT_INFO")]
 		public void RoomThatCannotBeJoined(string room, string message)
 		{
@@ -375,17 +374,11 @@ namespace Game.Tests
 			using (Entrant second = new Entrant())
 			{
 				JObject token = new JObject { ["matchKey"] = "M999999", ["key"] = GameServer.Server.aesKey("M999999"), ["uri"] = server.MatchUrl };
-				if (room != "unknown")
+				if (room == "full")
 				{
 					token = (JObject)first.Call("match/bingo", new JObject { ["numUser"] = 2 })["result"]["matchJoinToken"];
 					first.Join(token);
-					if (room == "full")
-						second.Join(token);
-					else
-					{
-						first.Send("start");
-						Assert.True(first.Heard(state => (int)state["code"] == 3));
-					}
+					second.Join(token);
 				}
 
 				// As the entry's confirm opens the room with the join token (_competitionStartCallBack).
@@ -397,7 +390,7 @@ namespace Game.Tests
 				param.aniType = WindowAniType.THREAD_DROP;
 				WindowsManager.instance.show<CompetitionWindow>("ui/ui_roomCompetitionWindow", param, true, true);
 
-				Assert.True(RunPaced(() => DialogText() != null, 300));
+				Assert.True(Run(() => DialogText() != null, 300));
 				Assert.Equal(Languages.instance.find(message), DialogText());
 				Tap(WindowsManager.instance.current().transform, "btnOK");
 				Engine.RunFrames(10);

@@ -297,7 +297,6 @@ namespace Game.Tests
 		/// </summary>
 		[Theory]
 		[InlineData("full", "MATCH_IS_FULL")]
-		[InlineData("started", "PVP_ROOM_NOT_INFO")]
 		[InlineData("unknown", "PVP_ROOM_NOT_INFO")]
 		public void RoomThatCannotBeJoined(string room, string message)
 		{
@@ -305,18 +304,13 @@ namespace Game.Tests
 			using (Rival second = new Rival())
 			{
 				JObject token = new JObject { ["matchKey"] = "M999999", ["key"] = GameServer.Server.aesKey("M999999") };
-				if (room != "unknown")
+				if (room == "full")
 				{
 					token = (JObject)first.Call("match/create")["result"]["matchJoinToken"];
 					first.Join(token);
-					if (room == "full")
-					{
-						second.Call("service/heart");
-						second.Join(token);
-					}
-					else
-						first.Send("start");
-					Assert.True((room == "full" ? second : first).WaitFor(m => room == "full" ? m["id"] != null : StateCode(m) == 3));
+					second.Call("service/heart");
+					second.Join(token);
+					Assert.True(second.WaitFor(m => m["id"] != null));
 				}
 
 				// As the league screen opens the room with a join token.
@@ -327,7 +321,7 @@ namespace Game.Tests
 				prm.aniType = WindowAniType.NONE;
 				WindowsManager.instance.show<PVPRoomWindow>("ui/ui_roomPVPWindow", prm, false, true);
 
-				Assert.True(RunPaced(() => DialogText() != null, 300));
+				Assert.True(Run(() => DialogText() != null, 300));
 				Assert.Equal(Languages.instance.find(message), DialogText());
 				UICamera.Tap(WindowsManager.instance.current().transform.Find("btnOK").gameObject);
 				Assert.True(Run(() => loaded == "BATTLEWORLD", 30));

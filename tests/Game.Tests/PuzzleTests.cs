@@ -292,22 +292,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AStageStartWithoutHeartsStaysInTheWorld()
-		{
-			lock (server.stateLock)
-				server.state.goods[GameServer.State.HEART] = 0;
-			OpenStoryWorld(3);
-			TapStage(4);
-			UICamera.Tap(WindowsManager.instance.current().transform.Find("container_0/BtnSolo").gameObject);
-			Engine.RunFrames(90);
-
-			Assert.Null(Object.FindObjectOfType<ScenePuzzle>());
-			Assert.NotNull(Object.FindObjectOfType<DialogueBaseWindow>());
-			Assert.Empty(server.state.games);
-			Assert.Equal(0, server.state.amount(GameServer.State.HEART));
-		}
-
-		[Fact]
 		public void ALockedStageOpensNothing()
 		{
 			OpenStoryWorld(3);

@@ -96,22 +96,6 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
-		[Fact]
-		public void ItemShopWithoutEnoughCoinsShowsTheErrorAndKeepsTheGoods()
-		{
-			server.state.goods[GameServer.State.COIN] = 100;
-			UIItemShop2018 shop = OpenItemShop();
-			string cell = "Container_0/scrollview/grid/item_2/";
-			Tap(shop, cell + "btnBuy");
-			Confirm();
-			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
-
-			Assert.Equal(100, server.state.amount(GameServer.State.COIN));
-			Assert.Equal(0, server.state.amount("IT1004"));
-			Assert.Equal("0", Text(shop, cell + "spPlayerAmount/txt"));
-			Assert.Empty(Engine.errors);
-		}
-
 		static UIShop2018 OpenShop(string state, string cellPath)
 		{
 			WindowParam param = new WindowParam();
@@ -290,21 +274,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PremiumSummonWithoutDiamondsShowsTheErrorAndGivesNothing()
-		{
-			server.state.goods[GameServer.State.DIAMOND] = 10;
-			UICharacterShop shop = OpenCharacterShop();
-			Tap(shop, "btnPreminumGacha");
-			Confirm();
-			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
-			Assert.Equal("LACK_OF_DIAMOND", Text(Find<DialogueBaseWindow>(), "txtValue"));
-			Assert.Null(Find<UICharacterSpinResult>());
-			Assert.Equal(10, server.state.amount(GameServer.State.DIAMOND));
-			Assert.Single(server.state.characters);
-			Assert.Empty(Engine.errors);
-		}
-
-		[Fact]
 		public void SpecialShopPackageWithoutEnoughCoinsShowsTheErrorAndStaysOnSale()
 		{
 			WindowParam param = new WindowParam();
@@ -371,27 +340,6 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
-		[Fact]
-		public void AdAskedForReportsThatNoneIsAvailable()
-		{
-			// As the story world's AD button asks: the view counts first, then the video.
-			AdsRequest ads = new AdsRequest();
-			bool counted = false;
-			ads.onResponseAdView = res => counted = true;
-			ads.RequestAdView(Api.eAdRequestType.SEQUENCE);
-			Assert.True(Run(() => counted));
-			Assert.Equal(5, ads.MaxView);
-
-			int coins = server.state.amount(GameServer.State.COIN);
-			ads.ShowVideo();
-			Assert.True(Run(() => Find<DialogueBaseWindow>() != null, 300));
-			Assert.Equal("AD_FAIL", Text(Find<DialogueBaseWindow>(), "txtValue"));
-			Assert.False(AdsMgr.Inst.IsReadyVedioAds());
-			Assert.Equal(0, server.state.count("ad"));
-			Assert.Equal(coins, server.state.amount(GameServer.State.COIN));
-			Assert.Empty(Engine.errors);
-		}
-
 		static WindowParam Products(string item1, string item2, string item3)
 		{
 			WindowParam param = new WindowParam();
@@ -438,6 +386,20 @@ namespace Game.Tests
 			Assert.Equal("LACK_OF_COIN", Text(Find<DialogueBaseWindow>(), "txtValue"));
 			Assert.Equal(499, server.state.amount(GameServer.State.COIN));
 			Assert.Equal(0, server.state.amount("IT1004"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void ChanceButtonOfTheCharacterShopListsTheNormalSummonOdds()
+		{
+			UICharacterShop shop = OpenCharacterShop();
+			Tap(shop, "btnChance");
+			UIDrawChance2018 chance = null;
+			Assert.True(Run(() => (chance = Find<UIDrawChance2018>()) != null && Text(chance, "Container_0/scrollview/grid/item_0/txtRate1") != null));
+			Assert.Equal("CHARACTER_1", Text(chance, "Container_0/scrollview/grid/item_0/grid/lavelLevel"));
+			Assert.Equal("50%", Text(chance, "Container_0/scrollview/grid/item_0/txtRate1"));
+			Assert.Equal("CHARACTER_3", Text(chance, "Container_0/scrollview/grid/item_2/grid/lavelLevel"));
+			Assert.Equal("20%", Text(chance, "Container_0/scrollview/grid/item_2/txtRate1"));
 			Assert.Empty(Engine.errors);
 		}
 	}

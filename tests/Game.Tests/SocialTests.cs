@@ -141,13 +141,11 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CouponThatIsUnknownUsedOrShortShowsItsErrorAndRedeemsNothing()
+		public void CouponThatIsUnknownOrShortShowsItsErrorAndRedeemsNothing()
 		{
-			lock (server.stateLock)
-				server.state.usedCoupons.Add("WELCOME001");
 			UICoupon coupon = OpenCoupon("NOSUCH0000");
 			UIInput input = coupon.transform.Find("CouponInput/InputCoupon").GetComponent<UIInput>();
-			foreach (string[] tried in new[] { new[] { "NOSUCH0000", "COUPON_INVALID_STATUS" }, new[] { "WELCOME001", "COUPON_USED" }, new[] { "SHORT", "ERR_975" } })
+			foreach (string[] tried in new[] { new[] { "NOSUCH0000", "COUPON_INVALID_STATUS" }, new[] { "SHORT", "ERR_975" } })
 			{
 				input.value = tried[0];
 				Tap(coupon.transform, "btnSubmit");

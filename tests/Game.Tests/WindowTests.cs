@@ -220,7 +220,10 @@ namespace Game.Tests
 			Engine.RunFrames(30);
 			Assert.Null(loaded);
 			lock (server.stateLock)
+			{
 				Assert.Equal(0, server.state.goods[GameServer.State.HEART]);
+				Assert.Empty(server.state.games);
+			}
 		}
 	}
 }

@@ -369,6 +369,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void QuestMenuOpensTheCharacterShopOverAStoppedMap()
+		{
+			OpenQuestWorld();
+			Transform menu = GameObject.Find("ui_questworld(Clone)").transform.Find("ui/camera/worldMapMenu");
+			Camera camera3d = GameObject.Find("pref_questWorld2(Clone)").transform.Find("camera3D").GetComponent<Camera>();
+			Tap(menu, "btn_character");
+			UICharacterShop shop = Window<UICharacterShop>();
+			Assert.False(camera3d.enabled);
+			Engine.RunFrames(10);
+			Tap(shop, "btnClose");
+			Assert.True(Run(() => Find<UICharacterShop>() == null));
+			Assert.True(camera3d.enabled);
+			Dump();
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void QuestWorldWithNoQuestRunningSaysSoAndGoesBackToTheStoryWorld()
 		{
 			lock (server.stateLock)
