@@ -69,7 +69,7 @@ namespace UnityEngine
 			return false;
 		}
 
-		// The children that the game's code finds by their components or counts rather than finds by a path, in a prefab or scene object
+		// The children that the game's code counts or finds by their components rather than by a path, in a prefab or scene object
 		// that is not here: the file prefab/<component type>.txt under the resources folder lists them, one
 		// "path: Type, Type" a line. False where there is no description.
 		internal static bool Content(GameObject go, Type type)
