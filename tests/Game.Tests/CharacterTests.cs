@@ -8,61 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class CharacterTests : GameTest
+	public class CharacterTests : SignedInTest
 	{
-		/// <summary>
-		/// The state after sign-in: Player filled from a first reply of the server.
-		/// </summary>
-		public CharacterTests()
-		{
-			bool done = false;
-			new Evrera.Net.Http().send("character/meta", "get", res => done = true);
-			Assert.True(Run(() => done));
-		}
-
-		static T Find<T>() where T : Component
-		{
-			return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<T>(false)).FirstOrDefault();
-		}
-
-		/// <summary>
-		/// The object at the path under the window, or null: unlike Finder and Transform.Find, never a placeholder.
-		/// </summary>
-		static Transform At(Component window, string path)
-		{
-			Transform t = window.transform;
-			foreach (string name in path.Split('/'))
-			{
-				Transform next = null;
-				for (int i = 0; i < t.childCount && next == null; i++)
-					if (t.GetChild(i).name == name)
-						next = t.GetChild(i);
-				if (next == null)
-					return null;
-				t = next;
-			}
-			return t;
-		}
-
-		static string Text(Component window, string path)
-		{
-			Transform t = At(window, path);
-			return t == null ? null : t.GetComponent<UILabel>().text;
-		}
-
-		static void Tap(Component window, string path)
-		{
-			Transform t = At(window, path);
-			Assert.True(t != null, path);
-			UICamera.Tap(t.gameObject);
-		}
-
-		static void Confirm()
-		{
-			Assert.True(Run(() => Find<Dialogue2ButtonWindow>() != null, 60));
-			Tap(Find<Dialogue2ButtonWindow>(), "btnOK");
-		}
-
 		static UICharacterShop OpenCharacterShop()
 		{
 			WindowParam param = new WindowParam();

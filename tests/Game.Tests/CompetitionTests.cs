@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Net.WebSockets;
-using System.Text;
 using System.Threading;
 using Evrera;
 using Newtonsoft.Json.Linq;
@@ -20,12 +17,10 @@ namespace Game.Tests
 	/// </summary>
 	public class CompetitionTests : GameTest
 	{
-		readonly ITestOutputHelper output;
 		string loaded;
 
-		public CompetitionTests(ITestOutputHelper output)
+		public CompetitionTests(ITestOutputHelper output) : base(output)
 		{
-			this.output = output;
 			Player.instance.Reset();
 			SharedPVPJoinData.instance.clear();
 			LocalCache.instance.delete(true);
@@ -45,22 +40,6 @@ namespace Game.Tests
 			};
 		}
 
-		static T Find<T>() where T : Component
-		{
-			foreach (GameObject root in Engine.Roots)
-			{
-				T t = root.GetComponentsInChildren<T>(false).FirstOrDefault();
-				if (t != null)
-					return t;
-			}
-			return null;
-		}
-
-		static string Text(Transform t, string path)
-		{
-			return t.Find(path).GetComponent<UILabel>().text;
-		}
-
 		static void Tap(Transform under, string path)
 		{
 			Assert.True(Run(() => TouchConfig.enable && !PreLoader.instance.isMiniLoading()), "touch stays off");
@@ -69,74 +48,34 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Runs frames until done() holds, a few milliseconds apart: the match server answers in real
-		/// time, not with the frames.
-		/// </summary>
-		static bool RunPaced(Func<bool> done, int maxFrames)
-		{
-			return Run(() =>
-			{
-				Thread.Sleep(2);
-				return done();
-			}, maxFrames);
-		}
-
-		/// <summary>
-		/// Touches two tiles of one face whose path connects, by the board's own path finder: the
-		/// board takes a touch's pixel over the UI root's scale, less half the screen and the board's place.
+		/// Touches two tiles of one face whose path connects, by the board's own path finder; when no
+		/// two connect (the board still settling), only lets some frames pass.
 		/// </summary>
 		static void TouchPair()
 		{
-			Dictionary<Grid, TileObject> tiles = new Dictionary<Grid, TileObject>();
-			int[,] map = new int[13, 11];
-			foreach (TileObject t in UnityEngine.Object.FindObjectsOfType<TileObject>())
-			{
-				if (!t.gameObject.activeInHierarchy || t.transform.parent == null || t.transform.parent.name != "PuzzleBoard")
-					continue;
-				Vector3 p = t.transform.localPosition;
-				Grid g = new Grid(Mathf.RoundToInt(p.x / 70f) + 1, Mathf.RoundToInt(p.y / -81f) + 1);
-				tiles[g] = t;
-				map[g.Column, g.Row] = t.FaceID;
-			}
-			Grid[] pair = (from a in tiles.Keys
-						   from b in tiles.Keys
-						   where !a.Equals(b) && map[a.Column, a.Row] == map[b.Column, b.Row]
-							   && 2 <= new FindMapData(map, map[a.Column, a.Row], a, b).FindingPath().Count
-						   select new[] { a, b }).FirstOrDefault();
+			Dictionary<Grid, TileObject> tiles = Tiles();
+			Grid[] pair = ConnectedPair(tiles);
 			if (pair == null)
 			{
 				Engine.RunFrames(10);
 				return;
 			}
-			float ratio = Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight;
-			foreach (Grid g in pair)
-			{
-				Vector3 p = tiles[g].transform.localPosition + tiles[g].transform.parent.localPosition;
-				Input.Touch(p.x * ratio + Screen.width / 2f, p.y * ratio + Screen.height / 2f);
-				Engine.RunFrames(2);
-			}
-			Engine.RunFrames(10);
+			TouchPair(tiles, pair);
 		}
 
 		/// <summary>
 		/// Another player on another device: a competition of two made on the server and its room
 		/// joined through a raw match socket.
 		/// </summary>
-		sealed class Entrant : IDisposable
+		sealed class Entrant : MatchPlayer
 		{
-			readonly string device = "entrant-" + Guid.NewGuid().ToString("N");
-			readonly ClientWebSocket socket = new ClientWebSocket();
-			readonly List<JObject> received = new List<JObject>();
+			public Entrant() : base("entrant-")
+			{
+			}
 
 			public JObject Call(string route, JObject body)
 			{
-				using (HttpClient http = new HttpClient())
-				{
-					HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, server.Url + route);
-					req.Headers.Add(GameServer.Server.DEVICE_HEADER, device);
-					req.Content = new StringContent(body.ToString(), Encoding.UTF8, "application/json");
-					return JObject.Parse(http.Send(req).Content.ReadAsStringAsync().Result);
-				}
+				return Post(route, body);
 			}
 
 			/// <summary>
@@ -144,8 +83,7 @@ namespace Game.Tests
 			/// </summary>
 			public void Join(JObject token)
 			{
-				socket.ConnectAsync(new Uri(server.MatchUrl), CancellationToken.None).Wait();
-				new Thread(Receive) { IsBackground = true }.Start();
+				Connect();
 				Send("join", new JObject { ["matchKey"] = token["matchKey"], ["key"] = token["key"], ["mid"] = device, ["displayName"] = device });
 				Assert.True(SpinWait.SpinUntil(() => { lock (received) return received.Any(m => (int?)m["id"] == 1); }, 5000));
 			}
@@ -160,61 +98,8 @@ namespace Game.Tests
 
 			public void Send(string method, JObject param = null)
 			{
-				JObject doc = new JObject { ["id"] = method == "join" ? 1 : 2, ["method"] = method, ["param"] = param ?? new JObject() };
-				byte[] bytes = Encoding.UTF8.GetBytes(doc.ToString());
-				socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+				SendDocument(new JObject { ["id"] = method == "join" ? 1 : 2, ["method"] = method, ["param"] = param ?? new JObject() });
 			}
-
-			void Receive()
-			{
-				byte[] buffer = new byte[65536];
-				StringBuilder text = new StringBuilder();
-				try
-				{
-					while (socket.State == WebSocketState.Open)
-					{
-						WebSocketReceiveResult r = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
-						if (r.MessageType == WebSocketMessageType.Close)
-							break;
-						text.Append(Encoding.UTF8.GetString(buffer, 0, r.Count));
-						if (!r.EndOfMessage)
-							continue;
-						lock (received)
-							received.Add(JObject.Parse(text.ToString()));
-						text.Clear();
-					}
-				}
-				catch (Exception)
-				{
-				}
-			}
-
-			public void Dispose()
-			{
-				socket.Abort();
-				socket.Dispose();
-			}
-		}
-
-		/// <summary>
-		/// The text of the message dialog on top, or null when none is open.
-		/// </summary>
-		static string DialogText()
-		{
-			MonoWindow top = WindowsManager.instance.current();
-			return top is DialogueBaseWindow || top is Dialogue2ButtonWindow ? Text(top.transform, "txtValue") : null;
-		}
-
-		void Dump()
-		{
-			foreach (Exception e in Engine.errors)
-				output.WriteLine(e.ToString());
-		}
-
-		int Goods(string goodsType)
-		{
-			lock (server.stateLock)
-				return server.state.amount(goodsType);
 		}
 
 		/// <summary>

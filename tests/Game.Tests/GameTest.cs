@@ -5,7 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
+using Evrera;
 using UnityEngine;
+using Xunit.Abstractions;
 
 namespace Game.Tests
 {
@@ -14,9 +17,19 @@ namespace Game.Tests
 	/// no saved data, and a fresh server state; the server stand-in runs once for all tests on a free
 	/// port of this machine.
 	/// </summary>
-	public abstract class GameTest
+	public abstract partial class GameTest
 	{
 		protected static GameServer.Server server;
+
+		/// <summary>
+		/// Where Dump writes the engine's errors; null in the tests that take no output.
+		/// </summary>
+		protected readonly ITestOutputHelper output;
+
+		protected GameTest(ITestOutputHelper output) : this()
+		{
+			this.output = output;
+		}
 
 		protected GameTest()
 		{
@@ -93,6 +106,126 @@ namespace Game.Tests
 		protected static bool Run(Func<bool> done, int maxFrames = 600)
 		{
 			return Engine.RunUntil(done, maxFrames);
+		}
+
+		/// <summary>
+		/// Runs frames until done() holds, a few milliseconds apart: the match server and what another
+		/// player sends answer in real time, not with the frames.
+		/// </summary>
+		protected static bool RunPaced(Func<bool> done, int maxFrames)
+		{
+			return Run(() =>
+			{
+				Thread.Sleep(2);
+				return done();
+			}, maxFrames);
+		}
+
+		/// <summary>
+		/// The first active component of the type among the engine's roots, or null.
+		/// </summary>
+		protected static T Find<T>() where T : Component
+		{
+			foreach (GameObject root in Engine.Roots)
+			{
+				T t = root.GetComponentsInChildren<T>(false).FirstOrDefault();
+				if (t != null)
+					return t;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// The text of the label at the path under t (which must be there).
+		/// </summary>
+		protected static string Text(Transform t, string path)
+		{
+			return t.Find(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// The text of the message or question dialog on top, or null when none is open.
+		/// </summary>
+		protected static string DialogText()
+		{
+			MonoWindow top = WindowsManager.instance.current();
+			return top is DialogueBaseWindow || top is Dialogue2ButtonWindow ? Text(top.transform, "txtValue") : null;
+		}
+
+		/// <summary>
+		/// How much of the goods the server keeps for the player.
+		/// </summary>
+		protected int Goods(string goodsType)
+		{
+			lock (server.stateLock)
+				return server.state.amount(goodsType);
+		}
+
+		/// <summary>
+		/// Writes the engine's errors to the test's output.
+		/// </summary>
+		protected void Dump()
+		{
+			foreach (Exception e in Engine.errors)
+				output.WriteLine(e.ToString());
+		}
+
+		/// <summary>
+		/// The tiles on the board by their grid: BoardManager lays a tile at ((Row − 1) × 70, −(Column − 1) × 81).
+		/// </summary>
+		protected static Dictionary<Grid, TileObject> Tiles()
+		{
+			Dictionary<Grid, TileObject> tiles = new Dictionary<Grid, TileObject>();
+			foreach (TileObject t in UnityEngine.Object.FindObjectsOfType<TileObject>())
+			{
+				if (!t.gameObject.activeInHierarchy || t.transform.parent == null || t.transform.parent.name != "PuzzleBoard")
+					continue;
+				Vector3 p = t.transform.localPosition;
+				tiles[new Grid(Mathf.RoundToInt(p.x / 70f) + 1, Mathf.RoundToInt(p.y / -81f) + 1)] = t;
+			}
+			return tiles;
+		}
+
+		/// <summary>
+		/// A touch on the tile's pixel: the board takes the pixel over the UI root's scale (screen height /
+		/// active height), less half the screen and the board panel's place.
+		/// </summary>
+		protected static void Touch(TileObject tile)
+		{
+			float ratio = Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight;
+			Vector3 p = tile.transform.localPosition + tile.transform.parent.localPosition;
+			Input.Touch(p.x * ratio + Screen.width / 2f, p.y * ratio + Screen.height / 2f);
+			Engine.RunFrames(2);
+		}
+
+		/// <summary>
+		/// The first two tiles of one face whose path connects, by the board's own path finder, or null.
+		/// </summary>
+		protected static Grid[] ConnectedPair(Dictionary<Grid, TileObject> tiles)
+		{
+			int[,] map = new int[13, 11];
+			foreach (KeyValuePair<Grid, TileObject> t in tiles)
+				map[t.Key.Column, t.Key.Row] = t.Value.FaceID;
+			foreach (Grid a in tiles.Keys)
+			{
+				foreach (Grid b in tiles.Keys)
+				{
+					if (!a.Equals(b) && map[a.Column, a.Row] == map[b.Column, b.Row]
+						&& 2 <= new FindMapData(map, map[a.Column, a.Row], a, b).FindingPath().Count)
+						return new Grid[] { a, b };
+				}
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Touches the two tiles of the pair, one after the other, and lets the board take them.
+		/// </summary>
+		protected static void TouchPair(Dictionary<Grid, TileObject> tiles, Grid[] pair)
+		{
+			Touch(tiles[pair[0]]);
+			Touch(tiles[pair[1]]);
+			Engine.RunFrames(10);
 		}
 	}
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Net.WebSockets;
-using System.Text;
 using System.Threading;
 using Evrera;
 using Game;
@@ -38,33 +35,27 @@ namespace Game.Tests
 		/// Another player on another device: its own user on the server (by its device id) and a
 		/// raw match socket.
 		/// </summary>
-		sealed class Rival : IDisposable
+		sealed class Rival : MatchPlayer
 		{
-			readonly string device = "rival-" + Guid.NewGuid().ToString("N");
-			readonly ClientWebSocket socket = new ClientWebSocket();
-			readonly List<JObject> received = new List<JObject>();
 			int nextId;
 			public string mid;
 
+			public Rival() : base("rival-")
+			{
+			}
+
 			public JObject Call(string route, JObject body = null)
 			{
-				using (HttpClient http = new HttpClient())
-				{
-					HttpRequestMessage req = new HttpRequestMessage(HttpMethod.Post, server.Url + route);
-					req.Headers.Add(GameServer.Server.DEVICE_HEADER, device);
-					req.Content = new StringContent((body ?? new JObject()).ToString(), Encoding.UTF8, "application/json");
-					JObject reply = JObject.Parse(http.Send(req).Content.ReadAsStringAsync().Result);
-					JObject user = reply["result"]?["user"] as JObject;
-					if (user != null)
-						mid = (string)user["mid"];
-					return reply;
-				}
+				JObject reply = Post(route, body ?? new JObject());
+				JObject user = reply["result"]?["user"] as JObject;
+				if (user != null)
+					mid = (string)user["mid"];
+				return reply;
 			}
 
 			public void Join(JObject token)
 			{
-				socket.ConnectAsync(new Uri(server.MatchUrl), CancellationToken.None).Wait();
-				new Thread(Receive) { IsBackground = true }.Start();
+				Connect();
 				Send("join", new JObject { ["matchKey"] = token["matchKey"], ["key"] = token["key"], ["mid"] = mid, ["displayName"] = "Rival" });
 			}
 
@@ -73,32 +64,7 @@ namespace Game.Tests
 				JObject doc = new JObject { ["id"] = ++nextId, ["method"] = method };
 				if (param != null)
 					doc["param"] = param;
-				byte[] bytes = Encoding.UTF8.GetBytes(doc.ToString());
-				socket.SendAsync(new ArraySegment<byte>(bytes), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
-			}
-
-			void Receive()
-			{
-				byte[] buffer = new byte[65536];
-				StringBuilder text = new StringBuilder();
-				try
-				{
-					while (socket.State == WebSocketState.Open)
-					{
-						WebSocketReceiveResult r = socket.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None).Result;
-						if (r.MessageType == WebSocketMessageType.Close)
-							break;
-						text.Append(Encoding.UTF8.GetString(buffer, 0, r.Count));
-						if (!r.EndOfMessage)
-							continue;
-						lock (received)
-							received.Add(JObject.Parse(text.ToString()));
-						text.Clear();
-					}
-				}
-				catch (Exception)
-				{
-				}
+				SendDocument(doc);
 			}
 
 			/// <summary>
@@ -117,57 +83,17 @@ namespace Game.Tests
 			{
 				return SpinWait.SpinUntil(() => Heard(match).Any(), 5000);
 			}
-
-			public void Dispose()
-			{
-				socket.Abort();
-				socket.Dispose();
-			}
 		}
 
 		/// <summary>
-		/// Runs frames until done() holds, a few milliseconds apart: what another player sends comes
-		/// in real time, not with the frames.
-		/// </summary>
-		static bool RunPaced(Func<bool> done, int maxFrames)
-		{
-			return Run(() =>
-			{
-				Thread.Sleep(2);
-				return done();
-			}, maxFrames);
-		}
-
-		/// <summary>
-		/// Touches two tiles of one face whose path connects, by the board's own path finder: the
-		/// board takes a touch's pixel over the UI root's scale, less half the screen and the board's place.
+		/// Touches two tiles of one face whose path connects, by the board's own path finder; throws
+		/// when no two connect.
 		/// </summary>
 		static void TouchPair()
 		{
-			Dictionary<Grid, TileObject> tiles = new Dictionary<Grid, TileObject>();
-			int[,] map = new int[13, 11];
-			foreach (TileObject t in UnityEngine.Object.FindObjectsOfType<TileObject>())
-			{
-				if (!t.gameObject.activeInHierarchy || t.transform.parent == null || t.transform.parent.name != "PuzzleBoard")
-					continue;
-				Vector3 p = t.transform.localPosition;
-				Grid g = new Grid(Mathf.RoundToInt(p.x / 70f) + 1, Mathf.RoundToInt(p.y / -81f) + 1);
-				tiles[g] = t;
-				map[g.Column, g.Row] = t.FaceID;
-			}
-			Grid[] pair = (from a in tiles.Keys
-						   from b in tiles.Keys
-						   where !a.Equals(b) && map[a.Column, a.Row] == map[b.Column, b.Row]
-							   && 2 <= new FindMapData(map, map[a.Column, a.Row], a, b).FindingPath().Count
-						   select new[] { a, b }).First();
-			float ratio = Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight;
-			foreach (Grid g in pair)
-			{
-				Vector3 p = tiles[g].transform.localPosition + tiles[g].transform.parent.localPosition;
-				Input.Touch(p.x * ratio + Screen.width / 2f, p.y * ratio + Screen.height / 2f);
-				Engine.RunFrames(2);
-			}
-			Engine.RunFrames(10);
+			Dictionary<Grid, TileObject> tiles = Tiles();
+			Grid[] pair = ConnectedPair(tiles) ?? throw new InvalidOperationException("no two tiles of one face connect");
+			TouchPair(tiles, pair);
 		}
 
 		static int StateCode(JObject m)
@@ -176,15 +102,10 @@ namespace Game.Tests
 			return code == null ? 0 : (int)code;
 		}
 
-		static string Text(Transform t, string path)
-		{
-			return t.Find(path).GetComponent<UILabel>().text;
-		}
-
 		/// <summary>
-		/// The text of the message dialog on top, or null when none is open.
+		/// The text of the message dialog on top (a DialogueBaseWindow only, not a question), or null when none is open.
 		/// </summary>
-		static string DialogText()
+		static string MessageDialogText()
 		{
 			MonoWindow top = WindowsManager.instance.current();
 			return top is DialogueBaseWindow ? Text(top.transform, "txtValue") : null;
@@ -321,8 +242,8 @@ namespace Game.Tests
 				prm.aniType = WindowAniType.NONE;
 				WindowsManager.instance.show<PVPRoomWindow>("ui/ui_roomPVPWindow", prm, false, true);
 
-				Assert.True(Run(() => DialogText() != null, 300));
-				Assert.Equal(Languages.instance.find(message), DialogText());
+				Assert.True(Run(() => MessageDialogText() != null, 300));
+				Assert.Equal(Languages.instance.find(message), MessageDialogText());
 				UICamera.Tap(WindowsManager.instance.current().transform.Find("btnOK").gameObject);
 				Assert.True(Run(() => loaded == "BATTLEWORLD", 30));
 				Assert.Empty(Engine.errors);

@@ -11,13 +11,11 @@ namespace Game.Tests
 	/// The story world and what the player progresses by from it: missions, the daily, time, star
 	/// and treasure rewards, the tutorial and the options.
 	/// </summary>
-	public class ProgressTests : GameTest
+	public class ProgressTests : StoryWorldTest
 	{
-		readonly ITestOutputHelper output;
 
-		public ProgressTests(ITestOutputHelper output)
+		public ProgressTests(ITestOutputHelper output) : base(output)
 		{
-			this.output = output;
 			LocalCache.instance.delete(true);
 			LocalCache.instance.reset();
 			TutorialManager.instance.StartTutorialStep(TutorialStep.NONE);
@@ -37,51 +35,6 @@ namespace Game.Tests
 			Assert.True(Run(() => (menu = Find<StoryWorldMenu>()) != null && menu.initialized && TouchConfig.enable));
 			Engine.RunFrames(2);
 			return menu;
-		}
-
-		static T Find<T>() where T : Component
-		{
-			foreach (GameObject root in Engine.Roots)
-			{
-				T t = root.GetComponentsInChildren<T>(false).FirstOrDefault();
-				if (t != null)
-					return t;
-			}
-			return null;
-		}
-
-		static UILabel Label(Component under, string path)
-		{
-			Transform t = under.transform.Find(path);
-			return t == null ? null : t.GetComponents<UILabel>().FirstOrDefault();
-		}
-
-		static void Tap(Component under, string path)
-		{
-			Transform t = under.transform.Find(path);
-			Assert.NotNull(t);
-			Assert.True(Run(() => TouchConfig.enable && !PreLoader.instance.isMiniLoading()), "touch stays off");
-			UICamera.Tap(t.gameObject);
-			Engine.RunFrames(1);
-		}
-
-		static T Window<T>(int maxFrames = 120) where T : Component
-		{
-			T w = null;
-			Assert.True(Run(() => (w = Find<T>()) != null, maxFrames), typeof(T).Name + " did not open");
-			return w;
-		}
-
-		int Goods(string goodsType)
-		{
-			lock (server.stateLock)
-				return server.state.amount(goodsType);
-		}
-
-		void Dump()
-		{
-			foreach (Exception e in Engine.errors)
-				output.WriteLine(e.ToString());
 		}
 
 		[Fact]

@@ -69,22 +69,6 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>
-		/// The tiles on the board by their grid: BoardManager lays a tile at ((Row − 1) × 70, −(Column − 1) × 81).
-		/// </summary>
-		static Dictionary<Grid, TileObject> Tiles()
-		{
-			Dictionary<Grid, TileObject> tiles = new Dictionary<Grid, TileObject>();
-			foreach (TileObject t in Object.FindObjectsOfType<TileObject>())
-			{
-				if (!t.gameObject.activeInHierarchy || t.transform.parent == null || t.transform.parent.name != "PuzzleBoard")
-					continue;
-				Vector3 p = t.transform.localPosition;
-				tiles[new Grid(Mathf.RoundToInt(p.x / 70f) + 1, Mathf.RoundToInt(p.y / -81f) + 1)] = t;
-			}
-			return tiles;
-		}
-
 		static int[,] Map(Dictionary<Grid, TileObject> tiles)
 		{
 			int[,] map = new int[13, 11];
@@ -114,25 +98,6 @@ namespace Game.Tests
 				}
 			}
 			return null;
-		}
-
-		/// <summary>
-		/// A touch on the tile's pixel: the board takes the pixel over the UI root's scale (screen height /
-		/// active height), less half the screen and the board panel's place.
-		/// </summary>
-		static void Touch(TileObject tile)
-		{
-			float ratio = Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight;
-			Vector3 p = tile.transform.localPosition + tile.transform.parent.localPosition;
-			Input.Touch(p.x * ratio + Screen.width / 2f, p.y * ratio + Screen.height / 2f);
-			Engine.RunFrames(2);
-		}
-
-		static void TouchPair(Dictionary<Grid, TileObject> tiles, Grid[] pair)
-		{
-			Touch(tiles[pair[0]]);
-			Touch(tiles[pair[1]]);
-			Engine.RunFrames(10);
 		}
 
 		static void TapItem(ItemType type)

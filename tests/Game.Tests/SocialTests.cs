@@ -10,11 +10,6 @@ namespace Game.Tests
 {
 	public class SocialTests : GameTest
 	{
-		static string Text(Transform t, string path)
-		{
-			return t.Find(path).GetComponent<UILabel>().text;
-		}
-
 		/// <summary>
 		/// The rows that an EndlessScrollView2 shows under its grid.
 		/// </summary>
@@ -38,15 +33,6 @@ namespace Game.Tests
 		static void Tap(Transform t, string path)
 		{
 			UICamera.Tap(t.Find(path).gameObject);
-		}
-
-		/// <summary>
-		/// The text of the message dialog on top, or null when none is open.
-		/// </summary>
-		static string DialogText()
-		{
-			MonoWindow top = WindowsManager.instance.current();
-			return top is DialogueBaseWindow || top is Dialogue2ButtonWindow ? Text(top.transform, "txtValue") : null;
 		}
 
 		static string NoticeText()

@@ -13,14 +13,12 @@ namespace Game.Tests
 	/// The other worlds that the story world leads to: the quest world and its stages, the daily
 	/// world, the battle world, and the league's lobby and rewards.
 	/// </summary>
-	public class WorldTests : GameTest
+	public class WorldTests : StoryWorldTest
 	{
-		readonly ITestOutputHelper output;
 		string loaded;
 
-		public WorldTests(ITestOutputHelper output)
+		public WorldTests(ITestOutputHelper output) : base(output)
 		{
-			this.output = output;
 			LocalCache.instance.delete(true);
 			LocalCache.instance.reset();
 			TutorialManager.instance.StartTutorialStep(TutorialStep.NONE);
@@ -78,51 +76,6 @@ namespace Game.Tests
 			return menu;
 		}
 
-		static T Find<T>() where T : Component
-		{
-			foreach (GameObject root in Engine.Roots)
-			{
-				T t = root.GetComponentsInChildren<T>(false).FirstOrDefault();
-				if (t != null)
-					return t;
-			}
-			return null;
-		}
-
-		static UILabel Label(Component under, string path)
-		{
-			Transform t = under.transform.Find(path);
-			return t == null ? null : t.GetComponents<UILabel>().FirstOrDefault();
-		}
-
-		static void Tap(Component under, string path)
-		{
-			Transform t = under.transform.Find(path);
-			Assert.NotNull(t);
-			Assert.True(Run(() => TouchConfig.enable && !PreLoader.instance.isMiniLoading()), "touch stays off");
-			UICamera.Tap(t.gameObject);
-			Engine.RunFrames(1);
-		}
-
-		static T Window<T>(int maxFrames = 120) where T : Component
-		{
-			T w = null;
-			Assert.True(Run(() => (w = Find<T>()) != null, maxFrames), typeof(T).Name + " did not open");
-			return w;
-		}
-
-		int Goods(string goodsType)
-		{
-			lock (server.stateLock)
-				return server.state.amount(goodsType);
-		}
-
-		void Dump()
-		{
-			foreach (Exception e in Engine.errors)
-				output.WriteLine(e.ToString());
-		}
-
 		/// <summary>
 		/// Enters the quest world from the story world's quest button and waits until it takes touches.
 		/// </summary>
@@ -163,52 +116,9 @@ namespace Game.Tests
 					Engine.RunFrames(30);
 					continue;
 				}
-				Touch(tiles[pair[0]]);
-				Touch(tiles[pair[1]]);
-				Engine.RunFrames(10);
+				TouchPair(tiles, pair);
 			}
 			Assert.Empty(Tiles());
-		}
-
-		/// <summary>
-		/// The tiles on the board by their grid: BoardManager lays a tile at ((Row − 1) × 70, −(Column − 1) × 81).
-		/// </summary>
-		static Dictionary<Grid, TileObject> Tiles()
-		{
-			Dictionary<Grid, TileObject> tiles = new Dictionary<Grid, TileObject>();
-			foreach (TileObject t in UnityEngine.Object.FindObjectsOfType<TileObject>())
-			{
-				if (!t.gameObject.activeInHierarchy || t.transform.parent == null || t.transform.parent.name != "PuzzleBoard")
-					continue;
-				Vector3 p = t.transform.localPosition;
-				tiles[new Grid(Mathf.RoundToInt(p.x / 70f) + 1, Mathf.RoundToInt(p.y / -81f) + 1)] = t;
-			}
-			return tiles;
-		}
-
-		static Grid[] ConnectedPair(Dictionary<Grid, TileObject> tiles)
-		{
-			int[,] map = new int[13, 11];
-			foreach (KeyValuePair<Grid, TileObject> t in tiles)
-				map[t.Key.Column, t.Key.Row] = t.Value.FaceID;
-			foreach (Grid a in tiles.Keys)
-			{
-				foreach (Grid b in tiles.Keys)
-				{
-					if (!a.Equals(b) && map[a.Column, a.Row] == map[b.Column, b.Row]
-						&& 2 <= new FindMapData(map, map[a.Column, a.Row], a, b).FindingPath().Count)
-						return new Grid[] { a, b };
-				}
-			}
-			return null;
-		}
-
-		static void Touch(TileObject tile)
-		{
-			float ratio = Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight;
-			Vector3 p = tile.transform.localPosition + tile.transform.parent.localPosition;
-			Input.Touch(p.x * ratio + Screen.width / 2f, p.y * ratio + Screen.height / 2f);
-			Engine.RunFrames(2);
 		}
 
 		/// <summary>
