@@ -210,7 +210,7 @@ namespace Game
 			}
 
 			// The check above already requires GameState.Game, so presses get through only when
-			// Game is ordered after Game_Tutorial5.
+			// Game is ordered after Tutorial.
 			if(SingletonMonoDispatchObject<ScenePuzzle>.Instance.State <= GameState.Tutorial)
 			{
 				return;       
