@@ -5,7 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Does the engine's part: plays a scene of the game, follows its scene changes, and reads typed
-/// lines: `frames N`, `tap PATH`, `touch X Y`, `show`. Ends at the end of its input.
+/// lines: `frames N`, `tap PATH`, `touch X Y`, `type PATH TEXT`, `open CLASS ASSET`, `show`. Ends at
+/// the end of its input. A path step `NAME#N` is the Nth of the children named NAME.
 /// </summary>
 public static class Program
 {
@@ -60,6 +61,26 @@ public static class Program
 					Input.Touch(float.Parse(words[1]), float.Parse(words[2]));
 					Engine.RunFrames(2);
 					break;
+				case "type":
+					UIInput input = words.Length < 2 || FindPath(words[1]) == null ? null : FindPath(words[1]).GetComponents<UIInput>().FirstOrDefault();
+					if (input == null)
+						Console.WriteLine("no input " + (words.Length < 2 ? "" : words[1]));
+					else
+					{
+						TypeInto(input, string.Join(" ", words.Skip(2)));
+						Engine.RunFrames(1);
+					}
+					break;
+				case "open":
+					Type window = words.Length < 3 ? null : typeof(SCENE).Assembly.GetTypes().FirstOrDefault(t => t.Name == words[1] || t.FullName == words[1]);
+					if (window == null)
+						Console.WriteLine("no window " + (words.Length < 2 ? "" : words[1]));
+					else
+					{
+						typeof(WindowsManager).GetMethod("show").MakeGenericMethod(window).Invoke(WindowsManager.instance, new object[] { words[2], new Evrera.WindowParam(), false, true });
+						Engine.RunFrames(1);
+					}
+					break;
 				case "show":
 					ShowAll();
 					break;
@@ -91,48 +112,100 @@ public static class Program
 	/// </summary>
 	static GameObject FindPath(string path)
 	{
-		foreach (GameObject root in Engine.Roots)
-		{
-			if (!path.StartsWith(root.name) || (path.Length > root.name.Length && path[root.name.Length] != '/'))
-				continue;
-			Transform found = FindBelow(root.transform, path.Substring(Math.Min(path.Length, root.name.Length + 1)));
-			if (found != null)
-				return found.gameObject;
-		}
-		return null;
+		Transform found = FindBelow(Engine.Roots.Select(root => root.transform).ToList(), path);
+		return found == null ? null : found.gameObject;
 	}
 
-	static Transform FindBelow(Transform t, string rest)
+	static Transform FindBelow(List<Transform> children, string rest)
 	{
-		if (rest.Length == 0)
-			return t;
-		for (int i = 0; i < t.childCount; i++)
+		List<string> names = StepNames(children);
+		for (int i = 0; i < children.Count; i++)
 		{
-			Transform child = t.GetChild(i);
-			string name = child.name;
+			string name = names[i];
 			if (!rest.StartsWith(name) || (rest.Length > name.Length && rest[name.Length] != '/'))
 				continue;
-			Transform found = FindBelow(child, rest.Substring(Math.Min(rest.Length, name.Length + 1)));
+			if (rest.Length <= name.Length + 1)
+				return children[i];
+			Transform found = FindBelow(Children(children[i]), rest.Substring(name.Length + 1));
 			if (found != null)
 				return found;
 		}
 		return null;
 	}
 
-	static void ShowAll()
+	static List<Transform> Children(Transform t)
 	{
-		foreach (GameObject root in Engine.Roots.ToList())
-			Show(root.transform, "");
+		List<Transform> children = new List<Transform>();
+		for (int i = 0; i < t.childCount; i++)
+			children.Add(t.GetChild(i));
+		return children;
 	}
 
-	static void Show(Transform t, string indent)
+	/// <summary>
+	/// The path step of each object: its name, and NAME#N for the Nth of the same-named ones after the first.
+	/// </summary>
+	static List<string> StepNames(List<Transform> list)
 	{
-		if (!t.gameObject.activeSelf)
-			return;
-		UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
-		string text = label != null && !string.IsNullOrEmpty(label.text) ? " \"" + label.text + "\"" : "";
-		Console.WriteLine(indent + t.name + text);
-		for (int i = 0; i < t.childCount; i++)
-			Show(t.GetChild(i), indent + "  ");
+		List<string> names = new List<string>();
+		for (int i = 0; i < list.Count; i++)
+		{
+			int n = list.Take(i).Count(t => t.name == list[i].name);
+			names.Add(n == 0 ? list[i].name : list[i].name + "#" + (n + 1));
+		}
+		return names;
+	}
+
+	/// <summary>
+	/// Types the text into the field as a player does: the field is emptied, then takes one character
+	/// after another (each a change), and the last key submits it.
+	/// </summary>
+	static void TypeInto(UIInput input, string text)
+	{
+		input.value = "";
+		foreach (char c in text)
+			input.value += c;
+		input.Submit();
+	}
+
+	static void ShowAll()
+	{
+		Show(Engine.Roots.Select(root => root.transform).ToList(), "");
+	}
+
+	/// <summary>
+	/// Prints each active object by its path step, with what its widget shows (a label's text, a
+	/// sprite's name) and the screen pixel of the widget's centre, the pixel that `touch X Y` takes.
+	/// </summary>
+	static void Show(List<Transform> list, string indent)
+	{
+		List<string> names = StepNames(list);
+		for (int i = 0; i < list.Count; i++)
+		{
+			Transform t = list[i];
+			if (!t.gameObject.activeSelf)
+				continue;
+			UIWidget widget = t.GetComponents<UIWidget>().FirstOrDefault();
+			string shown = widget is UILabel && ((UILabel)widget).text != "" ? " \"" + ((UILabel)widget).text + "\"" : "";
+			if (widget is UISprite && ((UISprite)widget).spriteName != "")
+				shown += " [" + ((UISprite)widget).spriteName + "]";
+			Console.WriteLine(indent + names[i] + shown + (widget == null ? "" : Pixel(widget)));
+			Show(Children(t), indent + "  ");
+		}
+	}
+
+	/// <summary>
+	/// The widget's centre on the screen: its place under its top object, over the UI root's scale
+	/// (screen height / active height, as the game works it out), from the screen's middle.
+	/// </summary>
+	static string Pixel(UIWidget widget)
+	{
+		Transform top = widget.transform;
+		while (top.parent != null)
+			top = top.parent;
+		UIRoot root = Finder.find<UIRoot>("UI");
+		Vector2 offset = new Vector2((1 - (int)widget.pivot % 3) * 0.5f * widget.width, ((int)widget.pivot / 3 - 1) * 0.5f * widget.height);
+		Vector3 p = top.InverseTransformPoint(widget.transform.position) + new Vector3(offset.x, offset.y, 0f);
+		float ratio = Screen.height / (float)root.activeHeight;
+		return " @" + Mathf.RoundToInt(p.x * ratio + Screen.width / 2f) + "," + Mathf.RoundToInt(p.y * ratio + Screen.height / 2f);
 	}
 }
