@@ -20,6 +20,7 @@ public static class Program
 		{ "BATTLEWORLD", "Game.SceneWorldMap3D" },
 		{ "EVENT_CUT", "Game.SceneEventCut" },
 		{ "LEAGUE", "Game.SceneLeague" },
+		{ "LOGIN", "Game.SceneLogin" },
 	};
 
 	public static int Main(string[] args)
@@ -185,9 +186,11 @@ public static class Program
 			if (!t.gameObject.activeSelf)
 				continue;
 			UIWidget widget = t.GetComponents<UIWidget>().FirstOrDefault();
-			string shown = widget is UILabel && ((UILabel)widget).text != "" ? " \"" + ((UILabel)widget).text + "\"" : "";
-			if (widget is UISprite && ((UISprite)widget).spriteName != "")
-				shown += " [" + ((UISprite)widget).spriteName + "]";
+			UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
+			UISprite sprite = t.GetComponents<UISprite>().FirstOrDefault();
+			string shown = label != null && label.text != "" ? " \"" + label.text + "\"" : "";
+			if (sprite != null && sprite.spriteName != "")
+				shown += " [" + sprite.spriteName + "]";
 			Console.WriteLine(indent + names[i] + shown + (widget == null ? "" : Pixel(widget)));
 			Show(Children(t), indent + "  ");
 		}
