@@ -1,9 +1,11 @@
 // Stands in for NGUI's UICamera: the UI's input. Tap(go) delivers a tap on an object as NGUI would: OnPress(true),
 // OnPress(false), then OnClick sent to the object's components (a UIButton's OnClick runs its onClick delegates).
 // An inactive object, one whose button is disabled, or one whose colliders are all disabled takes no tap.
+// As in NGUI, the UI camera is a Camera: adding a UICamera adds the Camera it needs.
 using System.Collections.Generic;
 using UnityEngine;
 
+[RequireComponent(typeof(Camera))]
 public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch

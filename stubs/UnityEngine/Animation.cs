@@ -1,6 +1,8 @@
 // Stands in for the engine's animation: Animator and Animation play clips by name and, as frames pass,
 // call the clips' AnimationEvents by function name on their GameObject; nothing is drawn. A clip that is
-// not here is a blank placeholder clip of length 0.
+// not here is a blank placeholder clip of length 0. The controller of a missing animator is a placeholder
+// too: one blank clip of PLACEHOLDER_LENGTH seconds, its default state, which each of its states plays; an
+// enabled Animator plays its default state from the start.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +28,8 @@ namespace UnityEngine
 
 	public sealed class AnimationClip : Object
 	{
+		internal const float PLACEHOLDER_LENGTH = 1f;
+
 		internal List<AnimationEvent> eventList = new List<AnimationEvent>();
 		public float length;
 		public WrapMode wrapMode;
@@ -52,6 +56,18 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		public AnimationClip[] animationClips = new AnimationClip[0];
+		internal bool isPlaceholder;
+
+		internal static RuntimeAnimatorController Placeholder(string name)
+		{
+			RuntimeAnimatorController controller = new RuntimeAnimatorController();
+			controller.name = name;
+			controller.isPlaceholder = true;
+			AnimationClip clip = AnimationClip.Placeholder(name);
+			clip.length = AnimationClip.PLACEHOLDER_LENGTH;
+			controller.animationClips = new AnimationClip[] { clip };
+			return controller;
+		}
 	}
 
 	public struct AnimatorClipInfo
@@ -131,8 +147,16 @@ namespace UnityEngine
 					if (c != null && c.name == stateName)
 						return c;
 				}
+				if (runtimeAnimatorController.isPlaceholder)
+					return runtimeAnimatorController.animationClips[0];
 			}
 			return AnimationClip.Placeholder(stateName);
+		}
+
+		void OnEnable()
+		{
+			if (runtimeAnimatorController != null && runtimeAnimatorController.animationClips != null && runtimeAnimatorController.animationClips.Length > 0)
+				player.Start(runtimeAnimatorController.animationClips[0], 0f);
 		}
 
 		public void Play(string stateName)

@@ -1,6 +1,7 @@
 // Stands in for the engine's loading of serialized scene and prefab content: a new component's serialized
 // arrays, lists, strings and serializable classes start empty, and on a placeholder object its unset component and GameObject fields
-// get placeholder children named after the field, with the children that a prefab description under the resources folder lists.
+// get placeholder children named after the field, with the children that a prefab description under the resources folder lists;
+// an animator's unset controller is a placeholder controller.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -179,6 +180,8 @@ namespace UnityEngine
 						f.SetValue(c, GameObject.Placeholder(f.Name, c.transform));
 					else if (placeholder && ft == typeof(Transform))
 						f.SetValue(c, GameObject.Placeholder(f.Name, c.transform).transform);
+					else if (placeholder && ft == typeof(RuntimeAnimatorController))
+						f.SetValue(c, RuntimeAnimatorController.Placeholder(c.gameObject.name));
 					else if (placeholder && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !filling.Contains(ft) && !SceneController(ft))
 					{
 						Component prefab = Prefab(f.Name, ft);

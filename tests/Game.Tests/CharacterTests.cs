@@ -43,6 +43,12 @@ namespace Game.Tests
 			Assert.Equal("2", Text(shop, "mainCharacter/level/txt"));
 			Assert.Equal("0/3", Text(shop, "mainCharacter/amount/gauge/txt"));
 			Assert.False(At(shop, "btnLevelUp").gameObject.activeSelf);
+
+			// OK shows once the lamp animation's end event has come, and takes the player back to the shop.
+			Assert.False(At(Find<UIGradeUp>(), "Title").gameObject.activeSelf);
+			Assert.True(Run(() => At(Find<UIGradeUp>(), "Title/BtnOK").gameObject.activeInHierarchy, 120));
+			Tap(Find<UIGradeUp>(), "Title/BtnOK");
+			Assert.True(Run(() => Find<UIGradeUp>() == null && WindowsManager.instance.current() == shop, 60));
 			Assert.Empty(Engine.errors);
 		}
 

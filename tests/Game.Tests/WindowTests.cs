@@ -170,6 +170,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BugReportButtonOpensTheWebViewWindowAndItsCloseButtonClosesIt()
+		{
+			LoadStoryWorld();
+
+			TapMenu("btn_bug");
+			Assert.IsType<UIWebView>(Current);
+			Tap(Current, "btnClose");
+			Assert.True(Run(() => null == Current, 60));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void ShopLawButtonShowsTheNoticeOverTheShopThenTheShopCloses()
 		{
 			Languages.instance.SetLanguageType("jp");
