@@ -78,7 +78,14 @@ public static class Program
 						Console.WriteLine("no window " + (words.Length < 2 ? "" : words[1]));
 					else
 					{
-						typeof(WindowsManager).GetMethod("show").MakeGenericMethod(window).Invoke(WindowsManager.instance, new object[] { words[2], new Evrera.WindowParam(), false, true });
+						try
+						{
+							typeof(WindowsManager).GetMethod("show").MakeGenericMethod(window).Invoke(WindowsManager.instance, new object[] { words[2], new Evrera.WindowParam(), false, true });
+						}
+						catch (System.Reflection.TargetInvocationException e)
+						{
+							Debug.LogException(e.InnerException);
+						}
 						Engine.RunFrames(1);
 					}
 					break;
