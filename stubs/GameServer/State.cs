@@ -418,6 +418,7 @@ namespace GameServer {
 				starRequireNum = starRequireNum,
 				nextFreeItemSpinAt = now( ) < nextFreeItemSpinAt ? nextFreeItemSpinAt : 0,
 				leagueGrade = leagueGrade,
+				ownSkins = goods.Where( g => g.Key.StartsWith( "PART_" ) && 0 < g.Value ).Select( g => g.Key ).ToArray( ),
 				totalCoin = amount( COIN ),
 				totalHeart = amount( HEART ),
 				totalDiamond = amount( DIAMOND ),
