@@ -86,6 +86,8 @@ namespace Game
 			// throws FormatException.
 			var league = int.Parse(param[PRM_SELECT_LEAGUE].ToString());
 			_selectLeague = (MatchLeagueType)league;
+
+			reqLeagueInfo();
 		}
 
     }

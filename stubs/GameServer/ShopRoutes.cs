@@ -24,12 +24,14 @@ namespace GameServer {
 		private static readonly Product[] _spins = {
 			new Product { productId = "CS0001" , name = "Summon" , goodsType = "IT8001" , amount = 1 , price = 1000 , purchaseMethod = State.BY_COIN },
 			new Product { productId = "CS0002" , name = "Premium Summon" , goodsType = "IT8002" , amount = 1 , price = 30 , purchaseMethod = State.BY_DIAMOND },
+			new Product { productId = "CS0003" , name = "Parts Summon" , goodsType = "IT8022" , amount = 1 , price = 10 , purchaseMethod = State.BY_DIAMOND },
 		};
 
-		// Parts (profile skins) and couple rings.
+		// Parts (profile skins), each sold for some days of use, and couple rings.
 		private static readonly Product[] _parts = {
-			new Product { productId = "PT0001" , name = "Hat" , goodsType = "PART_1" , amount = 1 , price = 2000 , purchaseMethod = State.BY_COIN },
-			new Product { productId = "PT0002" , name = "Glasses" , goodsType = "PART_2" , amount = 1 , price = 20 , purchaseMethod = State.BY_DIAMOND },
+			new Product { productId = "PT0001" , name = "Hat" , goodsType = "PART_1" , amount = 1 , price = 2000 , purchaseMethod = State.BY_COIN , expireDay = 7 },
+			new Product { productId = "PT0002" , name = "Glasses" , goodsType = "PART_2" , amount = 1 , price = 20 , purchaseMethod = State.BY_DIAMOND , expireDay = 30 },
+			new Product { productId = "PT0003" , name = "Hat" , goodsType = "PART_1" , amount = 1 , price = 20 , purchaseMethod = State.BY_DIAMOND , expireDay = 30 },
 		};
 
 		private static readonly Product[] _luxury = {
@@ -79,8 +81,9 @@ namespace GameServer {
 			on( "shop/special" , req => new { specialSales = _sales( _packages , "package:" ) , dailyShopEndDtm = _endOfDay( ) } );
 			on( "shop/product/luxury" , req => new { products = _shape( _luxury ) , ringMetas = _ringMetas } );
 
+			// The products of one part (partCode), or of all parts.
 			on( "shop/part" , req => new {
-				products = _shape( _parts ),
+				products = _shape( _parts.Where( p => !req.has( "partCode" ) || p.goodsType == "PART_" + req.num( "partCode" ) ) ),
 				ownParts = _ownParts( ),
 			} );
 
@@ -225,6 +228,7 @@ namespace GameServer {
 				goodsType = p.goodsType,
 				amount = p.amount,
 				totalGoodsAmount = p.amount,
+				expireDay = p.expireDay,
 				bundleGoods = state.shape( p.bundle ?? new[] { new Goods( p.goodsType , p.amount ) } ),
 			} ).ToArray( );
 		}

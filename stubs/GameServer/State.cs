@@ -25,6 +25,7 @@ namespace GameServer {
 		public int purchaseMethod;
 		public string currency;
 		public Goods[] bundle;
+		public int expireDay;
 	}
 
 	public class Post {
