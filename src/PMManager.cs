@@ -606,7 +606,7 @@ public class PMManager : BaseSingleton<PMManager>
     IEnumerator ReqMoreGames()
     {
         string strUri = string.Empty;
-        strUri = "http://vip-more-api.pmang.cloud/:more_Web/index?";
+        strUri = GameConfig.moreGamesUrl;
 
 
         string strFull = strUri + "app_id=" + "YOUR_PMANG_APP_ID" + "&locale=" + _strLocale+ "&adset_type=MC&member_id=" + _strPMMember;

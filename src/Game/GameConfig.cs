@@ -72,6 +72,17 @@ namespace Game {
 		}
 
 		/// <summary>
+		/// The more-games list's address (the platform's cross-promotion service), from the setting
+		/// GAME_MORE_GAMES_URL; without it, that path on the game server.
+		/// </summary>
+		public static string moreGamesUrl {
+			get {
+				string url = System.Environment.GetEnvironmentVariable( "GAME_MORE_GAMES_URL" );
+				return string.IsNullOrEmpty( url ) ? serverUrl.TrimEnd( '/' ) + "/:more_Web/index?" : url;
+			}
+		}
+
+		/// <summary>
 		/// The match server's address, from the setting GAME_MATCH_URL; without it, the socket /match
 		/// of the game server.
 		/// </summary>

@@ -27,15 +27,21 @@ namespace GameServer {
 		private const int BINGO = 5;
 		private const int TEAM_COOPERATION = 6;
 		private const int INDIVIDUAL_COOPERATION = 7;
+		private const int STAGE_MATCH = 8;
+
+		// The entrance types that match/start carries: the league's coin or heart button.
+		private const int ENTRANCE_COIN = 1;
+		private const int ENTRANCE_HEART = 2;
 
 		private void _addMatchRoutes( ) {
 			on( "match/matchMaking" , req => {
 				string league = req.str( "leagueType" );
 				if ( null != league ) {
-					_payLeague( league );
+					_leagueCount( league );
 				}
+				state.leagueEntry = league;
 				int stageNum = req.num( "stageNum" );
-				return _matchReply( req , 0 < stageNum ? STAGE_COOPERATION : MATCH_MAKING , 2 );
+				return _matchReply( req , 0 >= stageNum ? MATCH_MAKING : State.matchStage( stageNum ) ? STAGE_MATCH : STAGE_COOPERATION , 2 );
 			} );
 
 			on( "match/create" , req => _matchReply( req , INVITATION_MATCH , 2 ) );
@@ -94,13 +100,18 @@ namespace GameServer {
 			on( "match/start" , req => {
 				Match m = _match( req.str( "matchKey" ) );
 				List<Goods> used = req.goods( "usedGoods" );
+				state.checkOwned( used );
+				if ( null != state.leagueEntry ) {
+					_payLeague( state.leagueEntry , req.num( "entranceType" ) );
+					state.leagueEntry = null;
+				}
 				state.spendUsed( used );
 				m.started = true;
 				return state.withUser( new Dictionary<string , object> {
 					{ "matchStartResult" , new {
 						matchKey = m.matchKey,
 						matchMode = true,
-						stagesInfo = m.stageInfos ?? _stageInfos( m.stageNum , STAGE_COOPERATION == m.matchType ),
+						stagesInfo = m.stageInfos ?? _stageInfos( m.stageNum , m.matchType ),
 						usedGoods = state.shape( used ),
 						buffGoods = new object[ 0 ],
 						timeFreezeSeconds = 0,
@@ -193,16 +204,27 @@ namespace GameServer {
 			} );
 		}
 
-		private void _payLeague( string league ) {
+		/// <summary>
+		/// The league's count key of today's entries, which fails once today's entries are all taken.
+		/// </summary>
+		private string _leagueCount( string league ) {
 			bool premium = "PREMIUM" == league || "1" == league;
 			string key = premium ? "league:PREMIUM" : "league:NORMAL";
 			if ( ( premium ? LEAGUE_PREMIUM_MAX : LEAGUE_NORMAL_MAX ) <= state.count( key ) ) {
 				throw new ApiError( ErrorCode.UNAVAILABLE_MATCH );
 			}
-			if ( premium ) {
+			return key;
+		}
+
+		/// <summary>
+		/// A league entry pays as its entrance button says: coins for the coin button, hearts for the heart button.
+		/// </summary>
+		private void _payLeague( string league , int entranceType ) {
+			string key = _leagueCount( league );
+			if ( ENTRANCE_HEART == entranceType ) {
 				state.spend( State.HEART , LEAGUE_PREMIUM_HEART );
 			}
-			else {
+			else if ( ENTRANCE_COIN == entranceType ) {
 				state.spend( State.COIN , LEAGUE_NORMAL_COIN );
 			}
 			state.countUp( key );
@@ -211,17 +233,18 @@ namespace GameServer {
 		/// <summary>
 		/// A new match with this user as host in slot 0: its join token and the stages it plays. A
 		/// battle or competition from matchmaking, or a co-op stage with a random partner, first joins
-		/// another user's match of its kind (and stage) that has not started and has a free slot. The token's key is the match's AES key (base64 of the
+		/// another user's match of its kind (and stage; stage 0 takes any) that has not started and has a free slot. The token's key is the match's AES key (base64 of the
 		/// SHA-256 of its match key), which the match socket encrypts the players' records with.
 		/// Match keys run on across all users and states, so that no room of the match socket is
 		/// taken for another match.
 		/// </summary>
 		private object _matchReply( Req req , int matchType , int numUser ) {
 			Match m = null;
-			bool random = MATCH_MAKING == matchType || BINGO == matchType || ( STAGE_COOPERATION == matchType && string.IsNullOrEmpty( req.str( "joinMids" ) ) );
+			bool staged = STAGE_COOPERATION == matchType || STAGE_MATCH == matchType;
+			bool random = MATCH_MAKING == matchType || BINGO == matchType || ( staged && string.IsNullOrEmpty( req.str( "joinMids" ) ) );
 			if ( random ) {
 				m = state.matches.Values.FirstOrDefault( w => w.matchType == matchType && !w.started && w.players.Count < w.numUser
-					&& !w.players.Contains( state.mid ) && ( STAGE_COOPERATION != matchType || w.stageNum == req.num( "stageNum" ) ) );
+					&& !w.players.Contains( state.mid ) && ( !staged || 0 == req.num( "stageNum" ) || w.stageNum == req.num( "stageNum" ) ) );
 			}
 			if ( null == m ) {
 				m = new Match( );
@@ -235,10 +258,9 @@ namespace GameServer {
 			m.players.Add( state.mid );
 			matchType = m.matchType;
 			numUser = m.numUser;
-			bool coop = STAGE_COOPERATION == matchType || TEAM_COOPERATION == matchType || INDIVIDUAL_COOPERATION == matchType;
 			// A partner plays the stages that the host set (match/stage/init), faces and all.
 			Newtonsoft.Json.Linq.JArray set = m.stageInfos as Newtonsoft.Json.Linq.JArray;
-			object[] stageInfos = null != set && 0 < set.Count ? set.Cast<object>( ).ToArray( ) : _stageInfos( m.stageNum , coop );
+			object[] stageInfos = null != set && 0 < set.Count ? set.Cast<object>( ).ToArray( ) : _stageInfos( m.stageNum , matchType );
 			return state.withUser( new Dictionary<string , object> {
 				{ "matchJoinToken" , new {
 					matchKey = m.matchKey,
@@ -269,10 +291,11 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// Three maps from the stage on for a battle, one for a co-op stage.
+		/// Three maps from the stage on for a battle, one for a co-op stage or a stage match.
 		/// </summary>
-		private object[] _stageInfos( int stageNum , bool coop ) {
-			int n = coop ? 1 : 3;
+		private object[] _stageInfos( int stageNum , int matchType ) {
+			bool coop = STAGE_COOPERATION == matchType || TEAM_COOPERATION == matchType || INDIVIDUAL_COOPERATION == matchType;
+			int n = coop || STAGE_MATCH == matchType ? 1 : 3;
 			return Enumerable.Range( 0 , n ).Select( i => state.playMap( stageNum + i , !coop , coop ) ).ToArray( );
 		}
 
@@ -329,7 +352,7 @@ namespace GameServer {
 							gainExp = p.winner ? 30 : 10,
 							winner = p.winner,
 							draw = draw,
-							remainBlocks = 0,
+							remainBlocks = p.remainBlocks,
 							contributionRate = 1f / ended.Count,
 							rewards = state.shape( new[] { new Goods( State.COIN , p.winner ? 300 : 100 ) } ),
 						} ).ToArray( ),
@@ -380,23 +403,25 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// The league record of another player of a match socket's room.
+		/// The league record of another player of a match socket's room: the record that the server
+		/// keeps for that user, none for an NPC.
 		/// </summary>
 		private object _userMatch( MatchPlayer p ) {
+			State u = p.npc ? null : _devices.Values.Concat( new[] { _state } ).FirstOrDefault( d => d.mid == p.mid );
 			return new {
 				matchRanking = new {
 					ranking = 0,
-					score = 0,
+					score = null == u ? 0 : u.leagueScore,
 					mine = false,
-					gameFriend = new { mid = p.mid , displayName = p.displayName , pictureUrl = "" , npc = p.npc },
-					character = state.userCharacter( 1 ),
+					gameFriend = null == u ? new { mid = p.mid , displayName = p.displayName , pictureUrl = "" , npc = p.npc } : u.gameFriend( null ),
+					character = null == u ? state.userCharacter( 1 ) : u.userCharacter( u.activeCharacter ),
 				},
-				win = 0,
-				lose = 0,
-				exp = 0,
-				matchGrade = 1,
-				level = 1,
-				rankPoint = 0,
+				win = null == u ? 0 : u.leagueWin,
+				lose = null == u ? 0 : u.leagueLose,
+				exp = null == u ? 0 : u.matchExp,
+				matchGrade = null == u ? 1 : u.leagueGrade,
+				level = null == u ? 1 : u.leagueGrade,
+				rankPoint = null == u ? 0 : u.leagueScore,
 				npc = p.npc,
 			};
 		}

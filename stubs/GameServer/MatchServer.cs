@@ -42,6 +42,7 @@ namespace GameServer {
 		private const int BINGO = 5;
 		private const int TEAM_COOPERATION = 6;
 		private const int INDIVIDUAL_COOPERATION = 7;
+		private const int STAGE_MATCH = 8;
 
 		// The game's BoradcastType, by name or number.
 		private const string PAIRED_BLOCKS = "PairedBlocks";
@@ -368,7 +369,7 @@ namespace GameServer {
 				room.stageInfos = JToken.FromObject( m.stageInfos ) as JArray;
 			}
 			if ( null == room.stageInfos ) {
-				int n = room.cooperation ? 1 : 3;
+				int n = room.cooperation || STAGE_MATCH == room.matchType ? 1 : 3;
 				room.stageInfos = new JArray( Enumerable.Range( 0 , n ).Select( i => JToken.FromObject( server.state.playMap( m.stageNum + i , !room.cooperation , room.cooperation ) ) ) );
 			}
 			foreach ( JToken map in room.stageInfos ) {
@@ -766,7 +767,9 @@ namespace GameServer {
 			}
 
 			room.code = END;
-			room.match.ended = room.players.Select( p => new MatchPlayer { mid = p.mid , displayName = p.displayName , npc = p.npc , removedBlocks = p.removedBlocks , winner = p.winner } ).ToList( );
+			int shared = room.remainBlocks < 0 ? room.totalBlocks : room.remainBlocks;
+			room.match.ended = room.players.Select( p => new MatchPlayer { mid = p.mid , displayName = p.displayName , npc = p.npc , removedBlocks = p.removedBlocks ,
+				remainBlocks = room.cooperation ? shared : Math.Max( 0 , room.totalBlocks - p.removedBlocks ) , winner = p.winner } ).ToList( );
 			foreach ( Player p in room.players ) {
 				if ( null != p.peer && !( BINGO == room.matchType && p.finished ) ) {
 					p.peer.send( _notification( "onMatchStateChange" , new JObject { { "matchState" , _endState( room , END ) } } ) );

@@ -109,7 +109,10 @@ namespace GameServer {
 				};
 				Goods prize = table[ state.random( 0 , table.Length ) ];
 				state.add( prize.goodsType , prize.amount );
-				return state.withUser( new Dictionary<string , object> { { "treasureBoxReward" , state.prizes( new[] { prize } )[ 0 ] } } );
+				// The prize window shows a character from its character field, when the prize names no goods.
+				bool character = prize.goodsType.StartsWith( "CHARACTER_" );
+				object reward = character ? new { amount = prize.amount , character = int.Parse( prize.goodsType.Substring( "CHARACTER_".Length ) ) } : state.prizes( new[] { prize } )[ 0 ];
+				return state.withUser( new Dictionary<string , object> { { "treasureBoxReward" , reward } } );
 			} );
 
 			// A coupon's goods arrive as a post.

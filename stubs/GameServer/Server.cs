@@ -191,6 +191,10 @@ namespace GameServer {
 
 			JObject reply;
 			Func<Req , object> route;
+			if ( MORE_GAMES == path ) {
+				_write( ctx , _moreGames( ctx.Request.QueryString ) );
+				return;
+			}
 			if ( !_routes.TryGetValue( path , out route ) ) {
 				ctx.Response.StatusCode = 404;
 				ctx.Response.Close( );
@@ -228,6 +232,10 @@ namespace GameServer {
 				reply = Json.reply( path , ErrorCode.GENERAL_ERROR , e.Message , null );
 			}
 
+			_write( ctx , reply );
+		}
+
+		private static void _write( HttpListenerContext ctx , JObject reply ) {
 			byte[] bytes = Encoding.UTF8.GetBytes( reply.ToString( Newtonsoft.Json.Formatting.None ) );
 			ctx.Response.StatusCode = 200;
 			ctx.Response.ContentType = "application/json";

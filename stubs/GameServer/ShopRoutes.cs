@@ -20,6 +20,14 @@ namespace GameServer {
 				bundle = new[] { new Goods( "IT1004" , 3 ) , new Goods( "IT1002" , 3 ) } },
 		};
 
+		// Bundles offered after a failed stage (crmItem), each bought once: one for coins, one in the store.
+		private static readonly Product[] _crms = {
+			new Product { productId = "PCRM1" , name = "Retry Bundle" , goodsType = "IT1004" , amount = 3 , price = 1000 , purchaseMethod = State.BY_COIN ,
+				bundle = new[] { new Goods( "IT1004" , 3 ) , new Goods( "IT0001" , 3 ) } },
+			new Product { productId = "PCRM2" , name = "Retry Bundle Plus" , goodsType = State.DIAMOND , amount = 20 , price = 1.99f , purchaseMethod = State.IAP , currency = "USD" ,
+				bundle = new[] { new Goods( State.DIAMOND , 20 ) , new Goods( "IT1004" , 5 ) } },
+		};
+
 		// Summons of the character shop, told apart by their goods: IT8001 the normal, IT8002 the premium summon.
 		private static readonly Product[] _spins = {
 			new Product { productId = "CS0001" , name = "Summon" , goodsType = "IT8001" , amount = 1 , price = 1000 , purchaseMethod = State.BY_COIN },
@@ -87,7 +95,8 @@ namespace GameServer {
 			on( "shop/purchase" , req => {
 				Product p = _product( req.str( "productId" ) );
 				int count = Math.Max( 1 , req.num( "amount" , 1 ) );
-				string once = _deals.Contains( p ) ? "deal@" + State.today( ) + ":" + p.productId : _packages.Contains( p ) ? "package:" + p.productId : null;
+				string once = _deals.Contains( p ) ? "deal@" + State.today( ) + ":" + p.productId : _packages.Contains( p ) ? "package:" + p.productId
+					: _crms.Contains( p ) ? "crm:" + p.productId : null;
 				if ( null != once && state.rewarded.Contains( once ) ) {
 					throw new ApiError( ErrorCode.ALREADY_PURCHASED );
 				}
@@ -132,7 +141,12 @@ namespace GameServer {
 				} );
 			} );
 
-			on( "shop/character/spin" , req => state.characterTables( new Dictionary<string , object> { { "products" , _shape( _spins ) } } ) );
+			// The summons' products, with the weights of the summons and of the item spin that the odds window lists.
+			on( "shop/character/spin" , req => state.characterTables( new Dictionary<string , object> {
+				{ "products" , _shape( _spins ) },
+				{ "characterSpinWeights" , new[] { _summonWeights( "NORMAL" , NORMAL_DRAW ) , _summonWeights( "PREMIUM" , PREMIUM_DRAW ) } },
+				{ "itemSpinWeights" , _timePrizes.Select( ( g , i ) => new { goodsType = g.goodsType , amount = g.amount , prob = _timeWeights[ i ] } ).ToArray( ) },
+			} ) );
 
 			on( "character/spin" , req => {
 				bool premium = req.flag( "premiumSpin" ) || req.flag( "premium" );
@@ -144,7 +158,8 @@ namespace GameServer {
 						_pay( _spins[ premium ? 1 : 0 ] , 1 );
 					}
 				}
-				int character = premium ? state.random( 7 , 31 ) : state.random( 1 , 13 );
+				string[][] draws = _draws( premium ? PREMIUM_DRAW : NORMAL_DRAW );
+				int character = int.Parse( draws[ _pick( draws.Select( d => ( int )( _rate( d ) * 100 ) ).ToArray( ) ) ][ 0 ].Substring( "CHARACTER_".Length ) );
 				state.addCharacter( character , 1 );
 				state.countUp( "spin" );
 				return state.characterTables( state.withUser( new Dictionary<string , object> {
@@ -158,7 +173,7 @@ namespace GameServer {
 				if ( State.now( ) < state.nextFreeItemSpinAt ) {
 					throw new ApiError( ErrorCode.NO_REWARD_EXISTS );
 				}
-				Goods prize = _timePrizes[ state.random( 0 , _timePrizes.Length ) ];
+				Goods prize = _timePrizes[ _pick( _timeWeights ) ];
 				state.add( prize.goodsType , prize.amount );
 				state.nextFreeItemSpinAt = State.now( ) + State.TIME_REWARD_MS;
 				return state.withUser( new Dictionary<string , object> { { "itemSpinPrize" , state.prizes( new[] { prize } ) } } );
@@ -169,7 +184,7 @@ namespace GameServer {
 				if ( state.star < state.starRequireNum ) {
 					throw new ApiError( ErrorCode.LACK_OF_STAR );
 				}
-				Goods prize = _timePrizes[ state.random( 0 , _timePrizes.Length ) ];
+				Goods prize = _timePrizes[ _pick( _timeWeights ) ];
 				state.add( prize.goodsType , prize.amount );
 				state.countUp( "starReward" );
 				return state.withUser( new Dictionary<string , object> {
@@ -184,8 +199,50 @@ namespace GameServer {
 			new Goods( "IT0003" , 1 ), new Goods( State.HEART , 1 ), new Goods( State.DIAMOND , 2 ),
 		};
 
+		// The chance of each of the time prizes in percent, as the odds window lists them.
+		private static readonly int[] _timeWeights = { 30 , 10 , 15 , 15 , 15 , 10 , 5 };
+
+		// The summons' groups of the draw table (table/drawchance.csv), whose rates the odds window lists.
+		private const string NORMAL_DRAW = "nomal_draw";
+		private const string PREMIUM_DRAW = "premium_draw";
+
+		/// <summary>
+		/// The rows of a group of the draw table: code, group and chance.
+		/// </summary>
+		private static string[][] _draws( string group ) {
+			string[] lines = State.table( "drawchance" ) ?? new string[ 0 ];
+			string[] head = 0 < lines.Length ? lines[ 0 ].Split( ',' ) : new string[ 0 ];
+			int[] at = { Array.IndexOf( head , "code" ) , Array.IndexOf( head , "group" ) , Array.IndexOf( head , "chance" ) };
+			return lines.Skip( 1 ).Select( l => l.Split( ',' ) ).Where( c => c.Length == head.Length && group == c[ at[ 1 ] ].Trim( ) )
+				.Select( c => at.Select( n => c[ n ].Trim( ) ).ToArray( ) ).ToArray( );
+		}
+
+		/// <summary>
+		/// A summon's weights by character key, as STProbData carries them.
+		/// </summary>
+		private static object _summonWeights( string summonType , string group ) {
+			return new { characterSummonType = summonType , weightMap = _draws( group ).ToDictionary( d => d[ 0 ] , _rate ) };
+		}
+
+		private static float _rate( string[] draw ) {
+			return float.Parse( draw[ 2 ] , System.Globalization.CultureInfo.InvariantCulture );
+		}
+
+		/// <summary>
+		/// An index drawn by the weights.
+		/// </summary>
+		private int _pick( int[] weights ) {
+			int r = state.random( 0 , weights.Sum( ) );
+			int i = 0;
+			while ( weights[ i ] <= r ) {
+				r -= weights[ i ];
+				++i;
+			}
+			return i;
+		}
+
 		private Product _product( string productId ) {
-			Product p = state.product( productId ) ?? _deals.Concat( _packages ).Concat( _spins ).Concat( _parts ).Concat( _luxury ).FirstOrDefault( x => x.productId == productId );
+			Product p = state.product( productId ) ?? _deals.Concat( _packages ).Concat( _spins ).Concat( _parts ).Concat( _luxury ).Concat( _crms ).FirstOrDefault( x => x.productId == productId );
 			if ( null == p ) {
 				throw new ApiError( ErrorCode.NO_SUCH_PRODUCT );
 			}
@@ -207,6 +264,18 @@ namespace GameServer {
 				default:
 					throw new ApiError( ErrorCode.PURCHASE_NOT_AVAILABLE );
 			}
+		}
+
+		/// <summary>
+		/// The first failed story stage of the day offers one of the bundles not yet bought; else none.
+		/// </summary>
+		private object _crmOffer( bool cleared , int stageNum ) {
+			if ( cleared || 10000 <= stageNum ) {
+				return null;
+			}
+			state.countUp( "fail" );
+			Product[] left = _crms.Where( p => !state.rewarded.Contains( "crm:" + p.productId ) ).ToArray( );
+			return 1 != state.count( "fail" ) || 0 == left.Length ? null : _shape( new[] { left[ state.random( 0 , left.Length ) ] } )[ 0 ];
 		}
 
 		private object[] _products( string goodsType ) {

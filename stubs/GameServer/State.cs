@@ -72,6 +72,7 @@ namespace GameServer {
 		public string displayName;
 		public bool npc;
 		public int removedBlocks;
+		public int remainBlocks;	// the blocks left to the player when the room ended (of the shared board in a co-op)
 		public bool winner;
 	}
 
@@ -125,6 +126,7 @@ namespace GameServer {
 		public int leagueScore;
 		public int leagueGrade = 1;
 		public int matchExp;
+		public string leagueEntry;	// the league that the last matchmaking entered, paid at match/start
 		public int adToday;
 		public int referCount;
 		public long nextFreeItemSpinAt;	// the time reward is due again then (ms); 0 when due
@@ -201,16 +203,10 @@ namespace GameServer {
 		/// its package rows are left to the special sales of the shop routes.
 		/// </summary>
 		private void _loadProducts( ) {
-			string path = Path.Combine( AppContext.BaseDirectory , "table" , "product.csv" );
-			string resources = Environment.GetEnvironmentVariable( "GAME_RESOURCES" );
-			if ( !File.Exists( path ) && !string.IsNullOrEmpty( resources ) ) {
-				path = Path.Combine( resources , "table" , "product.csv" );
-			}
-			if ( !File.Exists( path ) ) {
+			string[] lines = table( "product" );
+			if ( null == lines ) {
 				return;
 			}
-
-			string[] lines = File.ReadAllLines( path );
 			string[] head = lines[ 0 ].Split( ',' );
 			for ( int i = 1 ; i < lines.Length ; ++i ) {
 				if ( string.IsNullOrWhiteSpace( lines[ i ] ) ) {
@@ -243,6 +239,19 @@ namespace GameServer {
 				}
 				products.Add( p );
 			}
+		}
+
+		/// <summary>
+		/// The lines of one of the game's tables (table/NAME.csv, copied beside the program, else
+		/// under GAME_RESOURCES), or null when it is in neither place.
+		/// </summary>
+		public static string[] table( string name ) {
+			string path = Path.Combine( AppContext.BaseDirectory , "table" , name + ".csv" );
+			string resources = Environment.GetEnvironmentVariable( "GAME_RESOURCES" );
+			if ( !File.Exists( path ) && !string.IsNullOrEmpty( resources ) ) {
+				path = Path.Combine( resources , "table" , name + ".csv" );
+			}
+			return File.Exists( path ) ? File.ReadAllLines( path ) : null;
 		}
 
 		public Product product( string productId ) {
@@ -637,6 +646,14 @@ namespace GameServer {
 
 		public int pairs( int stageNum ) {
 			return Math.Min( 8 + stageNum % 1000 , 24 );
+		}
+
+		/// <summary>
+		/// Every tenth story stage that is no boss stage is played as a match with another player
+		/// (or an NPC rival when nobody joins).
+		/// </summary>
+		public static bool matchStage( int stageNum ) {
+			return stageNum < 10000 && 0 == stageNum % 10 && !bossStage( stageNum );
 		}
 
 		/// <summary>

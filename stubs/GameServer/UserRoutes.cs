@@ -78,7 +78,7 @@ namespace GameServer {
 				// A boss stage comes as its boss map alone; the puzzle takes a stage with a play map for a normal one.
 				bool boss = State.bossStage( stageNum );
 				return state.withUser( new Dictionary<string , object> {
-					{ "playMap" , boss ? null : state.playMap( stageNum ) },
+					{ "playMap" , boss ? null : state.playMap( stageNum , State.matchStage( stageNum ) ) },
 					{ "bossPlayMap" , boss ? state.bossPlayMap( stageNum ) : null },
 					{ "stageStatus" , new {
 						clearGrade = null == record ? 0 : record.grade,
@@ -272,6 +272,7 @@ namespace GameServer {
 					treasureRandomBox = treasure,
 					stageClearReward = stageClearReward,
 					questReward = questReward,
+					crmItem = _crmOffer( cleared , stageNum ),
 				} },
 				{ "clearGrades" , state.clearGrades( ) },
 			} );

@@ -39,6 +39,7 @@ namespace Game.Tests
 		{
 			int nextId;
 			public string mid;
+			public string name;
 
 			public Rival() : base("rival-")
 			{
@@ -49,14 +50,17 @@ namespace Game.Tests
 				JObject reply = Post(route, body ?? new JObject());
 				JObject user = reply["result"]?["user"] as JObject;
 				if (user != null)
+				{
 					mid = (string)user["mid"];
+					name = (string)user["displayName"];
+				}
 				return reply;
 			}
 
 			public void Join(JObject token)
 			{
 				Connect();
-				Send("join", new JObject { ["matchKey"] = token["matchKey"], ["key"] = token["key"], ["mid"] = mid, ["displayName"] = "Rival" });
+				Send("join", new JObject { ["matchKey"] = token["matchKey"], ["key"] = token["key"], ["mid"] = mid, ["displayName"] = name });
 			}
 
 			public void Send(string method, JObject param = null)
@@ -150,7 +154,7 @@ namespace Game.Tests
 				Assert.NotEqual(Player.instance.m.mid, rival.mid);
 				rival.Join(token);
 				Assert.True(rival.WaitFor(m => (int?)m["code"] == 200));
-				Assert.True(RunPaced(() => Text(room, "container_0/ContainerPlayer/PlayerSlot_1/Player/Name") == "Rival", 300));
+				Assert.True(RunPaced(() => Text(room, "container_0/ContainerPlayer/PlayerSlot_1/Player/Name") == rival.name, 300));
 
 				// The host's countdown starts the match.
 				Assert.True(PlayPuzzle(rival));
@@ -167,15 +171,23 @@ namespace Game.Tests
 				rival.Send("setProgress", new JObject { ["removedBlocks"] = total * 3 / 4 });
 				Assert.True(RunPaced(() => warning.IsWarning, 300));
 
-				// The rival clears every block and wins.
+				// The rival clears every block, wins and saves first: the result shows its kept score and
+				// the blocks left to each; the heart button's entry cost a heart, no coins.
 				rival.Send("setProgress", new JObject { ["removedBlocks"] = total });
+				Assert.True(rival.WaitFor(m => StateCode(m) == 7));
+				rival.Call("match/save", new JObject { ["matchKey"] = token["matchKey"] });
 				Assert.True(RunPaced(() => WindowsManager.instance.current() is UIBattleBestPlayer && WindowsManager.instance.current().initialized, 1200));
 				Transform result = WindowsManager.instance.current().transform;
-				Assert.Equal("Rival", Text(result, "name/Label"));
+				Assert.Equal(rival.name, Text(result, "name/Label"));
+				Assert.Equal("30", Text(result, "popup/bestScore/score"));
+				Assert.Equal("0", Text(result, "popup/ContainerPlayer/item_0/txtRemainBlocks"));
 				Assert.Equal("txt_lose", result.Find("popup/ContainerPlayer/item_1/spResultType").GetComponent<UISprite>().spriteName);
 				Assert.Equal(Player.instance.m.displayName, Text(result, "popup/ContainerPlayer/item_1/txtName"));
+				Assert.Equal((total - 2).ToString(), Text(result, "popup/ContainerPlayer/item_1/txtRemainBlocks"));
 				lock (server.stateLock)
 					Assert.Equal(1, server.state.leagueLose);
+				Assert.Equal(GameServer.State.MAX_HEART - 1, Goods(GameServer.State.HEART));
+				Assert.Equal(3100, Goods(GameServer.State.COIN));
 				Assert.Empty(Engine.errors);
 			}
 		}

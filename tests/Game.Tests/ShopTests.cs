@@ -191,9 +191,10 @@ namespace Game.Tests
 			Engine.RunFrames(60);
 			result = Find<UICharacterSpinResult>();
 
-			int got = server.state.characters.Keys.Single(c => c != 1);
-			Assert.Equal("CHARACTER_" + got, Text(result, "ResultCamera/itemOrigin/txt"));
-			Assert.Equal("x1", Text(result, "ResultCamera/itemOrigin/cnt"));
+			// A character of the normal summon's group of the draw table, whose rates the odds window lists.
+			string got = Text(result, "ResultCamera/itemOrigin/txt");
+			Assert.Contains(got, DrawChanceList.instance.findGroup("nomal_draw").Select(r => r.code));
+			Assert.Equal("x" + server.state.characters[int.Parse(got.Substring("CHARACTER_".Length))][1], Text(result, "ResultCamera/itemOrigin/cnt"));
 			Assert.Equal(2000, server.state.amount(GameServer.State.COIN));
 			Assert.Equal(2000, Player.instance.getOwnGoodsAmount("IT9002"));
 			Assert.Empty(Engine.errors);
