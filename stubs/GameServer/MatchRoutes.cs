@@ -6,6 +6,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer {
 	public partial class Server {
@@ -252,6 +253,9 @@ namespace GameServer {
 				m.matchType = matchType;
 				m.numUser = numUser;
 				m.stageNum = 0 < req.num( "stageNum" ) ? req.num( "stageNum" ) : 1 + state.maxClearedStage % 1000;
+				if ( STAGE_COOPERATION == matchType && 0 == req.num( "stageNum" ) ) {
+					m.stageInfos = _poolStages( m.stageNum );
+				}
 				state.matches[ m.matchKey ] = m;
 			}
 			int position = m.players.Count;
@@ -279,6 +283,18 @@ namespace GameServer {
 				{ "stageInfos" , stageInfos },
 				{ "matchResult" , new { match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ) , tutorialRewards = new object[ 0 ] } },
 			} );
+		}
+
+		/// <summary>
+		/// The stage of a match made from the co-op pool, whose host opens no room and so sets none:
+		/// its play map with the faces (convertBlocks), each face on two neighbouring tiles of a row.
+		/// </summary>
+		private JArray _poolStages( int stageNum ) {
+			JObject map = JObject.FromObject( state.playMap( stageNum , false , true ) );
+			int pairs = ( int )map[ "pairs" ];
+			int k = 0;
+			map[ "convertBlocks" ] = new JArray( map[ "blocks" ].Select( row => new JArray( row.Select( c => 0 < ( int )c ? 1 + k++ / 2 % pairs : 0 ) ) ) );
+			return new JArray( map );
 		}
 
 		/// <summary>

@@ -28,6 +28,8 @@ namespace Game.Tests
 					root.AddComponent<ScenePuzzleInter>();
 				else if (name == "LEAGUE")
 					root.AddComponent<SceneLeague>();
+				else if (name == "STORYWORLD")
+					root.AddComponent<SceneStoryMode>();
 			};
 		}
 
@@ -222,6 +224,68 @@ namespace Game.Tests
 			Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
 			Assert.True(touched < tiles, "the NPC partner cleared none of the blocks");
 			Assert.NotEmpty(Text(WindowsManager.instance.current().transform, "Container_0/Top/Score/Label"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void CoopPoolPairsThisPlayerAsGuestOfAWaitingPlayer()
+		{
+			// The character metas as the game holds them after sign-in.
+			new Evrera.Net.Http().send("character/meta", "get", null);
+			Engine.RunFrames(2);
+			using (Rival rival = new Rival())
+			{
+				// The other player waits in the pool as the host of its match, in the room.
+				JObject token = (JObject)rival.Call("match/cooperationMaking", new JObject { ["stageNum"] = 0, ["mode"] = 2 })["result"]["matchJoinToken"];
+				Assert.True((bool)token["host"]);
+				rival.Join(token);
+
+				// The world map's co-op button asks the pool for any stage and joins that match as its guest.
+				SceneChanger.instance.change(SCENE.STORYWORLD, true, false);
+				StoryWorldMenu menu = null;
+				Assert.True(Run(() => (menu = Find<StoryWorldMenu>()) != null && menu.initialized && TouchConfig.enable));
+				Engine.RunFrames(2);
+				UICamera.Tap(menu.transform.Find("btn_cooperpool").gameObject);
+				Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60));
+				Assert.Equal((string)token["matchKey"], SharedPVPJoinData.instance.joinToken.matchKey);
+				Assert.False(SharedPVPJoinData.instance.joinToken.host);
+
+				// Both play the stage; the host's last pair clears the board and the co-op ends cleared.
+				Assert.True(PlayPuzzle(rival));
+				Assert.DoesNotContain(SharedPVPJoinData.instance.MatchState.players, p => p.npc);
+				rival.Send("setProgress", new JObject { ["removedBlocks"] = ScenePuzzle.Instance.GetTotalBlockCount(), ["remainBlocks"] = 0 });
+				Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
+				Assert.Empty(Engine.errors);
+			}
+		}
+
+		[Fact]
+		public void MatchStageOfTheStoryWorldPlaysAgainstTheNpcRivalWhenNobodyJoins()
+		{
+			new Evrera.Net.Http().send("character/meta", "get", null);
+			Engine.RunFrames(2);
+			lock (server.stateLock)
+				for (int i = 1; i < 10; i++)
+					server.state.stages[i] = new GameServer.StageRecord { grade = 3, score = 1000 };
+
+			// Stage 10 is a match stage: its ready window's start asks for a match on it, whose room opens.
+			SceneChanger.instance.change(SCENE.STORYWORLD, true, false);
+			Assert.True(Run(() => UnityEngine.Object.FindObjectsOfType<ButtonForNGUI2>().Any(b => b.stageIndex == 10)));
+			UICamera.Tap(UnityEngine.Object.FindObjectsOfType<ButtonForNGUI2>().First(b => b.stageIndex == 10).gameObject);
+			UIStageReady ready = null;
+			Assert.True(Run(() => (ready = WindowsManager.instance.current() as UIStageReady) != null && ready.initialized));
+			Assert.True(Run(() => ready.transform.Find("container_0/BtnSolo").gameObject.activeInHierarchy));
+			UICamera.Tap(ready.transform.Find("container_0/BtnSolo").gameObject);
+			// The room window waits in the window queue until the ready window closes.
+			Assert.True(Run(() => server.state.matches.Count == 1));
+			UICamera.Tap(ready.transform.Find("container_0/foundation/btnClose").gameObject);
+			Assert.True(Run(() => WindowsManager.instance.current() is StagePVPRoomWindow, 60));
+
+			// Nobody joins: the room's start brings in the NPC rival, and the stage plays as a stage match.
+			Assert.True(PlayPuzzle(null));
+			Assert.Equal(GameType.StageMatch, ScenePuzzle.Instance.GameType);
+			Assert.Equal(10, SharedPVPJoinData.instance.pvpPlaymap.Single().stageNum);
+			Assert.Contains(SharedPVPJoinData.instance.MatchState.players, p => p.npc);
 			Assert.Empty(Engine.errors);
 		}
 

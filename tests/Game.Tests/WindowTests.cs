@@ -225,5 +225,17 @@ namespace Game.Tests
 				Assert.Empty(server.state.games);
 			}
 		}
+
+		[Fact]
+		public void MoreGamesWindowListsTheGamesOfTheListAtItsSetting()
+		{
+			WindowsManager.instance.show<UIMoreGamez>("ui/ui_moregamez", new WindowParam(), false, true);
+			Assert.True(Run(() => Current is UIMoreGamez && Current.initialized, 120));
+			Transform grid = Current.transform.Find("ScrollView/grid");
+			Assert.Equal(3, grid.childCount);
+			UICamera.Tap(grid.GetChild(0).Find("btnLink").gameObject);
+			Assert.Equal("market://details?id=example.blockgarden", Application.lastOpenedURL);
+			Assert.Empty(Engine.errors);
+		}
 	}
 }
