@@ -13,6 +13,7 @@ namespace Api {
 		////////////////////////////////
 		public STUser user { get; set; }
 		public STSajuProfile userProfile { get; set; }
+		public STSajuToday sajuToday { get; set; }
 		public STGoodsList[] ownGoods { get; set; }
 		public STUserCharacter[] ownCharacters { get; set; }
 		public STRingMeta[] ringMetas { get; set; }
@@ -22,6 +23,13 @@ namespace Api {
 		public int availableMaxStage { get; set; }
 		public int[] clearGrades { get; set; }
 		public int iapBuyAmount { get; set; }
+
+		////////////////////////////////
+		// 메타 정보
+		////////////////////////////////
+		public List<STProbData<string>> characterSpinWeights { get; set; }
+		public List<STPrizeProb> itemSpinWeights { get; set; }
+		public int reviewStageNum { get; set; }
 
 		////////////////////////////////
 		// 캐릭터

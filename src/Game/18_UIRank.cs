@@ -591,7 +591,7 @@ namespace Game {
                         // to the local profile name.
                         var isMine = this._stRanking.mine;
                         if (isMine) {
-                            isMine = this._stRanking.displayName.Equals(Player.instance.profile.name);
+                            isMine = this._stRanking.displayName.Equals(Player.instance.profile?.name);
                         }
                         this.setRankText(this._stRanking.rank, this._stRanking.score,
                             this._stRanking.character.ToString(), isMine);
@@ -629,7 +629,7 @@ namespace Game {
                         var isMine = this._stMatchRanking.mine;
                         if(isMine)
                         {
-                            isMine = gameFriend.displayName.Equals(Player.instance.profile.name);
+                            isMine = gameFriend.displayName.Equals(Player.instance.profile?.name);
                         }
                         this.setRankText(this._stMatchRanking.ranking, this._stMatchRanking.score, 
                             temp.ToString(), isMine);

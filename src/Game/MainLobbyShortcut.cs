@@ -12,7 +12,7 @@ namespace Game
 		float _fOriginX;
 		bool _isOpen;
 
-		EndlessScrollView3 _scrollview;
+		EndlessScrollView2 _scrollview;
 		ButtonForNGUI _btnToggleOpen;
 		ButtonForNGUI _btnToggle;
 
@@ -23,7 +23,7 @@ namespace Game
 			// The open button is looked up under the parent, outside this panel; the close button
 			// sits inside the scroll view.
 			_btnToggleOpen = Finder.findChild<ButtonForNGUI>(transform.parent.transform, "btnToggle_open");
-			_scrollview = Finder.findChild<EndlessScrollView3>(transform, "scrollview");
+			_scrollview = Finder.findChild<EndlessScrollView2>(transform, "scrollview");
 			_btnToggle = Finder.findChild<ButtonForNGUI>(_scrollview.transform, "btnToggle_close");
 
 			_btnToggleOpen.onMouseEvent = _onClickToggle;
@@ -152,9 +152,12 @@ namespace Game
 		}
 
 		void _open() {
+			MonoContainerManager.instance.add(this);
+			transform.DOLocalMove(_vecOpen, 0.3f);
 		}
 
 		void _close() {
+			transform.DOLocalMove(_vecClose, 0.3f).OnComplete(_closeCallBack);
 		}
 
 		void _closeCallBack() {

@@ -175,7 +175,8 @@ namespace Game
 
 		/// <summary>
 		/// Takes the parts of a reply that describe the user: the server time, the user's record,
-		/// owned goods and, after a game, the quest and stage clear rewards for the world map.
+		/// owned goods, the profile with today's fortune, the game's meta information and, after a
+		/// game, the quest and stage clear rewards for the world map.
 		/// </summary>
 		public void onLoadServiceInfo(Api.Response res)
 		{
@@ -226,6 +227,22 @@ namespace Game
 			if (result.userProfile != null)
 			{
 				profile = result.userProfile;
+			}
+			if (result.sajuToday != null)
+			{
+				today = result.sajuToday;
+			}
+			if (result.characterSpinWeights != null)
+			{
+				MetaInfoInspector.Instance._characterSpinWeights = result.characterSpinWeights;
+			}
+			if (result.itemSpinWeights != null)
+			{
+				MetaInfoInspector.Instance._itemSpinWeights = result.itemSpinWeights;
+			}
+			if (result.reviewStageNum > 0)
+			{
+				MetaInfoInspector.Instance.reviewStageNum = result.reviewStageNum;
 			}
 			if (result.postMessageGoods != null)
 			{

@@ -109,10 +109,35 @@ namespace Game
 
         void _setModelsByPopular( STGameFriend[] recommendPopular )
         {
+            _addModels(recommendPopular);
         }
 
         void _setModelsByFriends( STGameFriend[] recommendFriends )
         {
+            _addModels(recommendFriends);
+        }
+
+        /// <summary>
+        /// One row per user, who is also stored in UserDB, so the invite notice can find the name.
+        /// </summary>
+        void _addModels( STGameFriend[] users )
+        {
+            if (users == null)
+                return;
+
+            for (int i = 0; i < users.Length; i++)
+            {
+                BaseModel m = new BaseModel();
+                m["gamefriend"] = users[i];
+                m["name"] = users[i].displayName;
+                m["picUrl"] = users[i].pictureUrl;
+                m["mid"] = users[i].mid;
+                m["characters"] = new EnumCharacter[] { users[i].userCharacter.character };
+                m["sent"] = users[i].invited;
+                _models.Add(m);
+
+                UserDB.instance.add(users[i]);
+            }
         }
 
         class GridItem : GridItemBase2

@@ -142,6 +142,7 @@ namespace Game {
 			if (null != item) {
 				// Each world holds 15 stages, so worldNum 2 maps to first stage 31.
 				var toStage = Convert.ToInt32(item.param["worldNum"]) * 15 + 1;
+				_showStageDetailWindow(toStage);
 			}
 		}
 

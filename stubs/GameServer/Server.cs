@@ -207,13 +207,14 @@ namespace GameServer {
 						state.refillHearts( );
 						result = route( req );
 						user = state.withUser( );
+						_addMetaInfo( user );
 					}
 					finally {
 						_current = null;
 					}
 				}
 				reply = Json.reply( path , 200 , "SUCCESS" , result );
-				// Every reply carries the user's record, so Player fills from whatever the first screen asks.
+				// Every reply carries the user's record and the meta information, so Player fills from whatever the first screen asks.
 				JObject r = reply[ "result" ] as JObject;
 				foreach ( KeyValuePair<string , object> kv in user ) {
 					if ( null != r && null == r[ kv.Key ] ) {

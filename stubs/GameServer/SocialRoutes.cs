@@ -214,9 +214,11 @@ namespace GameServer {
 
 		private object _recommend( ) {
 			List<Friend> pool = state.users.Where( f => !state.invited.Contains( f.mid ) ).ToList( );
+			// The most liked user comes as popular, the others as recommended friends: each user once.
+			List<Friend> popular = pool.OrderByDescending( f => f.likes ).Take( 1 ).ToList( );
 			return new {
-				recommendFriends = pool.Select( state.gameFriend ).ToArray( ),
-				recommendPopular = pool.OrderByDescending( f => f.likes ).Take( 3 ).Select( state.gameFriend ).ToArray( ),
+				recommendFriends = pool.Except( popular ).Select( state.gameFriend ).ToArray( ),
+				recommendPopular = popular.Select( state.gameFriend ).ToArray( ),
 			};
 		}
 

@@ -430,6 +430,15 @@ namespace GameServer {
 		}
 
 		/// <summary>
+		/// Today's fortune, worked out from the profile and the date: the same all day for one profile.
+		/// </summary>
+		public Dictionary<string , object> sajuToday( ) {
+			int seed = ( profile[ "name" ] + "/" + profile[ "birth" ] + "/" + profile[ "male" ] + "/" + profile[ "lunar" ] + "/" + today( ) ).Aggregate( 17 , ( h , c ) => h * 31 + c );
+			Random r = new Random( seed );
+			return new Dictionary<string , object> { { "moneyLuck" , r.Next( 0 , 11 ) } , { "loveLuck" , r.Next( 0 , 11 ) } , { "luckScore" , r.Next( 0 , 101 ) } };
+		}
+
+		/// <summary>
 		/// A reply's result with the user's record, goods and characters added, as every goods change answers.
 		/// </summary>
 		public Dictionary<string , object> withUser( Dictionary<string , object> result = null ) {
@@ -440,6 +449,9 @@ namespace GameServer {
 			result[ "ownGoods" ] = ownGoods( );
 			if ( null != profile && !result.ContainsKey( "userProfile" ) ) {
 				result[ "userProfile" ] = profile;
+			}
+			if ( null != profile ) {
+				result[ "sajuToday" ] = sajuToday( );
 			}
 			result[ "postMessageGoods" ] = new { productId = "POST_MESSAGE" , goodsType = "POST_MESSAGE" , amount = 1 , purchaseMethod = BY_COIN , price = MESSAGE_PRICE , currency = "COIN" };
 			result[ "ownCharacters" ] = characters.Keys.Select( c => userCharacter( c ) ).ToArray( );

@@ -152,7 +152,7 @@ namespace Game.Tests
 
 			Tap(cell, "characterGauge/touchBubble");
 			Assert.True(Run(() => Find<DialogueBaseWindow>() != null));
-			Assert.Equal("CHARACTER_GET_PRODUCE", Text(Find<DialogueBaseWindow>(), "txtValue"));
+			Assert.Equal("CHARACTER_GET_PRODUCE IT9002 100", Text(Find<DialogueBaseWindow>(), "txtValue"));
 			Assert.Equal(3100, server.state.amount(GameServer.State.COIN));
 			Assert.Equal(3100, Player.instance.getOwnGoodsAmount("IT9002"));
 			Engine.RunFrames(60);

@@ -332,6 +332,7 @@ namespace Game.Tests
 			Tap(missions, "tab_1");
 			string title = Languages.instance.find("NAME_ACV_1");
 			Assert.True(Run(() => missions.GetComponentsInChildren<UILabel>().Any(l => l.text == title)));
+			Assert.Equal("All clear", Label(missions, "achieveTotalProgress/txtTitle").text);
 			Transform row = missions.GetComponentsInChildren<UILabel>().First(l => l.text == title).transform.parent.parent;
 			Tap(row, "btnReceive");
 			Assert.True(Run(() => Goods(GameServer.State.COIN) == 3500 && Player.instance.m.totalCoin == 3500));

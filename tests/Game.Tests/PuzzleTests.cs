@@ -165,9 +165,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AClearedBoardEndsInTheResultWindowWithTheSavedScore()
+		public void AClearedBoardEndsInTheResultWindowWithTheSavedScoreAndTheReviewStageAsksForAnOpinion()
 		{
-			StartStage(4);
+			StartStage(GameServer.Server.REVIEW_STAGE);
 			for (int n = 0; n < 60 && Tiles().Count > 0; n++)
 			{
 				Dictionary<Grid, TileObject> tiles = Tiles();
@@ -182,8 +182,20 @@ namespace Game.Tests
 
 			GameServer.StageRecord record = server.state.stages[4];
 			Assert.True(0 < record.score);
-			UILabel score = WindowsManager.instance.current().transform.Find("Container_0/Top/Score/Label").GetComponent<UILabel>();
+			Transform result = WindowsManager.instance.current().transform;
+			UILabel score = result.Find("Container_0/Top/Score/Label").GetComponent<UILabel>();
 			Assert.True(Run(() => score.text == record.score.ToString("N0")));
+
+			UICamera.Tap(result.Find("Container_0/foundation/btnClose").gameObject);
+			Assert.True(Run(() => WindowsManager.instance.current() is UIUserOpinionSelect));
+			UICamera.Tap(WindowsManager.instance.current().transform.Find("Container_1/btnOpinion").gameObject);
+			Assert.True(Run(() => WindowsManager.instance.current() is UIUserOpinionWindow));
+			Transform opinion = WindowsManager.instance.current().transform;
+			// As typing does: the field's value changes and its label shows the text.
+			opinion.Find("Container_1/UI_InputMsg").GetComponent<UIInput>().value = "Fun";
+			opinion.Find("Container_1/UI_InputMsg/Label_Message").GetComponent<UILabel>().text = "Fun";
+			UICamera.Tap(opinion.Find("Container_1/Button_Send").gameObject);
+			Assert.True(Run(() => server.state.total("help") == 1));
 			Assert.Empty(Engine.errors);
 		}
 

@@ -345,5 +345,20 @@ namespace Game.Tests
 			Assert.Equal("20%", Text(chance, "Container_0/scrollview/grid/item_2/txtRate1"));
 			Assert.Empty(Engine.errors);
 		}
+
+		[Fact]
+		public void ChanceWindowsItemTabListsTheServersItemSpinOdds()
+		{
+			UICharacterShop shop = OpenCharacterShop();
+			Tap(shop, "btnChance");
+			UIDrawChance2018 chance = null;
+			Assert.True(Run(() => (chance = Find<UIDrawChance2018>()) != null));
+			Tap(chance, "Container_0/grid_tab/tab_2");
+			Assert.True(Run(() => Text(chance, "Container_0/scrollview/grid/item_0/txtRate") != null));
+			Assert.Equal("IT9002 x300", Text(chance, "Container_0/scrollview/grid/item_0/txtName"));
+			Assert.Equal("30%", Text(chance, "Container_0/scrollview/grid/item_0/txtRate"));
+			Assert.Equal("10%", Text(chance, "Container_0/scrollview/grid/item_1/txtRate"));
+			Assert.Empty(Engine.errors);
+		}
 	}
 }

@@ -168,7 +168,7 @@ namespace Game.Tests
 			Transform mina = Rows(grid)[0];
 			Tap(mina, "btns/btnSend");
 			Assert.True(Run(() => NoticeText() != null));
-			Assert.Equal("HEART_SENT", NoticeText());
+			Assert.Equal("HEART_SENT Mina", NoticeText());
 			Assert.Equal(GameServer.State.today(), server.state.friends[0].heartSentDay);
 			Assert.False(mina.Find("btns/btnSend").gameObject.activeSelf);
 			Assert.True(mina.Find("btns/btnSendDis").gameObject.activeSelf);
@@ -207,7 +207,7 @@ namespace Game.Tests
 			Assert.True(Run(() => Rows(grid).Count == 2));
 			Assert.Equal(new[] { "Mina", "Sora" }, Rows(grid).Select(r => Text(r, "txtName")));
 			Assert.DoesNotContain(server.state.friends, f => f.displayName == "Joon");
-			Assert.Equal("REMOVE_FRIEND", NoticeText());
+			Assert.Equal("REMOVE_FRIEND Joon", NoticeText());
 			Assert.Empty(Engine.errors);
 		}
 
@@ -238,6 +238,25 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 	
+		[Fact]
+		public void RecommendedUsersAreListedAndOneIsAskedToBeAFriend()
+		{
+			SignIn(true);
+			UISocial social = OpenSocial();
+			Transform grid = social.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 3));
+			Tap(social.transform, "Container_0/tab_3");
+			Assert.True(Run(() => Rows(grid).Count == 3 && Text(Rows(grid)[0], "txtName") == "Tae"));
+			Assert.Equal(new[] { "Tae", "Yuri", "Min" }, Rows(grid).Select(r => Text(r, "txtName")));
+
+			Tap(Rows(grid)[1], "btnRequest");
+			Assert.True(Run(() => NoticeText() != null));
+			Assert.Equal("REQUEST_ADD_FRIEND Yuri", NoticeText());
+			Assert.Equal(new[] { "Tae", "Min" }, Rows(grid).Select(r => Text(r, "txtName")));
+			Assert.Contains("U0000007", server.state.invited);
+			Assert.Empty(Engine.errors);
+		}
+
 		[Fact]
 		public void CoupleRequestIsAccepted()
 		{
@@ -309,7 +328,7 @@ namespace Game.Tests
 			Assert.True(Run(() => Rows(grid).Count == 1));
 			Tap(post.transform, "tab_1");
 			Assert.True(Run(() => Rows(grid).Count == 2 && Rows(grid).All(r => r.Find("Label_Msg").GetComponent<UILabel>().text.StartsWith("POST_ITEM"))));
-			Transform items = Rows(grid).Single(r => Text(r, "Label_Msg") == "POST_ITEM,POST_ITEM");
+			Transform items = Rows(grid).Single(r => Text(r, "Label_Msg") == "POST_ITEM IT0001 2,POST_ITEM IT1004 1");
 
 			Tap(items, "Btn_Get");
 			Assert.True(Run(() => Rows(grid).Count == 1));
@@ -330,7 +349,7 @@ namespace Game.Tests
 			Assert.True(Run(() => Rows(grid).Count == 1 && Text(Rows(grid)[0], "Label_Nick") == "Joon"));
 
 			Tap(Rows(grid)[0], "Btn_Get");
-			Assert.True(Run(() => DialogText() == "HEART_SENT"));
+			Assert.True(Run(() => DialogText() == "HEART_SENT Joon"));
 			Assert.Equal(1, server.state.total("heartSend"));
 			Assert.DoesNotContain(server.state.posts, p => p.postType == 1);
 			Assert.Single(Rows(grid));
@@ -407,11 +426,21 @@ namespace Game.Tests
 			Engine.RunFrames(2);
 			Assert.Equal(new[] { "Sora", "Mina", "Joon", "Player" }, Rows(grid).Select(r => Text(r, "txtName")));
 			Tap(Rows(grid)[0], "btnSendHeart");
-			Assert.True(Run(() => NoticeText() == "HEART_SENT"));
+			Assert.True(Run(() => NoticeText() == "HEART_SENT Sora"));
 			Assert.Equal(GameServer.State.today(), server.state.friends.Single(f => f.displayName == "Sora").heartSentDay);
 			Assert.Empty(Engine.errors);
 		}
 	
+		[Fact]
+		public void RankingOfANewPlayerWithoutAProfileShowsItsRows()
+		{
+			UIRank rank = OpenRank();
+			Transform grid = rank.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count > 0));
+			Assert.Equal("Player", Text(rank.transform, "Container_0/myRank/txtName"));
+			Assert.Empty(Engine.errors);
+		}
+
 		[Fact]
 		public void RankingBattleTabShowsTheLeagueRanking()
 		{

@@ -165,7 +165,10 @@ namespace Game.Tests
 			Assert.Equal("Mina", Label(Current, "Container_0/txtName"));
 			Assert.Equal("ic_girl", Current.transform.Find("Container_0/spSex").GetComponent<UISprite>().spriteName);
 			lock (server.stateLock)
+			{
 				Assert.Equal(false, server.state.profile["male"]);
+				Assert.Equal(server.state.sajuToday()["luckScore"] + "%", Label(Current, "Container_0/txtLuckScore"));
+			}
 			Assert.Empty(Engine.errors);
 		}
 

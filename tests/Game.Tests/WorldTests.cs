@@ -342,7 +342,7 @@ namespace Game.Tests
 			Transform match = Entry(everyday, "MATCH_4P");
 			Assert.Equal("Ends in", Label(match, "txtOpenEnd").text);
 			Assert.Equal("x300", Label(match, "txtAmount").text);
-			Assert.Equal(string.Format(Languages.instance.find("AVAILABLE_COUNT"), 0, 5), Label(match, "txtCount").text);
+			Assert.Equal("AVAILABLE_COUNT 0 5", Label(match, "txtCount").text);
 			Assert.Matches(@"^0d \d+h \d+m$", Label(match, "txtRemainTime").text);
 			Transform quest = Entry(everyday, "QUEST_WORLD_A");
 			Assert.Equal("x10", Label(quest, "txtAmount").text);
@@ -524,6 +524,35 @@ namespace Game.Tests
 			UILabel title = Label(ready, "container_0/foundation/frame/spWindowTitle/spBg/Label_Stage");
 			Assert.True(Run(() => title.text == Languages.instance.find("STAGE_TITLE") + " 2"));
 			Assert.Null(Find<StageDetailWindow>());
+			Dump();
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void BattleWorldListsTheWorldsAndATappedWorldShowsItsFirstStage()
+		{
+			lock (server.stateLock)
+				for (int i = 1; i <= 110; i++)
+					server.state.stages[i] = new GameServer.StageRecord { grade = 1, score = 100 };
+			SceneChanger.instance.change(SCENE.BATTLEWORLD, true, false);
+			WorldMap3D map = Window<WorldMap3D>(300);
+			WorldShortcut shortcut = null;
+			Assert.True(Run(() => (shortcut = map.GetComponentsInChildren<WorldShortcut>().FirstOrDefault()) != null && shortcut.GetComponentsInChildren<UILabel>().Count(l => l.name == "txtWorld") == 3));
+			Transform list = shortcut.transform.Find("scrollview");
+			Assert.Equal(new[] { "10", "9", "8" }, new[] { 0, 1, 2 }.Select(i => Label(list, "item_" + i + "/txtWorld").text));
+			Assert.True(list.Find("item_1/lock").gameObject.activeSelf);
+			Assert.Equal("5/45", Label(list, "item_2/txtStar").text);
+			Assert.True(list.Find("item_2/current").gameObject.activeSelf);
+
+			Tap(map, "ui/camera/btnToggle_open");
+			Assert.Same(shortcut, MonoContainerManager.instance.current());
+			Tap(shortcut, "scrollview/btnToggle_close");
+			Assert.True(Run(() => MonoContainerManager.instance.current() == null));
+			UICamera.Tap(list.Find("item_1").gameObject);
+			Engine.RunFrames(30);
+			Assert.Null(Find<StageDetailWindow>());
+			UICamera.Tap(list.Find("item_2").gameObject);
+			Assert.Equal("106", Label(Window<StageDetailWindow>(), "foundation/txtStage").text);
 			Dump();
 			Assert.Empty(Engine.errors);
 		}
