@@ -144,12 +144,7 @@ namespace GameServer {
 				} );
 			} );
 
-			// The summons' products, with the weights of the summons and of the item spin that the odds window lists.
-			on( "shop/character/spin" , req => state.characterTables( new Dictionary<string , object> {
-				{ "products" , _shape( _spins ) },
-				{ "characterSpinWeights" , new[] { _summonWeights( "NORMAL" , NORMAL_DRAW ) , _summonWeights( "PREMIUM" , PREMIUM_DRAW ) } },
-				{ "itemSpinWeights" , _timePrizes.Select( ( g , i ) => new { goodsType = g.goodsType , amount = g.amount , prob = _timeWeights[ i ] } ).ToArray( ) },
-			} ) );
+			on( "shop/character/spin" , req => state.characterTables( new Dictionary<string , object> { { "products" , _shape( _spins ) } } ) );
 
 			on( "character/spin" , req => {
 				bool premium = req.flag( "premiumSpin" ) || req.flag( "premium" );

@@ -1,5 +1,5 @@
 // Stands in for NGUI's UIInput: a text field's value, its limits, and its onChange and onSubmit delegates
-// (UIInput.current is the field whose delegates run), and the label that shows its value.
+// (UIInput.current is the field whose delegates run); the label under it shows its value.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +13,6 @@ public class UIInput : MonoBehaviour
 
 	public static UIInput current;
 
-	public UILabel label;
 	public Validation validation = Validation.None;
 	public int characterLimit = 0;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
@@ -39,8 +38,9 @@ public class UIInput : MonoBehaviour
 			if (mValue == text)
 				return;
 			mValue = text;
-			if (label != null)
-				label.text = text;
+			UILabel[] labels = GetComponentsInChildren<UILabel>(true);
+			if (labels.Length > 0)
+				labels[0].text = text;
 			_execute(onChange);
 		}
 	}

@@ -193,7 +193,6 @@ namespace Game.Tests
 			Transform opinion = WindowsManager.instance.current().transform;
 			// As typing does: the field's value changes and its label shows the text.
 			opinion.Find("Container_1/UI_InputMsg").GetComponent<UIInput>().value = "Fun";
-			opinion.Find("Container_1/UI_InputMsg/Label_Message").GetComponent<UILabel>().text = "Fun";
 			UICamera.Tap(opinion.Find("Container_1/Button_Send").gameObject);
 			Assert.True(Run(() => server.state.total("help") == 1));
 			Assert.Empty(Engine.errors);

@@ -390,7 +390,6 @@ namespace Game.Tests
 
 			// What the user types goes into the field and shows in its label.
 			send.transform.Find("Container_1/UI_InputMsg").GetComponent<UIInput>().value = "Thanks!";
-			send.transform.Find("Container_1/UI_InputMsg/Label_Message").GetComponent<UILabel>().text = "Thanks!";
 			Engine.RunFrames(20);
 			Tap(send.transform, "Container_1/Button_Send");
 			Assert.True(Run(() => DialogText() == "MESSAGE_SEND"));
