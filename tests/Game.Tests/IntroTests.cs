@@ -48,6 +48,7 @@ namespace Game.Tests
 			UserStatusPanel panel = Window<UserStatusPanel>(300);
 			Assert.True(Run(() => Label(panel, "coin/txtValue").text == "3000"));
 			Assert.Equal(LoginType.GUEST, Player.instance.loginType);
+			Assert.True(CharacterInspector.instance.hasSkillMetas());
 
 			LocalCache.instance.reset();
 			SceneChanger.instance.change(SCENE.LOGIN, true, false);
