@@ -1092,6 +1092,7 @@ namespace Game
                 case GameType.CooperationBoss:
                 case GameType.PvP:
                 case GameType.Competition:
+                case GameType.StageMatch:
                     {
                         // 연결이 끊키거나 (has To Do lost Connection ...  END UI) , 끝나거나(has Result UI ...)
                         SocketPassage.instance.AddEventListener("close", this.onEndBySocketPassage);

@@ -1,5 +1,6 @@
 // Stands in for DOTween's DOTween class: creates tweens, and finds them by target or id to kill, pause or play
-// them. Every live tween is stepped once a frame on the engine's Engine.onUpdate, by Time.deltaTime.
+// them. Every live tween is stepped once a frame on the engine's Engine.onUpdate, by Time.deltaTime; an exception
+// in a tween's callback kills that tween and is logged and kept as the engine keeps one thrown in a message.
 using System;
 using System.Collections.Generic;
 using DG.Tweening.Core;
@@ -96,7 +97,7 @@ namespace DG.Tweening
 				catch (Exception e)
 				{
 					t.active = false;
-					Debug.LogException(e);
+					Engine.Fail(e);
 				}
 			}
 			tweens.RemoveAll(t => !t.active);

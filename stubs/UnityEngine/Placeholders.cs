@@ -1,7 +1,7 @@
 // Stands in for the engine's loading of serialized scene and prefab content: a new component's serialized
 // arrays, lists, strings and serializable classes start empty, and on a placeholder object its unset component and GameObject fields
-// get placeholder children named after the field, with the children that a prefab description under the resources folder lists;
-// an animator's unset controller is a placeholder controller.
+// get placeholder children named after the field, with the children that a prefab description under the resources folder lists,
+// and its plain fields the values that the description gives; an animator's unset controller is a placeholder controller.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -132,6 +132,26 @@ namespace UnityEngine
 			return array;
 		}
 
+		// The values that a prefab which is not here gives the plain serialized fields of its component: the lines
+		// "field = value" of the description prefab/<component type>.txt.
+		static void Values(Component c)
+		{
+			string file = System.IO.Path.Combine(Resources.Folder, "prefab", c.GetType().Name + ".txt");
+			if (!System.IO.File.Exists(file))
+				return;
+			foreach (string line in System.IO.File.ReadAllLines(file))
+			{
+				string[] parts = line.Split('=');
+				if (parts.Length != 2 || line.Contains(":"))
+					continue;
+				foreach (FieldInfo f in Fields(c.GetType()))
+				{
+					if (f.Name == parts[0].Trim() && Serialized(f))
+						f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, parts[1].Trim()) : Convert.ChangeType(parts[1].Trim(), f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+				}
+			}
+		}
+
 		static Type FindType(string name)
 		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
@@ -163,6 +183,8 @@ namespace UnityEngine
 			filling.Add(type);
 			try
 			{
+				if (c.gameObject.isPlaceholder)
+					Values(c);
 				foreach (FieldInfo f in Fields(type))
 				{
 					if (!Serialized(f) || f.GetValue(c) != null)

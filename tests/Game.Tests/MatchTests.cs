@@ -102,6 +102,22 @@ namespace Game.Tests
 			TouchPair(tiles, pair);
 		}
 
+		/// <summary>
+		/// Touches pairs while the puzzle plays and tiles are left; the tiles that this player touched.
+		/// </summary>
+		static int ClearBoard()
+		{
+			int tiles = BoardManager.Instance.GetRemainTilesCount();
+			int touched = 0;
+			while (ScenePuzzle.Instance.State == GameState.Game && BoardManager.Instance.GetRemainTilesCount() > 0 && touched < tiles)
+			{
+				TouchPair();
+				touched += 2;
+				Engine.RunFrames(20);
+			}
+			return touched;
+		}
+
 		static int StateCode(JObject m)
 		{
 			JToken code = m["param"]?["matchState"]?["code"];
@@ -214,15 +230,8 @@ namespace Game.Tests
 			Assert.True(PlayPuzzle(null));
 
 			int tiles = BoardManager.Instance.GetRemainTilesCount();
-			int touched = 0;
-			while (ScenePuzzle.Instance.State == GameState.Game && BoardManager.Instance.GetRemainTilesCount() > 0 && touched < tiles)
-			{
-				TouchPair();
-				touched += 2;
-				Engine.RunFrames(20);
-			}
+			Assert.True(ClearBoard() < tiles, "the NPC partner cleared none of the blocks");
 			Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
-			Assert.True(touched < tiles, "the NPC partner cleared none of the blocks");
 			Assert.NotEmpty(Text(WindowsManager.instance.current().transform, "Container_0/Top/Score/Label"));
 			Assert.Empty(Engine.errors);
 		}
@@ -253,6 +262,13 @@ namespace Game.Tests
 				// Both play the stage; the host's last pair clears the board and the co-op ends cleared.
 				Assert.True(PlayPuzzle(rival));
 				Assert.DoesNotContain(SharedPVPJoinData.instance.MatchState.players, p => p.npc);
+
+				// The host's pair leaves this board too, with the partner's effect flying from each tile.
+				int before = BoardManager.Instance.GetRemainTilesCount();
+				JArray pair = new JArray(ConnectedPair(Tiles()).Select(g => new JArray(g.Row, g.Column)));
+				rival.Send("broadcast", new JObject { ["message"] = new JObject { ["messageType"] = "PairedBlocks", ["mid"] = rival.mid, ["removedGrids"] = pair }.ToString() });
+				Assert.True(RunPaced(() => BoardManager.Instance.GetRemainTilesCount() == before - 2, 300));
+				Engine.RunFrames(60);
 				rival.Send("setProgress", new JObject { ["removedBlocks"] = ScenePuzzle.Instance.GetTotalBlockCount(), ["remainBlocks"] = 0 });
 				Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
 				Assert.Empty(Engine.errors);
@@ -286,6 +302,12 @@ namespace Game.Tests
 			Assert.Equal(GameType.StageMatch, ScenePuzzle.Instance.GameType);
 			Assert.Equal(10, SharedPVPJoinData.instance.pvpPlaymap.Single().stageNum);
 			Assert.Contains(SharedPVPJoinData.instance.MatchState.players, p => p.npc);
+
+			// This player clears the board first: the match ends won, and the stage's clear is saved.
+			ClearBoard();
+			Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearWindow, 1200));
+			lock (server.stateLock)
+				Assert.True(server.state.stages[10].grade > 0);
 			Assert.Empty(Engine.errors);
 		}
 
