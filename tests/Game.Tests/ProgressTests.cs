@@ -193,15 +193,23 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
+		/// <summary>
+		/// The story world's treasure box shop with the keys given, once it lists its boxes.
+		/// </summary>
+		TreasureboxShop OpenTreasureboxShop(int keys)
+		{
+			lock (server.stateLock)
+				server.state.goods[GameServer.State.TREASURE_KEY] = keys;
+			Tap(OpenStoryWorld(), "btn_treasurebox");
+			TreasureboxShop shop = Window<TreasureboxShop>();
+			Assert.True(Run(() => Label(shop, "Container_0/BtnBox1/Lebel_ItemNum").text == "x10"));
+			return shop;
+		}
+
 		[Fact]
 		public void TreasureBoxOpensWithKeysAndRefusesWithoutEnough()
 		{
-			lock (server.stateLock)
-				server.state.goods[GameServer.State.TREASURE_KEY] = 5;
-			StoryWorldMenu menu = OpenStoryWorld();
-			Tap(menu, "btn_treasurebox");
-			TreasureboxShop shop = Window<TreasureboxShop>();
-			Assert.True(Run(() => Label(shop, "Container_0/BtnBox1/Lebel_ItemNum").text == "x10"));
+			TreasureboxShop shop = OpenTreasureboxShop(5);
 			Assert.Equal("5", Label(shop, "Container_0/MyKey/Lebel_ItemNum").text);
 
 			// The gold box needs 10 keys: a dialog says so and nothing is sent.
@@ -222,6 +230,30 @@ namespace Game.Tests
 			Assert.False(string.IsNullOrEmpty(Label(prize, "txtPrizeName").text));
 			Tap(prize, "btnOK");
 			Assert.True(Run(() => Find<UIPrize>() == null));
+			Dump();
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void TreasureBoxCharacterPrizeShowsAsTheCharacter()
+		{
+			TreasureboxShop shop = OpenTreasureboxShop(20);
+
+			// Wooden boxes until one holds a character, which the prize window shows as a character, not as an item.
+			UIPrize prize = null;
+			for (int i = 0; i < 10 && (prize == null || prize.transform.Find("item").gameObject.activeSelf); i++)
+			{
+				if (prize != null)
+					Tap(prize, "btnOK");
+				Assert.True(Run(() => Find<UIPrize>() == null));
+				Tap(shop, "Container_0/BtnBox3");
+				Tap(Window<Dialogue2ButtonWindow>(), "btnOK");
+				prize = Window<UIPrize>(120);
+			}
+			Assert.False(prize.transform.Find("item").gameObject.activeSelf);
+			Assert.Equal(Languages.instance.findCharacterName("CHARACTER_21"), Label(prize, "txtPrizeName").text);
+			lock (server.stateLock)
+				Assert.True(server.state.characters.ContainsKey(21));
 			Dump();
 			Assert.Empty(Engine.errors);
 		}

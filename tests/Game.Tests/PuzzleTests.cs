@@ -239,6 +239,33 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// The day's first failed stage offers a bundle not bought yet: one for coins is bought, one of
+		/// the store ends unpaid.
+		/// </summary>
+		[Theory]
+		[InlineData("PCRM2")]
+		[InlineData("PCRM1")]
+		public void AFailedStageOffersABundle(string boughtBefore)
+		{
+			server.state.rewarded.Add("crm:" + boughtBefore);
+			StartStage(4);
+			Assert.True(Run(() => WindowsManager.instance.current() is TimeExtendChanceWindow, 3600));
+			UICamera.Tap(WindowsManager.instance.current().transform.Find("Container_0/foundation/btnClose").gameObject);
+			// The offer waits in the window queue until the result window closes: its retry shows the offer, then the ready window.
+			MonoWindow failed = null;
+			Assert.True(Run(() => (failed = WindowsManager.instance.current()) is ResultStageFailedWindow && failed.initialized));
+			UICamera.Tap(failed.transform.Find("Container_1/Btns/BtnContinue").gameObject);
+			UICrm crm = null;
+			Assert.True(Run(() => (crm = Object.FindObjectOfType<UICrm>()) != null && crm.initialized));
+			UICamera.Tap(crm.transform.Find("btnPurchase").gameObject);
+			Assert.True(Run(() => Object.FindObjectOfType<UICrm>() == null));
+			Assert.Equal(boughtBefore == "PCRM2" ? 2000 : 3000, server.state.amount(GameServer.State.COIN));
+			Assert.Equal(boughtBefore == "PCRM2" ? 3 : 0, server.state.amount("IT1004"));
+			Assert.Equal(30, server.state.amount(GameServer.State.DIAMOND));
+			Assert.Empty(Engine.errors);
+		}
+
+		/// <summary>
 		/// BoardManager's path rules: a pair connects along empty cells with at most two turns.
 		/// </summary>
 		[Theory]
