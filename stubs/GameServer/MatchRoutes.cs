@@ -345,17 +345,20 @@ namespace GameServer {
 			int npc = req.num( "npcClearBlocks" );
 			bool win = null != me ? me.winner : req.flag( "cleared" ) || npc < mine;
 			bool draw = null != me ? !ended.Any( p => p.winner ) : !req.flag( "cleared" ) && npc == mine;
-			if ( win ) {
-				state.leagueWin++;
-				state.leagueScore += LEAGUE_WIN_SCORE;
-			}
-			else if ( !draw ) {
-				state.leagueLose++;
-				state.leagueScore = Math.Max( 0 , state.leagueScore - LEAGUE_LOSE_SCORE );
-			}
 			int exp = win ? 30 : 10;
-			state.matchExp += exp;
-			state.leagueGrade = 1 + state.leagueScore / 300;
+			if ( null == me ) {
+				_league( state , win , draw );
+			}
+			else if ( 1 == m.savedBy.Count ) {
+				// A room's result counts for each of its players at its first save, so every result
+				// window shows the others' records after this match, whoever saves first.
+				foreach ( MatchPlayer p in ended ) {
+					State u = _userOf( p );
+					if ( null != u ) {
+						_league( u , p.winner , draw );
+					}
+				}
+			}
 			state.countUp( "match" );
 			Goods reward = new Goods( State.COIN , win ? 300 : 100 );
 			state.add( reward.goodsType , reward.amount );
@@ -423,7 +426,7 @@ namespace GameServer {
 		/// keeps for that user, none for an NPC.
 		/// </summary>
 		private object _userMatch( MatchPlayer p ) {
-			State u = p.npc ? null : _devices.Values.Concat( new[] { _state } ).FirstOrDefault( d => d.mid == p.mid );
+			State u = _userOf( p );
 			return new {
 				matchRanking = new {
 					ranking = 0,
@@ -440,6 +443,29 @@ namespace GameServer {
 				rankPoint = null == u ? 0 : u.leagueScore,
 				npc = p.npc,
 			};
+		}
+
+		/// <summary>
+		/// The user that the server keeps for a player of a match socket's room; null for an NPC.
+		/// </summary>
+		private State _userOf( MatchPlayer p ) {
+			return p.npc ? null : _devices.Values.Concat( new[] { _state } ).FirstOrDefault( d => d.mid == p.mid );
+		}
+
+		/// <summary>
+		/// A league match's win, loss or draw in the user's record.
+		/// </summary>
+		private static void _league( State u , bool win , bool draw ) {
+			if ( win ) {
+				u.leagueWin++;
+				u.leagueScore += LEAGUE_WIN_SCORE;
+			}
+			else if ( !draw ) {
+				u.leagueLose++;
+				u.leagueScore = Math.Max( 0 , u.leagueScore - LEAGUE_LOSE_SCORE );
+			}
+			u.matchExp += win ? 30 : 10;
+			u.leagueGrade = 1 + u.leagueScore / 300;
 		}
 
 		private object[] _leagueRankings( ) {

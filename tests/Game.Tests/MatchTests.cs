@@ -189,11 +189,11 @@ namespace Game.Tests
 				rival.Send("setProgress", new JObject { ["removedBlocks"] = total * 3 / 4 });
 				Assert.True(RunPaced(() => warning.IsWarning, 300));
 
-				// The rival clears every block, wins and saves first: the result shows its kept score and
-				// the blocks left to each; the heart button's entry cost a heart, no coins.
+				// The rival clears every block and wins; this player saves before the rival does, and
+				// the result shows the rival's kept score after this match and the blocks left to each;
+				// the heart button's entry cost a heart, no coins.
 				rival.Send("setProgress", new JObject { ["removedBlocks"] = total });
 				Assert.True(rival.WaitFor(m => StateCode(m) == 7));
-				rival.Call("match/save", new JObject { ["matchKey"] = token["matchKey"] });
 				Assert.True(RunPaced(() => WindowsManager.instance.current() is UIBattleBestPlayer && WindowsManager.instance.current().initialized, 1200));
 				Transform result = WindowsManager.instance.current().transform;
 				Assert.Equal(rival.name, Text(result, "name/Label"));
