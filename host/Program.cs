@@ -63,7 +63,8 @@ public static class Program
 					Engine.RunFrames(2);
 					break;
 				case "type":
-					UIInput input = words.Length < 2 || FindPath(words[1]) == null ? null : FindPath(words[1]).GetComponents<UIInput>().FirstOrDefault();
+					GameObject field = words.Length < 2 ? null : FindPath(words[1]);
+					UIInput input = field == null ? null : field.GetComponents<UIInput>().FirstOrDefault();
 					if (input == null)
 						Console.WriteLine("no input " + (words.Length < 2 ? "" : words[1]));
 					else
@@ -177,14 +178,16 @@ public static class Program
 
 	static void ShowAll()
 	{
-		Show(Engine.Roots.Select(root => root.transform).ToList(), "");
+		// Found once a show, and only where a widget is shown: a scene with none keeps its objects as they are.
+		Lazy<float> ratio = new Lazy<float>(() => Screen.height / (float)Finder.find<UIRoot>("UI").activeHeight);
+		Show(Engine.Roots.Select(root => root.transform).ToList(), "", ratio);
 	}
 
 	/// <summary>
 	/// Prints each active object by its path step, with what its widget shows (a label's text, a
 	/// sprite's name) and the screen pixel of the widget's centre, the pixel that `touch X Y` takes.
 	/// </summary>
-	static void Show(List<Transform> list, string indent)
+	static void Show(List<Transform> list, string indent, Lazy<float> ratio)
 	{
 		List<string> names = StepNames(list);
 		for (int i = 0; i < list.Count; i++)
@@ -198,24 +201,20 @@ public static class Program
 			string shown = label != null && label.text != "" ? " \"" + label.text + "\"" : "";
 			if (sprite != null && sprite.spriteName != "")
 				shown += " [" + sprite.spriteName + "]";
-			Console.WriteLine(indent + names[i] + shown + (widget == null ? "" : Pixel(widget)));
-			Show(Children(t), indent + "  ");
+			Console.WriteLine(indent + names[i] + shown + (widget == null ? "" : Pixel(widget, ratio.Value)));
+			Show(Children(t), indent + "  ", ratio);
 		}
 	}
 
 	/// <summary>
 	/// The widget's centre on the screen: its place under its top object, over the UI root's scale
-	/// (screen height / active height, as the game works it out), from the screen's middle.
+	/// (ratio: screen height / active height, as the game works it out), from the screen's middle.
 	/// </summary>
-	static string Pixel(UIWidget widget)
+	static string Pixel(UIWidget widget, float ratio)
 	{
-		Transform top = widget.transform;
-		while (top.parent != null)
-			top = top.parent;
-		UIRoot root = Finder.find<UIRoot>("UI");
+		Transform top = widget.transform.root;
 		Vector2 offset = new Vector2((1 - (int)widget.pivot % 3) * 0.5f * widget.width, ((int)widget.pivot / 3 - 1) * 0.5f * widget.height);
 		Vector3 p = top.InverseTransformPoint(widget.transform.position) + new Vector3(offset.x, offset.y, 0f);
-		float ratio = Screen.height / (float)root.activeHeight;
 		return " @" + Mathf.RoundToInt(p.x * ratio + Screen.width / 2f) + "," + Mathf.RoundToInt(p.y * ratio + Screen.height / 2f);
 	}
 }
