@@ -56,6 +56,7 @@ namespace Api {
 		public STProduct[] giftProducts { get; set; }
 		public STProduct postMessageGoods { get; set; }
 		public STSpecialSale[] specialSales { get; set; }
+		public STProduct[] limitedSales { get; set; }
 		public long dailyShopEndDtm { get; set; }
 		public STPurchaseResults[] purchaseResults { get; set; }
 		public string payStatus { get; set; }
@@ -76,6 +77,7 @@ namespace Api {
 		public STGameStartResult gameStartResult { get; set; }
 		public STGameResult gameResult { get; set; }
 		public STQuestWorld questWorld { get; set; }
+		public STStageReward[] stageClearRewards { get; set; }
 		public Dictionary<string, STGameFriend[]> friendsLocations { get; set; }
 		public STEveryDayWorld[] everyDayWorlds { get; set; }
 		public int bingoEntranceCoin { get; set; }

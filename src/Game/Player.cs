@@ -216,6 +216,14 @@ namespace Game
 			{
 				GameMetaData.instance.ringMetas = result.ringMetas;
 			}
+			if (result.leagueMyWeeklyRanking != null)
+			{
+				matchRankingScore = result.leagueMyWeeklyRanking.matchRanking.score;
+			}
+			if (result.limitedSales != null)
+			{
+				limitedSales = result.limitedSales;
+			}
 			if (result.characterMetas != null)
 			{
 				CharacterInspector.instance.setCharacterMetas(result.characterMetas);

@@ -37,6 +37,7 @@ namespace Game
 			{
 				Player.instance.clearGrades = res.result.clearGrades;
 			}
+			StageIcons.stageClearRewards = res.result.stageClearRewards;
 
 			_generateMenu();
 		}

@@ -176,6 +176,7 @@ namespace Game {
 				GameConfig.worldHeadNum = 0;
 			}
 			Player.instance.clearGrades = res.result.clearGrades;
+			StageIcons.stageClearRewards = res.result.stageClearRewards;
 
 
 			_initWorldMap();

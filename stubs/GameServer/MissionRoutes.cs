@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer {
 	public partial class Server {
@@ -303,6 +304,18 @@ namespace GameServer {
 				{ "achieveRewards" , _achieveTotalSteps.ToDictionary( s => s.ToString( ) , s => state.shape( new[] { new Goods( State.DIAMOND , s ) } ) ) },
 				{ "lastRewardedAchieveProgress" , lastTotal },
 			} );
+		}
+
+		/// <summary>
+		/// The user's record in the result marks a daily quest's and an achievement's reward that is
+		/// ready to take, as the missions window's lists show them.
+		/// </summary>
+		private void _addMissionBadges( Dictionary<string , object> result ) {
+			JToken missions = Json.from( _missions( ) );
+			JObject user = ( JObject )Json.from( result[ "user" ] );
+			user[ "hasNewDailyQuestReward" ] = missions[ "dailyQuests" ].Any( q => ( bool )q[ "rewardExists" ] );
+			user[ "hasNewAchievementReward" ] = missions[ "achieveList" ].Any( q => ( bool )q[ "rewardExists" ] );
+			result[ "user" ] = user;
 		}
 
 		private static Goods _collectionReward( string key ) {

@@ -89,6 +89,7 @@ namespace GameServer {
 			return state.posts.Where( p => postType < 0 || p.postType == postType ).Select( p => ( object )new {
 				postId = p.postId,
 				postType = p.postType,
+				reason = p.reason,
 				senderProfile = state.senderProfile( p.senderMid ),
 				title = p.title,
 				content = p.content,

@@ -212,16 +212,17 @@ namespace GameServer {
 						result = route( req );
 						user = state.withUser( );
 						_addMetaInfo( user );
+						_addMissionBadges( user );
 					}
 					finally {
 						_current = null;
 					}
 				}
 				reply = Json.reply( path , 200 , "SUCCESS" , result );
-				// Every reply carries the user's record and the meta information, so Player fills from whatever the first screen asks.
+				// Every reply carries the user's record (with its mission badges) and the meta information, so Player fills from whatever the first screen asks.
 				JObject r = reply[ "result" ] as JObject;
 				foreach ( KeyValuePair<string , object> kv in user ) {
-					if ( null != r && null == r[ kv.Key ] ) {
+					if ( null != r && ( null == r[ kv.Key ] || "user" == kv.Key ) ) {
 						r[ kv.Key ] = Json.from( kv.Value );
 					}
 				}

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer {
 	public partial class Server {
@@ -27,6 +28,10 @@ namespace GameServer {
 			new Product { productId = "PCRM2" , name = "Retry Bundle Plus" , goodsType = State.DIAMOND , amount = 20 , price = 1.99f , purchaseMethod = State.IAP , currency = "USD" ,
 				bundle = new[] { new Goods( State.DIAMOND , 20 ) , new Goods( "IT1004" , 5 ) } },
 		};
+
+		// The limited sale of the store (the special store shop's one product), priced in won and in dollars.
+		private static readonly Product _limitedSale = new Product { productId = "LS0001" , name = "Limited Diamonds x100" , goodsType = State.DIAMOND , amount = 100 , price = 9.99f , purchaseMethod = State.IAP , currency = "USD" };
+		private const int LIMITED_SALE_WON = 11000;
 
 		// Summons of the character shop, told apart by their goods: IT8001 the normal, IT8002 the premium summon.
 		private static readonly Product[] _spins = {
@@ -64,6 +69,7 @@ namespace GameServer {
 				products = _shape( state.products ),
 				giftProducts = _shape( state.products.Where( p => State.IAP != p.purchaseMethod ) ),
 				specialSales = _sales( _packages , "package:" ),
+				limitedSales = _limitedSales( ),
 				dailyShopEndDtm = _endOfDay( ),
 			} );
 
@@ -86,7 +92,7 @@ namespace GameServer {
 			} );
 
 			on( "shop/product/daily" , req => new { specialSales = _sales( _deals , "deal@" + State.today( ) + ":" ) , dailyShopEndDtm = _endOfDay( ) } );
-			on( "shop/special" , req => new { specialSales = _sales( _packages , "package:" ) , dailyShopEndDtm = _endOfDay( ) } );
+			on( "shop/special" , req => new { specialSales = _sales( _packages , "package:" ) , limitedSales = _limitedSales( ) , dailyShopEndDtm = _endOfDay( ) } );
 			on( "shop/product/luxury" , req => new { products = _shape( _luxury ) , ringMetas = _ringMetas } );
 
 			// The products of one part (partCode), or of all parts.
@@ -306,6 +312,16 @@ namespace GameServer {
 				unavailable = state.rewarded.Contains( key + p.productId ),
 				oneFirstLimit = state.rewarded.Contains( key + p.productId ),
 			} ).ToArray( );
+		}
+
+		/// <summary>
+		/// The limited sales that come with the shop's sales: the limited sale with its sale prices.
+		/// </summary>
+		private object[] _limitedSales( ) {
+			JObject sale = ( JObject )Json.from( _shape( new[] { _limitedSale } )[ 0 ] );
+			sale[ "salePriceWon" ] = LIMITED_SALE_WON;
+			sale[ "salePriceDollar" ] = _limitedSale.price;
+			return new object[] { sale };
 		}
 
 		private object[] _ownParts( ) {

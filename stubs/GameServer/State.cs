@@ -31,6 +31,7 @@ namespace GameServer {
 	public class Post {
 		public string postId;
 		public int postType;
+		public int reason;	// why it was sent, numbered as the post types: its own type, or ADMIN_SEND (8) for the admin's gifts
 		public string senderMid;
 		public string title;
 		public string content;
@@ -155,8 +156,8 @@ namespace GameServer {
 			users.Add( _user( "U0000007" , "Yuri" , 17 , 7 ) );
 			users.Add( _user( "U0000008" , "Min" , 3 , 8 ) );
 
-			addPost( 4 , null , "Welcome" , "A gift to start with" , new Goods( COIN , 500 ) );
-			addPost( 4 , null , "Items" , "Items for your first stages" , new Goods( "IT0001" , 2 ) , new Goods( "IT1004" , 1 ) );
+			addPost( 4 , null , "Welcome" , "A gift to start with" , new Goods( COIN , 500 ) ).reason = 8;
+			addPost( 4 , null , "Items" , "Items for your first stages" , new Goods( "IT0001" , 2 ) , new Goods( "IT1004" , 1 ) ).reason = 8;
 			addPost( 2 , "U0000002" , null , null , new Goods( HEART , 1 ) );
 			addPost( 1 , "U0000003" , null , null );
 			addPost( 10 , "U0000004" , "Hi" , "Good luck on the next world!" );
@@ -567,6 +568,7 @@ namespace GameServer {
 			Post p = new Post( );
 			p.postId = next( "P" );
 			p.postType = postType;
+			p.reason = postType;
 			p.senderMid = senderMid;
 			p.title = title;
 			p.content = content;

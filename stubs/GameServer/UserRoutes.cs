@@ -67,6 +67,7 @@ namespace GameServer {
 			on( "world/stages" , req => new {
 				availableMaxStage = State.MAX_STAGE,
 				clearGrades = state.clearGrades( ),
+				stageClearRewards = _stageClearRewards( ),
 				user = state.user( ),
 			} );
 
@@ -237,8 +238,8 @@ namespace GameServer {
 				record.score = Math.Max( record.score , score );
 				state.add( State.COIN , clearCoin + gradeCoin );
 				if ( firstClear && stageNum < 10000 && 0 == stageNum % State.STAGES_PER_WORLD ) {
-					worldRewards.Add( new Goods( State.DIAMOND , 5 ) );
-					state.add( State.DIAMOND , 5 );
+					worldRewards.Add( _worldClearReward );
+					state.add( _worldClearReward.goodsType , _worldClearReward.amount );
 				}
 				state.countUp( "clear" );
 				_questRewards( stageNum , firstClear , out stageClearReward , out questReward );

@@ -1,4 +1,5 @@
-// Part of the stand-in for the game's server: the daily world's entries and the quest world's rewards.
+// Part of the stand-in for the game's server: the daily world's entries, the quest world's rewards and
+// the story stages' clear rewards.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +14,7 @@ namespace GameServer {
 		private const int EVERYDAY_4P_MAX = 5;
 		private static readonly Goods _questReward = new Goods( State.DIAMOND , 10 );
 		private static readonly Goods _questStageReward = new Goods( State.COIN , 100 );
+		private static readonly Goods _worldClearReward = new Goods( State.DIAMOND , 5 );
 
 		private void _addWorldRoutes( ) {
 			// The daily world's entries: the 4-player match (played count as the match routes count
@@ -63,6 +65,16 @@ namespace GameServer {
 				questReward = state.prizes( new[] { _questReward } )[ 0 ],
 				stageClearRewards = Enumerable.Range( 0 , QUEST_STAGES ).Select( i => new { stageNum = QUEST_FIRST_STAGE + i , goodsType = _questStageReward.goodsType , amount = _questStageReward.amount } ).ToArray( ),
 			};
+		}
+
+		/// <summary>
+		/// The story stages whose first clear pays a reward: the last stage of each world (the world's
+		/// clear reward), while it is not cleared; by ascending stage number, as the world map reads them.
+		/// </summary>
+		private object[] _stageClearRewards( ) {
+			return Enumerable.Range( 1 , State.MAX_STAGE / State.STAGES_PER_WORLD ).Select( w => w * State.STAGES_PER_WORLD )
+				.Where( s => !state.stages.ContainsKey( s ) || 0 == state.stages[ s ].grade )
+				.Select( s => ( object )new { stageNum = s , goodsType = _worldClearReward.goodsType , amount = _worldClearReward.amount } ).ToArray( );
 		}
 
 		/// <summary>

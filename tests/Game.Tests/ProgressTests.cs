@@ -68,12 +68,20 @@ namespace Game.Tests
 			Tap(menu, "btn_achieve2018");
 			UIMissions missions = null;
 			Assert.True(Run(() => (missions = Find<UIMissions>()) != null && missions.GetComponentsInChildren<UILabel>().Any(l => l.text == Languages.instance.find("NAME_DM_1"))));
+			Assert.True(missions.transform.Find("tab_0/iconN").gameObject.activeSelf);
 			Transform row = missions.GetComponentsInChildren<UILabel>().First(l => l.text == Languages.instance.find("NAME_DM_1")).transform.parent.parent;
 			Tap(row, "btnReceive");
 			Assert.True(Run(() => Goods(GameServer.State.COIN) == 3300 && Player.instance.m.totalCoin == 3300));
 			Engine.RunFrames(5);
 
 			Assert.Equal("3300", Label(Find<UserStatusPanel>(), "coin/txtValue").text);
+			// Closed, the missions window leaves its mark on the mission button: the owned character's achievement is still to take.
+			Assert.False(menu.transform.Find("btn_achieve2018/iconN").gameObject.activeSelf);
+			Tap(Window<PresentWindow>(), "btnOK");
+			Assert.True(Run(() => Find<PresentWindow>() == null));
+			Tap(missions, "foundation/btnClose");
+			Assert.True(Run(() => Find<UIMissions>() == null));
+			Assert.True(menu.transform.Find("btn_achieve2018/iconN").gameObject.activeSelf);
 			Dump();
 			Assert.Empty(Engine.errors);
 		}

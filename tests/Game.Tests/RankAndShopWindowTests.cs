@@ -141,6 +141,8 @@ namespace Game.Tests
 		[Fact]
 		public void LeagueMainListsTheRankingsAndItsPremiumButtonOpensThePremiumLeagueInfo()
 		{
+			lock (server.stateLock)
+				server.state.leagueScore = 90;
 			Engine.sceneLoader = name =>
 			{
 				GameObject root = new GameObject(name);
@@ -165,6 +167,10 @@ namespace Game.Tests
 			Assert.True(Run(() => (pop = Find<UIBattleLeagueInfoPop>()) != null && pop.initialized));
 			Assert.Equal(MatchLeagueType.PREMIUM, SharedPVPJoinData.instance.CurMatchLeagueType);
 			Assert.True(Run(() => Text(pop, "league_info/rewards/progress/txt") == "0/10"));
+
+			// The own profile shows the score of the player's league record that the league info brought.
+			WindowsManager.instance.show<UIMiniProfile>("ui/ui_miniProfile", Param("mid", Player.instance.m.mid, "isVisibleScore", true), true, true);
+			Assert.Equal("90", Text(Find<UIMiniProfile>(), "score/txtScore"));
 			Assert.Empty(Engine.errors);
 		}
 

@@ -236,6 +236,10 @@ namespace Game.Tests
 			Assert.Equal(0, server.state.amount("IT1004"));
 			Assert.DoesNotContain("package:SP0002", server.state.rewarded);
 			Assert.False(At(shop, "scrollview/grid/item_1/BtnBuy/Lebel_SoldOut").gameObject.activeSelf);
+
+			// The shop's sales bring the store's limited sale, which the special store shop offers in won.
+			WindowsManager.instance.show<UISpecialOnlyIAPShop>("ui/ui_specialOnlyIAPShop", new WindowParam(), true, true);
+			Assert.Equal("11,000", Text(Find<UISpecialOnlyIAPShop>(), "Container_1/btnBuy/txtPrice"));
 			Assert.Empty(Engine.errors);
 		}
 

@@ -77,6 +77,9 @@ namespace Game.Tests
 			List<Transform> rows = Rows(grid);
 			Assert.Contains(rows, r => Text(r, "Label_Title") == "Joon");
 			Transform gift = rows.First(r => Text(r, "Sprite_Reward/Label_Amount") == "500");
+			// Each row's title tells why it was sent: a friend's heart, the admin's gift.
+			Assert.Contains(rows, r => Text(r, "Label_Title") == "POST_2");
+			Assert.Equal("POST_8", Text(gift, "Label_Title"));
 
 			Tap(gift, "Btn_Get");
 			Assert.True(Run(() => Player.instance.getOwnGoodsAmount(GameServer.State.COIN) == 3500));
@@ -329,6 +332,7 @@ namespace Game.Tests
 			Tap(post.transform, "tab_1");
 			Assert.True(Run(() => Rows(grid).Count == 2 && Rows(grid).All(r => r.Find("Label_Msg").GetComponent<UILabel>().text.StartsWith("POST_ITEM"))));
 			Transform items = Rows(grid).Single(r => Text(r, "Label_Msg") == "POST_ITEM IT0001 2,POST_ITEM IT1004 1");
+			Assert.Equal("POST_8", Text(items, "Label_Title"));
 
 			Tap(items, "Btn_Get");
 			Assert.True(Run(() => Rows(grid).Count == 1));

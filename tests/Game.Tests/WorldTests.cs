@@ -504,9 +504,15 @@ namespace Game.Tests
 			lock (server.stateLock)
 			{
 				server.state.stages[1] = new GameServer.StageRecord { grade = 3, score = 1000 };
-				server.state.stages[2] = new GameServer.StageRecord { grade = 2, score = 1000 };
+				for (int i = 2; i < 15; i++)
+					server.state.stages[i] = new GameServer.StageRecord { grade = 2, score = 1000 };
 			}
 			StoryWorldMenu menu = OpenStoryWorld();
+			// The world's last stage, now the active one, pays the world's clear reward: its marker is on the map.
+			BaseItemReward marker = Find<BaseItemReward>();
+			Assert.Equal(15, marker.param["stageIndex"]);
+			Assert.Equal("ic_item_14", marker.transform.Find("spIcon").GetComponent<UISprite>().spriteName);
+			Assert.True(Shown(marker.transform, "complete"));
 			Tap(menu, "btn_battleworld");
 			Assert.True(Run(() => loaded == "BATTLEWORLD"));
 			WorldMap3D map = Window<WorldMap3D>(300);
@@ -516,13 +522,14 @@ namespace Game.Tests
 			Assert.Equal("2", stages.Find("stage_1/txt").GetComponent<TMPro.TextMeshPro>().text);
 			Assert.Equal("3000", Label(map, "ui/camera/userStatusPanel/coin/txtValue").text);
 
-			UICamera.Tap(stages.Find("stage_1").gameObject);
+			UICamera.Tap(stages.Find("stage_14").gameObject);
 			StageDetailWindow card = Window<StageDetailWindow>();
-			Assert.Equal("2", Label(card, "foundation/txtStage").text);
+			Assert.Equal("15", Label(card, "foundation/txtStage").text);
 			Tap(card, "btnStart");
 			UIStageReady ready = Window<UIStageReady>();
 			UILabel title = Label(ready, "container_0/foundation/frame/spWindowTitle/spBg/Label_Stage");
-			Assert.True(Run(() => title.text == Languages.instance.find("STAGE_TITLE") + " 2"));
+			Assert.True(Run(() => title.text == Languages.instance.find("STAGE_TITLE") + " 15"));
+			Assert.Equal("5", Label(ready, "container_0/ContainerStageInfo/specialReward/contentBg/Label").text);
 			Assert.Null(Find<StageDetailWindow>());
 			Dump();
 			Assert.Empty(Engine.errors);
