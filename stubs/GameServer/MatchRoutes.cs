@@ -449,7 +449,16 @@ namespace GameServer {
 		/// The user that the server keeps for a player of a match socket's room; null for an NPC.
 		/// </summary>
 		private State _userOf( MatchPlayer p ) {
-			return p.npc ? null : _devices.Values.Concat( new[] { _state } ).FirstOrDefault( d => d.mid == p.mid );
+			return p.npc ? null : userOf( p.mid );
+		}
+
+		/// <summary>
+		/// The user that the server keeps under the mid, or null.
+		/// </summary>
+		public State userOf( string mid ) {
+			lock ( stateLock ) {
+				return _devices.Values.Concat( new[] { _state } ).FirstOrDefault( d => d.mid == mid );
+			}
 		}
 
 		/// <summary>

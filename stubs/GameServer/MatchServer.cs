@@ -94,6 +94,7 @@ namespace GameServer {
 		private class Room {
 			public string matchKey;
 			public Match match;
+			public Server server;
 			public int matchType;
 			public int numUser;
 			public int stageNum;
@@ -361,6 +362,7 @@ namespace GameServer {
 			Room room = new Room( );
 			room.matchKey = matchKey;
 			room.match = m;
+			room.server = server;
 			room.matchType = m.matchType;
 			room.numUser = Math.Max( 1 , m.numUser );
 			room.stageNum = m.stageNum;
@@ -430,26 +432,29 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// The player's record (MUserMatch) as JSON, encrypted with the room's key (AES, ECB, PKCS7)
+		/// The player's record (MUserMatch: the league record and active character that the server keeps
+		/// for the user; an NPC's is empty) as JSON, encrypted with the room's key (AES, ECB, PKCS7)
 		/// in base64, as the client's CryptUtility reads it.
 		/// </summary>
 		private static string _encrypt( Room room , Player p ) {
+			State user = p.npc ? null : room.server.userOf( p.mid );
+			int character = null == user ? 1 : user.activeCharacter;
 			JObject friend = new JObject( );
 			friend[ "mid" ] = p.mid;
 			friend[ "displayName" ] = p.displayName;
 			friend[ "pictureUrl" ] = "";
 			JObject ranking = new JObject( );
 			ranking[ "ranking" ] = p.position + 1;
-			ranking[ "score" ] = 0;
+			ranking[ "score" ] = null == user ? 0 : user.leagueScore;
 			ranking[ "mine" ] = false;
 			ranking[ "gameFriend" ] = friend;
-			ranking[ "character" ] = new JObject { { "character" , "1" } , { "level" , 1 } , { "grade" , 1 } };
+			ranking[ "character" ] = new JObject { { "character" , character.ToString( ) } , { "level" , null == user ? 1 : user.characters[ character ][ 0 ] } , { "grade" , 1 } };
 			JObject info = new JObject( );
 			info[ "mid" ] = p.mid;
 			info[ "name" ] = p.displayName;
 			info[ "matchRanking" ] = ranking;
-			info[ "win" ] = 0;
-			info[ "lose" ] = 0;
+			info[ "win" ] = null == user ? 0 : user.leagueWin;
+			info[ "lose" ] = null == user ? 0 : user.leagueLose;
 			info[ "npc" ] = p.npc;
 
 			try {

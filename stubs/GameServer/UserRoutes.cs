@@ -2,9 +2,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 
 namespace GameServer {
 	public partial class Server {
+		private const string BOOSTER = "IT1005";
+
 		private void _addUserRoutes( ) {
 			on( "service/heart" , req => state.withUser( ) );
 
@@ -119,6 +122,10 @@ namespace GameServer {
 				if ( key ) {
 					state.rewarded.Add( "key:" + gameKey );
 				}
+				// The score booster taken for this game adds its bonus at the save.
+				if ( used.Any( g => BOOSTER == g.goodsType && 0 < g.amount ) ) {
+					state.rewarded.Add( "booster:" + gameKey );
+				}
 				// The puzzle reads the active character's skill from the metas, and its time-extend offer the
 				// prices of the extensions that game/extend/second charges.
 				return state.characterTables( state.withUser( new Dictionary<string , object> {
@@ -218,6 +225,10 @@ namespace GameServer {
 			int score = req.num( "clearedBlockPairCount" ) * 100 + req.num( "fiveComboCount" ) * 500 + req.num( "tenComboCount" ) * 1000
 				+ req.num( "goldBlockCount" ) * 200 + ( cleared ? remain * 50 : 0 );
 			int grade = !cleared ? 0 : clearTime <= timeLimit / 3 ? 3 : clearTime <= timeLimit * 2 / 3 ? 2 : 1;
+			// The booster's value in the item table is its bonus in percent of the score.
+			int boosterScore = state.rewarded.Remove( "booster:" + gameKey ) && req.flag( "boosterItemUsed" ) ? score * _itemValue( BOOSTER ) / 100 : 0;
+			score += boosterScore;
+			bool wasTopRanker = _topRanker( stageNum );
 
 			StageRecord record;
 			state.stages.TryGetValue( stageNum , out record );
@@ -248,6 +259,12 @@ namespace GameServer {
 				}
 			}
 
+			// Heading the stage's ranking over the friends for the first time wins a prize.
+			Goods topRankPrize = !wasTopRanker && _topRanker( stageNum ) ? new Goods( State.DIAMOND , 1 ) : null;
+			if ( null != topRankPrize ) {
+				state.add( topRankPrize.goodsType , topRankPrize.amount );
+			}
+
 			object[] rankings = state.stageRankings( stageNum );
 			object mine = state.ranking( 0 , null , null == record ? score : record.score , null == record ? 0 : record.grade );
 			return state.withUser( new Dictionary<string , object> {
@@ -267,8 +284,9 @@ namespace GameServer {
 					beforeLevelUpCharacters = new object[ 0 ],
 					activeCharacter = state.userCharacter( state.activeCharacter ),
 					lastBonusCoin = 0,
-					boosterScore = 0,
-					becameTopRanker = false,
+					boosterScore = boosterScore,
+					becameTopRanker = null != topRankPrize,
+					topRankPrize = null == topRankPrize ? null : state.prizes( new[] { topRankPrize } )[ 0 ],
 					treasureRandomBox = treasure,
 					stageClearReward = stageClearReward,
 					questReward = questReward,
@@ -276,6 +294,25 @@ namespace GameServer {
 				} },
 				{ "clearGrades" , state.clearGrades( ) },
 			} );
+		}
+
+		/// <summary>
+		/// Whether the user heads the stage's ranking, ahead of every friend in it.
+		/// </summary>
+		private bool _topRanker( int stageNum ) {
+			JArray rankings = JArray.FromObject( state.stageRankings( stageNum ) );
+			return 1 < rankings.Count && ( bool )rankings[ 0 ][ "mine" ] && ( int )rankings[ 0 ][ "score" ] > ( int )rankings[ 1 ][ "score" ];
+		}
+
+		/// <summary>
+		/// The value of an item in the game's item table (table/item.csv), 0 when it is not there.
+		/// </summary>
+		private static int _itemValue( string code ) {
+			string[] lines = State.table( "item" ) ?? new string[ 0 ];
+			int column = 0 == lines.Length ? -1 : Array.IndexOf( lines[ 0 ].Split( ',' ) , "value" );
+			string[] row = lines.Select( l => l.Split( ',' ) ).FirstOrDefault( cells => code == cells[ 0 ] );
+			int value;
+			return null != row && 0 <= column && column < row.Length && int.TryParse( row[ column ] , out value ) ? value : 0;
 		}
 	}
 }

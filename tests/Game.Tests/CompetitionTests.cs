@@ -121,7 +121,10 @@ namespace Game.Tests
 		public void CompetitionFromTheEntryThroughTheRoomAndPuzzleToTheResult()
 		{
 			lock (server.stateLock)
+			{
 				server.state.goods[GameServer.State.COIN] = 3000;
+				server.state.leagueScore = 60;
+			}
 			int diamonds = Goods(GameServer.State.DIAMOND);
 			UIEnterCompetition entry = OpenEntry();
 			Assert.Equal("1,000", Text(entry.transform, "btnOK/txtAmount"));
@@ -136,6 +139,7 @@ namespace Game.Tests
 			Assert.True(Run(() => (room = WindowsManager.instance.current() as CompetitionWindow) != null && room.initialized, 120), "the room did not open");
 			Assert.Equal(2000, Goods(GameServer.State.COIN));
 			Assert.True(Run(() => Text(room.transform, "container_0/ContainerCharacterSlot/ContainerSlotMe/ContainerInfo/TxtName") == Player.instance.m.displayName, 60));
+			Assert.Equal("60", Text(room.transform, "container_0/ContainerCharacterSlot/ContainerSlotMe/ContainerInfo/TxtRecord"));
 			Assert.True(RunPaced(() => Text(room.transform, "container_0/ContainerCharacterSlot/ContainerSlotOther/ContainerInfo/TxtCount") == "100", 2400), "the field was not filled");
 
 			// Nobody else comes: the host's wait sends start, the server fills the room, the window

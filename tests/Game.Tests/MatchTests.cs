@@ -170,12 +170,23 @@ namespace Game.Tests
 				JObject token = (JObject)rival.Call("match/matchMaking", new JObject { ["difficulty"] = "EASY", ["mode"] = 2 })["result"]["matchJoinToken"];
 				Assert.Equal(SharedPVPJoinData.instance.joinToken.matchKey, (string)token["matchKey"]);
 				Assert.NotEqual(Player.instance.m.mid, rival.mid);
+				// The rival's slot shows the league record and active character that the server keeps for it.
+				GameServer.State rivalUser = server.userOf(rival.mid);
+				lock (server.stateLock)
+				{
+					rivalUser.leagueScore = 120;
+					rivalUser.addCharacter(3, 1);
+					rivalUser.activeCharacter = 3;
+				}
 				rival.Join(token);
 				Assert.True(rival.WaitFor(m => (int?)m["code"] == 200));
 				Assert.True(RunPaced(() => Text(room, "container_0/ContainerPlayer/PlayerSlot_1/Player/Name") == rival.name, 300));
+				Assert.Equal("120", Text(room, "container_0/ContainerPlayer/PlayerSlot_1/Player/TxtRecord"));
+				Assert.Equal("CHARACTER_3", room.Find("container_0/ContainerPlayer/PlayerSlot_1/Player/SpMainCharacter").GetComponent<UITexture>().mainTexture.name);
 
-				// The host's countdown starts the match.
+				// The host's countdown starts the match; the rival's icon is its character.
 				Assert.True(PlayPuzzle(rival));
+				Assert.Contains(UnityEngine.Object.FindObjectsOfType<PvPCharacterEx>(), c => c.transform.Find("spBackground").GetComponent<UITexture>().mainTexture?.name == "CHARACTER_3");
 				int total = ScenePuzzle.Instance.GetTotalBlockCount();
 
 				// This player's pair reaches the rival; the rival's count reaches this player, whose
@@ -197,7 +208,7 @@ namespace Game.Tests
 				Assert.True(RunPaced(() => WindowsManager.instance.current() is UIBattleBestPlayer && WindowsManager.instance.current().initialized, 1200));
 				Transform result = WindowsManager.instance.current().transform;
 				Assert.Equal(rival.name, Text(result, "name/Label"));
-				Assert.Equal("30", Text(result, "popup/bestScore/score"));
+				Assert.Equal("150", Text(result, "popup/bestScore/score"));
 				Assert.Equal("0", Text(result, "popup/ContainerPlayer/item_0/txtRemainBlocks"));
 				Assert.Equal("txt_lose", result.Find("popup/ContainerPlayer/item_1/spResultType").GetComponent<UISprite>().spriteName);
 				Assert.Equal(Player.instance.m.displayName, Text(result, "popup/ContainerPlayer/item_1/txtName"));

@@ -48,16 +48,18 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Taps the stage in the story world and the start button of its ready window, then plays
-		/// until the board takes touches (skipping the stage's tutorial where one shows).
+		/// Taps the stage in the story world, the ready window's item (by its slot, when given) and its
+		/// start button, then plays until the board takes touches (skipping the stage's tutorial where one shows).
 		/// </summary>
-		void StartStage(int stageNum)
+		void StartStage(int stageNum, string item = null)
 		{
 			OpenStoryWorld(stageNum - 1);
 			TapStage(stageNum);
 			UIStageReady ready = WindowsManager.instance.current() as UIStageReady;
 			Assert.NotNull(ready);
 			Assert.True(Run(() => ready.transform.Find("container_0/BtnSolo").gameObject.activeInHierarchy));
+			if (item != null)
+				UICamera.Tap(ready.transform.Find("container_0/ContainerItem/" + item).gameObject);
 			UICamera.Tap(ready.transform.Find("container_0/BtnSolo").gameObject);
 			Assert.True(Run(() => Object.FindObjectOfType<ScenePuzzle>() != null));
 			Assert.True(Run(() => ScenePuzzle.Instance.State == GameState.Game || ScenePuzzle.Instance.State == GameState.Tutorial));
@@ -167,7 +169,14 @@ namespace Game.Tests
 		[Fact]
 		public void AClearedBoardEndsInTheResultWindowWithTheSavedScoreAndTheReviewStageAsksForAnOpinion()
 		{
-			StartStage(GameServer.Server.REVIEW_STAGE);
+			// The score booster is equipped, and the friends' best on the stage is below any clear.
+			lock (server.stateLock)
+			{
+				server.state.goods["IT1005"] = 1;
+				server.state.friends.ForEach(f => f.score = 0);
+			}
+			StartStage(GameServer.Server.REVIEW_STAGE, "Item3");
+			Assert.Equal(0, Goods("IT1005"));
 			for (int n = 0; n < 60 && Tiles().Count > 0; n++)
 			{
 				Dictionary<Grid, TileObject> tiles = Tiles();
@@ -178,12 +187,20 @@ namespace Game.Tests
 					TouchPair(tiles, pair);
 			}
 			Assert.Empty(Tiles());
+			// Heading the friends' ranking first shows its prize before the result.
+			UIPrize prize = null;
+			Assert.True(Run(() => (prize = WindowsManager.instance.current() as UIPrize) != null && prize.initialized));
+			Assert.Equal("x 1", Text(prize.transform, "item/txt"));
+			Assert.Equal(31, Goods(GameServer.State.DIAMOND));
+			UICamera.Tap(prize.transform.Find("btnOK").gameObject);
 			Assert.True(Run(() => WindowsManager.instance.current() is ResultStageClearWindow));
 
 			GameServer.StageRecord record = server.state.stages[4];
 			Assert.True(0 < record.score);
 			Transform result = WindowsManager.instance.current().transform;
 			UILabel score = result.Find("Container_0/Top/Score/Label").GetComponent<UILabel>();
+			// The booster's step runs: its effect, then the score with the booster's part.
+			Assert.True(Run(() => result.Find("Container_0/Top/Score/boosterPos").childCount > 0));
 			Assert.True(Run(() => score.text == record.score.ToString("N0")));
 
 			UICamera.Tap(result.Find("Container_0/foundation/btnClose").gameObject);
