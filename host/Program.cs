@@ -185,7 +185,7 @@ public static class Program
 
 	/// <summary>
 	/// Prints each active object by its path step, with what its widget shows (a label's text, a
-	/// sprite's name) and the screen pixel of the widget's centre, the pixel that `touch X Y` takes.
+	/// sprite's name, a texture's name) and the screen pixel of the widget's centre, the pixel that `touch X Y` takes.
 	/// </summary>
 	static void Show(List<Transform> list, string indent, Lazy<float> ratio)
 	{
@@ -198,9 +198,12 @@ public static class Program
 			UIWidget widget = t.GetComponents<UIWidget>().FirstOrDefault();
 			UILabel label = t.GetComponents<UILabel>().FirstOrDefault();
 			UISprite sprite = t.GetComponents<UISprite>().FirstOrDefault();
+			UITexture texture = t.GetComponents<UITexture>().FirstOrDefault();
 			string shown = label != null && label.text != "" ? " \"" + label.text + "\"" : "";
 			if (sprite != null && sprite.spriteName != "")
 				shown += " [" + sprite.spriteName + "]";
+			if (texture != null && texture.mainTexture != null)
+				shown += " {" + texture.mainTexture.name + "}";
 			Console.WriteLine(indent + names[i] + shown + (widget == null ? "" : Pixel(widget, ratio.Value)));
 			Show(Children(t), indent + "  ", ratio);
 		}
