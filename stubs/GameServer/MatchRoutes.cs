@@ -113,6 +113,7 @@ namespace GameServer {
 						matchKey = m.matchKey,
 						matchMode = true,
 						stagesInfo = m.stageInfos ?? _stageInfos( m.stageNum , m.matchType ),
+						bossStageInfo = _bossStageInfo( m ),
 						usedGoods = state.shape( used ),
 						buffGoods = new object[ 0 ],
 						timeFreezeSeconds = 0,
@@ -232,7 +233,7 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// A new match with this user as host in slot 0: its join token and the stages it plays. A
+		/// A new match with this user as host in slot 0 (a co-op pool's guest in slot 1): its join token and the stages it plays. A
 		/// battle or competition from matchmaking, or a co-op stage with a random partner, first joins
 		/// another user's match of its kind (and stage; stage 0 takes any) that has not started and has a free slot. The token's key is the match's AES key (base64 of the
 		/// SHA-256 of its match key), which the match socket encrypts the players' records with.
@@ -255,6 +256,8 @@ namespace GameServer {
 				m.stageNum = 0 < req.num( "stageNum" ) ? req.num( "stageNum" ) : 1 + state.maxClearedStage % 1000;
 				if ( STAGE_COOPERATION == matchType && 0 == req.num( "stageNum" ) ) {
 					m.stageInfos = _poolStages( m.stageNum );
+					// The client joins a pool match only as a guest: the host's slot is the NPC partner's.
+					m.players.Add( null );
 				}
 				state.matches[ m.matchKey ] = m;
 			}
@@ -265,6 +268,7 @@ namespace GameServer {
 			// A partner plays the stages that the host set (match/stage/init), faces and all.
 			Newtonsoft.Json.Linq.JArray set = m.stageInfos as Newtonsoft.Json.Linq.JArray;
 			object[] stageInfos = null != set && 0 < set.Count ? set.Cast<object>( ).ToArray( ) : _stageInfos( m.stageNum , matchType );
+			object boss = _bossStageInfo( m );
 			return state.withUser( new Dictionary<string , object> {
 				{ "matchJoinToken" , new {
 					matchKey = m.matchKey,
@@ -275,18 +279,19 @@ namespace GameServer {
 					host = 0 == position,
 					itemSlots = new[] { "IT0001" , "IT0002" , "IT0003" },
 					matchType = matchType,
-					bossCooperation = false,
+					bossCooperation = null != boss,
 					stageNum = m.stageNum,
 					numUser = numUser,
 				} },
 				{ "stageInfo" , stageInfos[ 0 ] },
 				{ "stageInfos" , stageInfos },
+				{ "bossStageInfo" , boss },
 				{ "matchResult" , new { match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ) , tutorialRewards = new object[ 0 ] } },
 			} );
 		}
 
 		/// <summary>
-		/// The stage of a match made from the co-op pool, whose host opens no room and so sets none:
+		/// The stage of a match made from the co-op pool, whose host is the NPC partner and so sets none:
 		/// its play map with the faces (convertBlocks), each face on two neighbouring tiles of a row.
 		/// </summary>
 		private JArray _poolStages( int stageNum ) {
@@ -295,6 +300,13 @@ namespace GameServer {
 			int k = 0;
 			map[ "convertBlocks" ] = new JArray( map[ "blocks" ].Select( row => new JArray( row.Select( c => 0 < ( int )c ? 1 + k++ / 2 % pairs : 0 ) ) ) );
 			return new JArray( map );
+		}
+
+		/// <summary>
+		/// The boss map of a co-op match on a boss stage, which makes it a co-op boss match; null otherwise.
+		/// </summary>
+		private object _bossStageInfo( Match m ) {
+			return STAGE_COOPERATION == m.matchType && State.bossStage( m.stageNum ) ? state.bossPlayMap( m.stageNum ) : null;
 		}
 
 		/// <summary>

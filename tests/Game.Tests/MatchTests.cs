@@ -244,9 +244,14 @@ namespace Game.Tests
 			Engine.RunFrames(2);
 			using (Rival rival = new Rival())
 			{
-				// The other player waits in the pool as the host of its match, in the room.
-				JObject token = (JObject)rival.Call("match/cooperationMaking", new JObject { ["stageNum"] = 0, ["mode"] = 2 })["result"]["matchJoinToken"];
+				// The other player opens a co-op room as host from stage 1's ready window, sets its stage as
+				// the invitation does, and waits in the room.
+				JObject made = (JObject)rival.Call("match/cooperationMaking", new JObject { ["stageNum"] = 1, ["mode"] = 2 })["result"];
+				JObject token = (JObject)made["matchJoinToken"];
 				Assert.True((bool)token["host"]);
+				Api.STPlayMap map = made["stageInfo"].ToObject<Api.STPlayMap>();
+				map.convertBlocks = PuzzleUtility.ConvertRowMapDataToPuzzleData(map.blocks, map.pairs);
+				rival.Call("match/stage/init", new JObject { ["matchKey"] = token["matchKey"], ["stageInfos"] = JsonFx.Json.JsonWriter.Serialize(new[] { map }) });
 				rival.Join(token);
 
 				// The world map's co-op button asks the pool for any stage and joins that match as its guest.
@@ -273,6 +278,34 @@ namespace Game.Tests
 				Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
 				Assert.Empty(Engine.errors);
 			}
+		}
+
+		[Fact]
+		public void CoopPoolWithNoRoomWaitingPlaysTheBossStageWithTheNpcPartner()
+		{
+			new Evrera.Net.Http().send("character/meta", "get", null);
+			Engine.RunFrames(2);
+			lock (server.stateLock)
+				for (int i = 1; i < 15; i++)
+					server.state.stages[i] = new GameServer.StageRecord { grade = 3, score = 1000 };
+
+			// Nobody waits in the pool: this player gets a room of its own as guest, on its next stage, a boss stage.
+			SceneChanger.instance.change(SCENE.STORYWORLD, true, false);
+			StoryWorldMenu menu = null;
+			Assert.True(Run(() => (menu = Find<StoryWorldMenu>()) != null && menu.initialized && TouchConfig.enable));
+			Engine.RunFrames(2);
+			UICamera.Tap(menu.transform.Find("btn_cooperpool").gameObject);
+			Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60));
+			Assert.False(SharedPVPJoinData.instance.joinToken.host);
+			Assert.Equal(15, SharedPVPJoinData.instance.bossStageInfo.stageNum);
+
+			// The room's start brings in the NPC partner, and the boss stage plays as a co-op boss match.
+			Assert.True(PlayPuzzle(null));
+			Assert.Equal(GameType.CooperationBoss, ScenePuzzle.Instance.GameType);
+			Assert.Contains(SharedPVPJoinData.instance.MatchState.players, p => p.npc);
+			ClearBoard();
+			Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
+			Assert.Empty(Engine.errors);
 		}
 
 		[Fact]
