@@ -64,7 +64,7 @@ namespace GameServer {
 		public object stageInfos;
 		public bool started;
 		public bool saved;
-		public List<string> players = new List<string>( );	// the mids that the routes gave the match to, the host first
+		public List<string> players = new List<string>( );	// the mids that the routes gave the match to, the host first (null: the NPC partner of a pool match)
 		public HashSet<string> savedBy = new HashSet<string>( );
 		public List<MatchPlayer> ended;	// the players of the match socket's room when it ended, by position
 	}
