@@ -55,6 +55,9 @@ namespace Api {
 		public STProduct[] products { get; set; }
 		public STProduct[] giftProducts { get; set; }
 		public STProduct postMessageGoods { get; set; }
+		public STProduct sajuProfileEditGoods { get; set; }
+		public STProduct destinyNormalGoods { get; set; }
+		public STProduct destinyPremiumGoods { get; set; }
 		public STSpecialSale[] specialSales { get; set; }
 		public long dailyShopEndDtm { get; set; }
 		public STPurchaseResults[] purchaseResults { get; set; }

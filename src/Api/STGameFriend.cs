@@ -19,6 +19,9 @@ namespace Api {
 		/** 리그 등급 */
 		public int leagueGrade { get; set; }
 
+		/** likes received */
+		public int popularity { get; set; }
+
 		public bool enableHeartSend { get; set; }
 		public bool enableHeartRequest { get; set; }
 		public bool invited { get; set; }

@@ -9,6 +9,7 @@ namespace Api {
 		public string mid { get; set; }
 		public string displayName { get; set; }
 		public string facebookId { get; set; }
+		public string userCode { get; set; }
 
 		/** 대표 캐릭터 */
 		public EnumCharacter activeCharacter { get; set; }

@@ -53,7 +53,7 @@ namespace Game {
 		/// </summary>
 		public static float worldMapActorJumpDelay = 1f;
 
-		public static bool isShowRecommenderCode = false;
+		public static bool isShowRecommenderCode = true;
 
 		/// <summary>
 		/// The coins that entering a competition needs, and how many players it takes.

@@ -199,6 +199,7 @@ namespace Game
 			if (result.user != null)
 			{
 				m = result.user;
+				userCode = m.userCode;
 			}
 			if (result.ownGoods != null)
 			{
@@ -247,6 +248,15 @@ namespace Game
 			if (result.postMessageGoods != null)
 			{
 				postMessageGoods = result.postMessageGoods;
+			}
+			if (result.sajuProfileEditGoods != null)
+			{
+				sajuProfileEditGoods = result.sajuProfileEditGoods;
+			}
+			if (result.destinyNormalGoods != null)
+			{
+				destinyNormalGoods = result.destinyNormalGoods;
+				destinyPremiumGoods = result.destinyPremiumGoods;
 			}
 			if (result.gameResult != null)
 			{

@@ -86,6 +86,7 @@ namespace Game
 
         void _onLoadAccept(Response res)
         {
+            Player.instance.coupleInfo = res.result.couple;
             WindowParam param = new WindowParam();
             param["msg"] = Languages.instance.find(_isDeny ? "DENY_FRIEND" : "ACCEPT_FRIEND");
             WindowsManager.instance.notify<UINotification>("ui/ui_notifyWindow", param);

@@ -147,6 +147,7 @@ namespace Game {
 				name = _stGameFriend.displayName;
 				activeStage = _stGameFriend.activeStage;
 				url = _stGameFriend.pictureUrl;
+				popularity = _stGameFriend.popularity;
 				_initCharacter(_stGameFriend.userCharacter);
 			}
 

@@ -83,7 +83,7 @@ namespace Game
             WindowParam param = new WindowParam();
             param.aniType = WindowAniType.THREAD_DROP;
             param.onClose = _onCloseInput;
-            WindowsManager.instance.show<UISajuInput2018>("storyworld/ui_sajuInput2018", param, false, true);
+            WindowsManager.instance.show<UISajuInput2018>("storyworld/ui_sajuInput2018", param, true, true);
         }
 
         private void _onCloseInput(Evrera.Net.BaseModel m)

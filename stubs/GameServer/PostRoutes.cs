@@ -59,8 +59,12 @@ namespace GameServer {
 				if ( null == state.anyUser( req.str( "receiverMid" ) ) ) {
 					throw new ApiError( ErrorCode.NO_SUCH_USER );
 				}
-				bool couple = req.str( "receiverMid" ) == state.partnerMid;
-				if ( !couple && !req.flag( "free" ) ) {
+				// A message a day is free, and one a day to the couple's partner; the others are paid.
+				string free = req.str( "receiverMid" ) == state.partnerMid ? "coupleMessage" : "freeMessage";
+				if ( req.flag( "free" ) && 0 == state.count( free ) ) {
+					state.countUp( free );
+				}
+				else {
 					state.spend( State.COIN , State.MESSAGE_PRICE );
 				}
 				state.countUp( "message" );

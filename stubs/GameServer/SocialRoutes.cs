@@ -6,6 +6,8 @@ using System.Linq;
 namespace GameServer {
 	public partial class Server {
 		private static readonly int[] _referSteps = { 1 , 3 , 5 , 10 };
+		private const int DESTINY_COIN = 500;
+		private const int DESTINY_DIAMOND = 10;
 
 		private void _addSocialRoutes( ) {
 			on( "social/friends/game" , req => new { gameFriends = _friends( req ) } );
@@ -123,10 +125,10 @@ namespace GameServer {
 					throw new ApiError( ErrorCode.NO_SUCH_USER );
 				}
 				if ( premium ) {
-					state.spend( State.DIAMOND , 10 );
+					state.spend( State.DIAMOND , DESTINY_DIAMOND );
 				}
 				else {
-					state.spend( State.COIN , 500 );
+					state.spend( State.COIN , DESTINY_COIN );
 				}
 				Friend f = pool[ state.random( 0 , pool.Count ) ];
 				return state.withUser( new Dictionary<string , object> { { "destiny" , state.gameFriend( f ) } } );
@@ -202,7 +204,7 @@ namespace GameServer {
 					state.partnerMid = request[ 0 ];
 					state.rewarded.Add( "ring:" + request[ 1 ] );
 				}
-				return new { couple = _couple( ) };
+				return state.withUser( new Dictionary<string , object> { { "couple" , _couple( ) } } );
 			} );
 		}
 
@@ -214,11 +216,13 @@ namespace GameServer {
 
 		private object _recommend( ) {
 			List<Friend> pool = state.users.Where( f => !state.invited.Contains( f.mid ) ).ToList( );
-			// The most liked user comes as popular, the others as recommended friends: each user once.
+			// The most liked user comes as popular, the others as recommended friends: each user once, with the destiny spins' prices.
 			List<Friend> popular = pool.OrderByDescending( f => f.likes ).Take( 1 ).ToList( );
 			return new {
 				recommendFriends = pool.Except( popular ).Select( state.gameFriend ).ToArray( ),
 				recommendPopular = popular.Select( state.gameFriend ).ToArray( ),
+				destinyNormalGoods = new { productId = "DESTINY" , goodsType = "DESTINY" , amount = 1 , purchaseMethod = State.BY_COIN , price = DESTINY_COIN , currency = "COIN" },
+				destinyPremiumGoods = new { productId = "DESTINY_PREMIUM" , goodsType = "DESTINY_PREMIUM" , amount = 1 , purchaseMethod = State.BY_DIAMOND , price = DESTINY_DIAMOND , currency = "DIAMOND" },
 			};
 		}
 

@@ -420,6 +420,7 @@ namespace GameServer {
 				mid = mid,
 				displayName = displayName,
 				facebookId = facebookId,
+				userCode = userCode,
 				activeCharacter = activeCharacter,
 				activeStage = active,
 				activeWorld = ( active - 1 ) / STAGES_PER_WORLD,
@@ -432,7 +433,8 @@ namespace GameServer {
 				totalCoin = amount( COIN ),
 				totalHeart = amount( HEART ),
 				totalDiamond = amount( DIAMOND ),
-				freePostMessage = true,
+				freePostMessage = 0 == count( "freeMessage" ),
+				freePostCouple = null != partnerMid && 0 == count( "coupleMessage" ),
 				newPostArrived = 0 < posts.Count,
 				newGift = posts.Any( p => 4 == p.postType ),
 				newHeart = posts.Any( p => 1 == p.postType || 2 == p.postType ),
@@ -463,6 +465,7 @@ namespace GameServer {
 			}
 			if ( null != profile ) {
 				result[ "sajuToday" ] = sajuToday( );
+				result[ "sajuProfileEditGoods" ] = new { productId = "SAJU_PROFILE_EDIT" , goodsType = "SAJU_PROFILE_EDIT" , amount = 1 , purchaseMethod = BY_DIAMOND , price = 10 , currency = "DIAMOND" };
 			}
 			result[ "postMessageGoods" ] = new { productId = "POST_MESSAGE" , goodsType = "POST_MESSAGE" , amount = 1 , purchaseMethod = BY_COIN , price = MESSAGE_PRICE , currency = "COIN" };
 			result[ "ownCharacters" ] = characters.Keys.Select( c => userCharacter( c ) ).ToArray( );
@@ -601,6 +604,7 @@ namespace GameServer {
 				star = f.activeStage * 2,
 				score = f.score,
 				leagueGrade = f.leagueGrade,
+				popularity = f.likes,
 				enableHeartSend = isFriend && f.heartSentDay != today( ),
 				enableHeartRequest = isFriend,
 				invited = invited.Contains( f.mid ),

@@ -92,7 +92,7 @@ namespace Game.Tests
 		[Fact]
 		public void FindFriendRefusesTheOwnCodeThenFindsAUserAndInvitesThem()
 		{
-			Player.instance.userCode = "PLAYER0001";
+			Send("service/heart");
 			UIFindFriend find = Open<UIFindFriend>("ui/ui_findFriend");
 			TypeAndTap(find, "inputBox", "PLAYER0001", "btnOk");
 			Said("FRIEND_CODE_IS_MY_CODE");
@@ -131,11 +131,9 @@ namespace Game.Tests
 		[Fact]
 		public void RecommendedFriendSpinsToTheNextSuggestionForItsPrice()
 		{
-			// The sign-in hands over the prices of the two spins.
-			Player.instance.destinyNormalGoods = new Api.STProduct { purchaseMethod = GameServer.State.BY_COIN, price = 500 };
-			Player.instance.destinyPremiumGoods = new Api.STProduct { purchaseMethod = GameServer.State.BY_DIAMOND, price = 10 };
+			// The recommended users come with the prices of the two spins.
 			WindowParam param = new WindowParam();
-			param["gameFriend"] = Send("social/profile", "mid", "U0000006").result.gameFriendProfile;
+			param["gameFriend"] = Send("social/friends/recommend").result.recommendPopular[0];
 			UIRecommenderFriends window = Open<UIRecommenderFriends>("ui/ui_recommenderFriends", param);
 			Assert.True(window.initialized);
 			Assert.Equal("Tae", Text(window, "txtName"));

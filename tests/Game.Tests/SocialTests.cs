@@ -43,7 +43,7 @@ namespace Game.Tests
 
 		/// <summary>
 		/// The user as the server keeps them, with a profile and, when linked, the social account
-		/// (the friend lists ask for it); Player holds what the sign-in left.
+		/// (the friend lists ask for it); Player takes the user's record from a reply, as the sign-in leaves it.
 		/// </summary>
 		static void SignIn(bool facebook)
 		{
@@ -52,10 +52,10 @@ namespace Game.Tests
 				if (facebook)
 					server.state.facebookId = "FB0001";
 				server.state.profile = new Dictionary<string, object> { { "name", server.state.displayName }, { "birth", "19900101" }, { "male", true }, { "lunar", false }, { "profileCount", 1 } };
-				Player.instance.m.mid = server.state.mid;
-				Player.instance.m.facebookId = server.state.facebookId;
-				Player.instance.userCode = server.state.userCode;
 			}
+			bool done = false;
+			new Evrera.Net.Http().send("service/heart", "get", res => done = true);
+			Assert.True(Run(() => done));
 		}
 
 		static UIPost2018 OpenPost2018()
@@ -258,8 +258,10 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void CoupleRequestIsAccepted()
+		public void CoupleRequestIsAcceptedAndThePartnerGetsAFreeMessage()
 		{
+			lock (server.stateLock)
+				server.state.countUp("freeMessage");
 			SignIn(true);
 			UISocial social = OpenSocial();
 			Transform grid = social.transform.Find("Container_0/scrollview/grid");
@@ -273,6 +275,20 @@ namespace Game.Tests
 			Assert.Equal("ACCEPT_FRIEND", NoticeText());
 			Assert.Equal("U0000003", server.state.partnerMid);
 			Assert.Empty(server.state.ringRequests);
+
+			// Today's free message is spent, the couple's is not.
+			WindowParam param = new WindowParam();
+			param["ReceiverMid"] = Player.instance.coupleInfo.partnerMid;
+			param["ReceiverNick"] = "Joon";
+			WindowsManager.instance.show<MessageSendWindow>("ui/ui_messageSendWindow", param, true, true);
+			MessageSendWindow send = Window<MessageSendWindow>();
+			Assert.True(send.transform.Find("Container_1/Button_Send/free").gameObject.activeSelf);
+			send.transform.Find("Container_1/UI_InputMsg").GetComponent<UIInput>().value = "Hi";
+			Engine.RunFrames(20);
+			Tap(send.transform, "Container_1/Button_Send");
+			Assert.True(Run(() => DialogText() == "MESSAGE_SEND"));
+			Assert.Equal(1, server.state.count("coupleMessage"));
+			Assert.Equal(3000, server.state.amount(GameServer.State.COIN));
 			Assert.Empty(Engine.errors);
 		}
 
@@ -280,6 +296,8 @@ namespace Game.Tests
 		public void FriendProfileOpensFromTheListAndSendsALike()
 		{
 			SignIn(true);
+			lock (server.stateLock)
+				server.state.friends[0].likes = 4;
 			Transform grid = OpenSocial().transform.Find("Container_0/scrollview/grid");
 			Assert.True(Run(() => Rows(grid).Count == 3));
 
@@ -288,9 +306,11 @@ namespace Game.Tests
 			UIMiniProfile_Couple profile = Window<UIMiniProfile_Couple>();
 			Assert.Equal("Mina", Text(profile.transform, "txtName"));
 			Assert.Equal("12", Text(profile.transform, "txtStage"));
+			Assert.Equal("인기도 4", Text(profile.transform, "characterBox/txtLike"));
 
 			Tap(profile.transform, "buttons/btnLike");
-			Assert.True(Run(() => server.state.friends[0].likes == 1));
+			Assert.True(Run(() => server.state.friends[0].likes == 5));
+			Assert.Equal("인기도 5", Text(profile.transform, "characterBox/txtLike"));
 			Engine.RunFrames(5);
 			Assert.Empty(Engine.errors);
 		}
@@ -397,6 +417,19 @@ namespace Game.Tests
 			// Sent free, as the user's record allows (freePostMessage).
 			Assert.Equal(3000, server.state.amount(GameServer.State.COIN));
 			Assert.True(Run(() => Window<MessageSendWindow>() == null));
+
+			// The next is paid.
+			Tap(WindowsManager.instance.current().transform, "btnOK");
+			Assert.True(Run(() => DialogText() == null));
+			Tap(view.transform, "Container_0/normal/Btn_Reply");
+			Assert.True(Run(() => Window<MessageSendWindow>() != null));
+			send = Window<MessageSendWindow>();
+			Assert.False(send.transform.Find("Container_1/Button_Send/free").gameObject.activeSelf);
+			send.transform.Find("Container_1/UI_InputMsg").GetComponent<UIInput>().value = "Again";
+			Engine.RunFrames(20);
+			Tap(send.transform, "Container_1/Button_Send");
+			Assert.True(Run(() => server.state.total("message") == 2));
+			Assert.Equal(2900, server.state.amount(GameServer.State.COIN));
 			Assert.Empty(Engine.errors);
 		}
 	

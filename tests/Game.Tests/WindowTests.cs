@@ -169,6 +169,23 @@ namespace Game.Tests
 				Assert.Equal(false, server.state.profile["male"]);
 				Assert.Equal(server.state.sajuToday()["luckScore"] + "%", Label(Current, "Container_0/txtLuckScore"));
 			}
+
+			// A profile is edited for its price: the form holds the nickname and has no sign-up button.
+			Tap(Current, "Container_0/BtnEdit");
+			Assert.True(Run(() => Current is UISajuInput2018));
+			Assert.Equal("Mina", Current.transform.Find("Container_0/ContainerWindow/Sprite_Nick_Frame/Input_Nick").GetComponent<UIInput>().value);
+			Assert.False(Current.transform.Find("Container_0/BtnSign").gameObject.activeSelf);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void InviteButtonOpensTheInvitationWindowWithTheOwnCode()
+		{
+			LoadStoryWorld();
+
+			TapMenu("btn_invite");
+			Assert.True(Run(() => Current is UIRecommenderCodeReward));
+			Assert.Equal("PLAYER0001", Label(Current, "content/txtUserCode"));
 			Assert.Empty(Engine.errors);
 		}
 
