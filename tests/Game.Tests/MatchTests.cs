@@ -150,6 +150,31 @@ namespace Game.Tests
 			}, 2400);
 		}
 
+		/// <summary>
+		/// The character metas as the game holds them after sign-in, and the story stages up to the given one cleared.
+		/// </summary>
+		void SignedInWithStagesCleared(int clearedStages)
+		{
+			new Evrera.Net.Http().send("character/meta", "get", null);
+			Engine.RunFrames(2);
+			lock (server.stateLock)
+				for (int i = 1; i <= clearedStages; i++)
+					server.state.stages[i] = new GameServer.StageRecord { grade = 3, score = 1000 };
+		}
+
+		/// <summary>
+		/// Taps the world map's co-op pool button, which opens the co-op room.
+		/// </summary>
+		static void TapCoopPool()
+		{
+			SceneChanger.instance.change(SCENE.STORYWORLD, true, false);
+			StoryWorldMenu menu = null;
+			Assert.True(Run(() => (menu = Find<StoryWorldMenu>()) != null && menu.initialized && TouchConfig.enable));
+			Engine.RunFrames(2);
+			UICamera.Tap(menu.transform.Find("btn_cooperpool").gameObject);
+			Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60));
+		}
+
 		[Fact]
 		public void PvpRoomMatchThroughTheSocketToTheResult()
 		{
@@ -266,12 +291,7 @@ namespace Game.Tests
 				rival.Join(token);
 
 				// The world map's co-op button asks the pool for any stage and joins that match as its guest.
-				SceneChanger.instance.change(SCENE.STORYWORLD, true, false);
-				StoryWorldMenu menu = null;
-				Assert.True(Run(() => (menu = Find<StoryWorldMenu>()) != null && menu.initialized && TouchConfig.enable));
-				Engine.RunFrames(2);
-				UICamera.Tap(menu.transform.Find("btn_cooperpool").gameObject);
-				Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60));
+				TapCoopPool();
 				Assert.Equal((string)token["matchKey"], SharedPVPJoinData.instance.joinToken.matchKey);
 				Assert.False(SharedPVPJoinData.instance.joinToken.host);
 
@@ -294,19 +314,10 @@ namespace Game.Tests
 		[Fact]
 		public void CoopPoolWithNoRoomWaitingPlaysTheBossStageWithTheNpcPartner()
 		{
-			new Evrera.Net.Http().send("character/meta", "get", null);
-			Engine.RunFrames(2);
-			lock (server.stateLock)
-				for (int i = 1; i < 15; i++)
-					server.state.stages[i] = new GameServer.StageRecord { grade = 3, score = 1000 };
+			SignedInWithStagesCleared(14);
 
 			// Nobody waits in the pool: this player gets a room of its own as guest, on its next stage, a boss stage.
-			SceneChanger.instance.change(SCENE.STORYWORLD, true, false);
-			StoryWorldMenu menu = null;
-			Assert.True(Run(() => (menu = Find<StoryWorldMenu>()) != null && menu.initialized && TouchConfig.enable));
-			Engine.RunFrames(2);
-			UICamera.Tap(menu.transform.Find("btn_cooperpool").gameObject);
-			Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60));
+			TapCoopPool();
 			Assert.False(SharedPVPJoinData.instance.joinToken.host);
 			Assert.Equal(15, SharedPVPJoinData.instance.bossStageInfo.stageNum);
 
@@ -322,11 +333,7 @@ namespace Game.Tests
 		[Fact]
 		public void MatchStageOfTheStoryWorldPlaysAgainstTheNpcRivalWhenNobodyJoins()
 		{
-			new Evrera.Net.Http().send("character/meta", "get", null);
-			Engine.RunFrames(2);
-			lock (server.stateLock)
-				for (int i = 1; i < 10; i++)
-					server.state.stages[i] = new GameServer.StageRecord { grade = 3, score = 1000 };
+			SignedInWithStagesCleared(9);
 
 			// Stage 10 is a match stage: its ready window's start asks for a match on it, whose room opens.
 			SceneChanger.instance.change(SCENE.STORYWORLD, true, false);
