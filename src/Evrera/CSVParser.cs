@@ -33,7 +33,7 @@ namespace Evrera {
 			else {
 				// load from outer memory.
 				byte[] buf = _getBytes( sFilePath );
-				src = System.Text.Encoding.UTF8.GetString( buf );
+				src = ( null == buf ) ? null : System.Text.Encoding.UTF8.GetString( buf );
 			}
 
 			parse( src );
