@@ -185,7 +185,10 @@ namespace Evrera
 					if (EnumScrollType.VERTICAL == scrollType)
 						_items[i].localY = _fStartingItemPos -_fCellSpaceY/2f -i*_fCellSpaceY -_fCellSpaceY;
 					else
-						_items[i].localX = _fStartingItemPos -_fCellSpaceX/2f -i*_fCellSpaceX -_fCellSpaceX;
+					{
+						_items[i].localX = _fStartingItemPos + _fCellSpaceX/2f + i/itemNumsPerLine*_fCellSpaceX + _fCellSpaceX;
+						_items[i].localY = -(i%itemNumsPerLine)*_fCellSpaceY;
+					}
 
 					_items[i].dataIndex = i;
 					_items[i].gameObject.SetActive(false);
@@ -280,6 +283,10 @@ namespace Evrera
 				return;
 			}
 
+
+			BaseModel[] newDatas = _datas;
+			this.reset();
+			_datas = newDatas;
 
 			this._init();
 			
@@ -517,6 +524,7 @@ namespace Evrera
 							    _items[i].localY + _fCellSpaceY > Mathf.Abs(_grid.localY))
 							{
 								_fVelocityForSnap = Mathf.Abs(_grid.localY) - _items[i].localY;
+								oriPos = _grid.localY;
 							}
 						}
 						else
