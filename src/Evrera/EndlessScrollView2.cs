@@ -206,8 +206,8 @@ namespace Evrera
 		public void setModels(BaseModel [] arr)
 		{
 			// Entries of the array held before are set to null in place before the new one is
-			// kept.
-			if(_arrModels != null)
+			// kept, unless the same array is passed again.
+			if(_arrModels != null && _arrModels != arr)
 			{
 				for(int i=0; i<_arrModels.Length; i++)
 				{
@@ -234,9 +234,9 @@ namespace Evrera
 		{
 			if(_items == null || _items.Length == 0)return;
 
-			// Visible lines are the clip height over cellSpaceY per item on a line; e.g. 500 /
-			// (100 / 1) = 5.
-			int maxLine = (int)(_fMaskingSpace/(_fCellSpaceY/itemNumsPerLine));
+			// Visible lines are the clip length over the cell size along the scroll axis per item
+			// on a line; e.g. 500 / (100 / 1) = 5.
+			int maxLine = (int)(_fMaskingSpace/((scrollType == EnumScrollType.VERTICAL ? _fCellSpaceY : _fCellSpaceX)/itemNumsPerLine));
 			_nScrollIndex = nScroll;
 
 			if(0 > _nScrollIndex)_nScrollIndex = 0;
@@ -347,7 +347,7 @@ namespace Evrera
 			
 			for(int i=0; i<_nItemNums; i++)
 			{
-				if(i > _arrModels.Length-1)
+				if(_items[i].modelIndex > _arrModels.Length-1 || 0 > _items[i].modelIndex)
 				{
 					_items[i].gameObject.SetActive(false);
 					continue;
@@ -712,7 +712,7 @@ namespace Evrera
 					
 					// The window would run past the last model, so the advance is undone and the
 					// grid is held at the end stop.
-					if((_arrModels.Length-1) < _nHeadModelIndex+_items.Length-1)
+					if(((_arrModels.Length+itemNumsPerLine-1)/itemNumsPerLine*itemNumsPerLine-1) < _nHeadModelIndex+_items.Length-1)
 					{
 						_nHeadModelIndex -= itemNumsPerLine;
 
