@@ -168,7 +168,7 @@ namespace Evrera {
 
     public void setModels (BaseModel[] arr) {
       // The previous array is cleared in place, so a caller still holding it sees only nulls.
-      if(null != _arrModels) {
+      if(null != _arrModels && _arrModels != arr) {
         for(int i=0; i<_arrModels.Length; ++i) {
           _arrModels[i] = null;
         }
@@ -188,7 +188,7 @@ namespace Evrera {
       
       // e.g. 600 clip and 100 cell with 1 per line gives 6 visible; with 9 views, offset is (9 -
       // 6) / 2 = 1 spare line before the head.
-      int nVisibleNums = (int)(_fMaskingSpace / (_fCellSpaceY / itemNumsPerLine));
+      int nVisibleNums = (int)(_fMaskingSpace / (((scrollType == EnumScrollType.VERTICAL) ? _fCellSpaceY : _fCellSpaceX) / itemNumsPerLine));
 
       _nScrollIndex = nScroll;
       if( 0 > _nScrollIndex)  {
@@ -270,7 +270,7 @@ namespace Evrera {
       }
       
       for(int i=0; i<_nItemNums; ++i) {
-        if(i > (_arrModels.Length - 1)) {
+        if(_items[i].modelIndex > (_arrModels.Length - 1) || 0 > _items[i].modelIndex) {
              _items[i].gameObject.SetActive(false);
         } else {
           _items[i].gameObject.SetActive(true);
