@@ -400,6 +400,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TwoFileDownloadsAtOnceEachSaveTheirOwnFile()
+		{
+			byte[] one = Enumerable.Range(0, 20000).Select(i => (byte)i).ToArray();
+			byte[] two = Enumerable.Range(0, 30000).Select(i => (byte)(i * 7)).ToArray();
+			using (HttpListener web = Serve(new Dictionary<string, byte[]> { { "one.bin", one }, { "two.bin", two } }))
+			{
+				string url = web.Prefixes.First();
+				List<string> done = new List<string>();
+				FileDownloader.onDownloadComplete += u => done.Add(u);
+				// The folder as an earlier download leaves it: both downloads would create its marker file at once.
+				Directory.CreateDirectory(FilePath.localAssetPath);
+				File.Create(FilePath.localAssetPath + ".nomedia").Close();
+				FileDownloader.download(url + "one.bin");
+				FileDownloader.download(url + "two.bin");
+				Assert.True(RunPaced(() => done.Count == 2, 1000));
+				Assert.Equal(one, File.ReadAllBytes(FilePath.localAssetPath + "one.bin"));
+				Assert.Equal(two, File.ReadAllBytes(FilePath.localAssetPath + "two.bin"));
+			}
+			FileDownloader.reset();
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void ExtractorWritesTheZipsFilesUnderTheFolderAndNoneOutsideIt()
 		{
 			string dir = Path.Combine(Application.persistentDataPath, "extract-" + Guid.NewGuid().ToString("N"));

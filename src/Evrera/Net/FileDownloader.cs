@@ -54,7 +54,7 @@ namespace Evrera.Net
 		string _sDownloadedAssetPath;
 
 		// 현재 리퀘스트
-		static RequestState currentRequestState;
+		RequestState currentRequestState;
 
 		// 다운받을 파일의 정보
 		public class RequestState
@@ -342,8 +342,7 @@ namespace Evrera.Net
 		// 다운로드 코루틴
 		IEnumerator _performDownloadWithBestHTTP( RequestState rs ) {
 			if( rs != null ) {
-				// This is static, so starting another download replaces it, and the callbacks then
-				// act on the newer request.
+				// Each downloader object keeps its own request, so its callbacks act only on it.
 				currentRequestState = rs;
 
 				// 스타트 시그널 콜 하기
@@ -514,6 +513,7 @@ namespace Evrera.Net
 				return;
 			}
 
+			try {
 			// 일반 다운로드
 			if (rs.fileDownloadType == DownloadType.DOWNLOAD) {
 
@@ -560,6 +560,9 @@ namespace Evrera.Net
 						}
 					}
 				}
+			}
+			} catch (Exception e) {
+				rs.internalException = e;
 			}
 		}
 
