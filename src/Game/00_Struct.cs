@@ -299,8 +299,13 @@ namespace Game
                             // A group already in the map has its list taken out and put back under
                             // the same key with the new grid appended, so grids within a group
                             // keep the array's scan order.
-                            if (m_groupList.ContainsKey(groupID) && !m_groupList[groupID].Contains(grid))
+                            if (m_groupList.ContainsKey(groupID))
                             {
+                                if (m_groupList[groupID].Contains(grid))
+                                {
+                                    continue;
+                                }
+
                                 gridList = m_groupList[groupID];
                                 m_groupList.Remove(groupID);
                             }
