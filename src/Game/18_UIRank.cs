@@ -306,6 +306,10 @@ namespace Game {
             List<BaseModel> lstModel = new List<BaseModel>();
             List<BaseModel> lstTopModel = new List<BaseModel>();
 
+            if (null == arrRank)
+            {
+                return;
+            }
             for(int count = 0; count < arrRank.Length; count++) {
                 var data = arrRank[count].matchRanking;
                 if(data.ranking < 4) {
@@ -317,6 +321,10 @@ namespace Game {
             }
             // The own row uses the separate my-ranking entry from the response, not a search of
             // arrRank.
+            if (null == this._myRank.param)
+            {
+                this._myRank.param = new BaseModel();
+            }
             this._myRank.param["ranking"] = myRank.matchRanking;
             this._myRank.display();
 
