@@ -2057,6 +2057,8 @@ namespace Game
                     }
                 }
 
+	            m_bBoardLock = false;
+
 	            for (int i = 0; i < _distinguishGridList.Count; ++i)
 	            {
 		            if (m_listBoardLock.Contains (_distinguishGridList[i]))
@@ -2079,7 +2081,7 @@ namespace Game
                 // their positions and effects are still available.
                 clearValidPuzzleDataByPairedGrids(_distinguishGridList);
 
-                for (int i = 0; i < _distinguishGridList.Count; i += 2)
+                for (int i = 0; i + 1 < _distinguishGridList.Count; i += 2)
                 {
                     if (m_usedTileObjList.ContainsKey(_distinguishGridList[i]) &&
                         m_usedTileObjList.ContainsKey(_distinguishGridList[i + 1]))
