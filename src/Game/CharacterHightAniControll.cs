@@ -158,7 +158,10 @@ namespace Game
 
 		private void _showLightPoles()
 		{
-			_lightPoles.Play();
+			if (_lightPoles != null)
+			{
+				_lightPoles.Play();
+			}
 		}
 
 		public void SFX_COMBINE_END()
