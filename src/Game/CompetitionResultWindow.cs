@@ -231,7 +231,7 @@ namespace Game
                 case 2:
                     return Languages.instance.find("RANK_2");
                 case 3:
-                    return Languages.instance.find("RANk_3");
+                    return Languages.instance.find("RANK_3");
                 default:
                     return string.Format(Languages.instance.find("RANK_4"), nRank.ToString());
             }
