@@ -133,6 +133,11 @@ namespace Game
 
             WebSocketClient.instance.sendLeave();
             WebSocketClient.instance.hide();
+
+            if (bSceneChange)
+            {
+                SceneChanger.instance.change( SCENE.EVERYDAY);
+            }
         }
 
         #region inti

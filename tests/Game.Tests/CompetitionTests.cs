@@ -284,6 +284,8 @@ namespace Game.Tests
 				Tap(WindowsManager.instance.current().transform, "btnOK");
 				Engine.RunFrames(10);
 				Assert.False(WindowsManager.instance.current() is DialogueBaseWindow);
+				// The dialog's close leaves the room for the everyday world, as its other closes do.
+				Assert.True(Run(() => loaded == "EVERYDAY", 300), "the room stayed open");
 				Dump();
 				Assert.Empty(Engine.errors);
 			}
