@@ -157,6 +157,8 @@ namespace Game
 			int nBlockCnt = nRemovableBlock / TimeLeveling.Count;
 			
 			m_nBlockCntInLevel = nBlockCnt;
+			listTimeLevel = new List<float>();
+			listTimeRemoveByLeveling.Clear();
 			for(int i = 0; i < TimeLeveling.Count; i++)
 			{
 				float fTime =  (fTimeFactor + fTimeFactor * TimeLeveling[i] / 100f) *2;
