@@ -348,7 +348,7 @@ namespace Game
                 if (i == 0)
                 {
                     _playerSlot[i].bHost = true;
-                    _countDown._setHost(true);
+                    _countDown._setHost(info.mid == Player.instance.m.mid);
                 }
 
                 // 자기자신이 아닐때

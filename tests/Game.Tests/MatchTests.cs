@@ -295,6 +295,10 @@ namespace Game.Tests
 				Assert.Equal((string)token["matchKey"], SharedPVPJoinData.instance.joinToken.matchKey);
 				Assert.False(SharedPVPJoinData.instance.joinToken.host);
 
+				// The host's client sends start when its room's wait ends (CountDown._waitCount); the guest's does not.
+				Assert.True(rival.WaitFor(m => (m["param"]?["matchState"]?["players"] as JArray)?.Count == 2));
+				rival.Send("start");
+
 				// Both play the stage; the host's last pair clears the board and the co-op ends cleared.
 				Assert.True(PlayPuzzle(rival));
 				Assert.DoesNotContain(SharedPVPJoinData.instance.MatchState.players, p => p.npc);
