@@ -333,20 +333,19 @@ namespace Game
         }
 
         /// <summary>
-        /// Plays the arrival sound, then destroys the GoldKey instance the field currently refers
-        /// to.
+        /// Plays the arrival sound, then destroys the GoldKey instance that finished moving.
         /// </summary>
         void GoldEffectMoveEnd(GameObject _obj)
         {
             SoundManager.instance.play("se_47", 0f, 1, 1f, -1f);
-            this.Prefab_Particle_GoldKey.SetActive(false);
-            Destroy(this.Prefab_Particle_GoldKey);
+            _obj.SetActive(false);
+            Destroy(_obj);
         }
 
         void CharEffectMoveEnd(GameObject _obj)
         {
-            this.Prefab_Particle_CharEffect.SetActive(false);
-            Destroy(this.Prefab_Particle_CharEffect);
+            _obj.SetActive(false);
+            Destroy(_obj);
         }
 
         /// <summary>
@@ -402,8 +401,8 @@ namespace Game
             // the first is used. The end point is a fixed local coordinate.
             if (_type == EffectType.GoldKey)
             {
-                // The field keeps only the latest instance, and that is what the move-end handler
-                // destroys.
+                // The field keeps only the latest instance. The move-end handler destroys the
+                // instance that finished moving.
                 this.Prefab_Particle_GoldKey = GameObject.Instantiate(AssetBundleManager.instance.loadFromFile<GameObject>("ingame/goldKeyEffect")) as GameObject;
                 this.Prefab_Particle_GoldKey.transform.parent = this.transform;
                 this.Prefab_Particle_GoldKey.transform.localScale = Vector3.one;

@@ -216,6 +216,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TwoGoldenKeyEffectsInFlightBothEndAndGo()
+		{
+			StartStage(4);
+			// Two golden-key pairs cleared within the 0.7 s flight: each pair sends its key effect.
+			Vector3 at = Tiles().Values.First().transform.localPosition;
+			EffectManager.Instance.PlayParticleByType(EffectType.GoldKey, new List<Vector3> { at });
+			Engine.RunFrames(5);
+			EffectManager.Instance.PlayParticleByType(EffectType.GoldKey, new List<Vector3> { at });
+			Engine.RunFrames(60);
+			Assert.Empty(EffectManager.Instance.GetComponentsInChildren<MoveEffect>(true));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void ABossStageAttacksOnItsTimer()
 		{
 			StartStage(15);
