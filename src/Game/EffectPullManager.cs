@@ -65,6 +65,7 @@ namespace Game
                     __obj.transform.localPosition = setPos;
                     _activeList.Add(__obj);
                     _waitinglist.RemoveAt(i);
+                    break;
                 }
             }
         }
@@ -85,6 +86,7 @@ namespace Game
                     __obj.transform.localScale = Vector3.one;
                     _activeList.Add(__obj);
                     _waitinglist.RemoveAt(i);
+                    break;
                 }
             }
         }
@@ -141,7 +143,11 @@ namespace Game
             while (_activeList.Count > 0)
             {
 
-                _waitinglist.Add(_activeList[0]);
+                var __obj = _activeList[0];
+                __obj.SetActive(false);
+                __obj.transform.parent = transform;
+                __obj.name = __obj.name.Replace("(Clone)", "");
+                _waitinglist.Add(__obj);
                 _activeList.RemoveAt(0);
             }
         }
