@@ -228,7 +228,7 @@ namespace Game
             // fix disp level.
             _spLevelBG.spriteName = "box_grade" + grade;
             // For example, grade 3 gives sprite "box_grade3" and outline _arrColor[2].
-            _txtLevel.effectColor = _arrColor[grade-1];
+            _txtLevel.effectColor = _arrColor[Mathf.Min(grade, _arrColor.Length) - 1];
             _txtLevel.color = Color.white;
             
             // 캐릭터 보유수 상태
