@@ -46,8 +46,8 @@ namespace Game
         void Awake()
         {
             m_particleSystem = GetComponent<ParticleSystem>();
-            // Accumulated time is reset only here, so an object that is disabled and enabled again
-            // keeps the time it has already used.
+            // Accumulated time is also reset on enable and when a move completes, so a reused
+            // object starts with the full moveTime.
             m_fAccumMoveTime = 0;
 
         }
@@ -55,6 +55,7 @@ namespace Game
         void OnEnable()
         {
             _startPoint = transform.localPosition;
+            m_fAccumMoveTime = 0;
             if (bEnableMoveStart == true)
             {
                 _effectLinearMove();
@@ -168,6 +169,7 @@ namespace Game
             if (moveEnd != null) moveEnd();
             if (moveEndObj != null) moveEndObj(this.gameObject);
             m_particleSystem.Stop();
+            m_fAccumMoveTime = 0;
         }
     }
 }
