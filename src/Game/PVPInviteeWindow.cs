@@ -105,6 +105,7 @@ namespace Game
 					// An empty rankings array leaves both the empty panel and the list as they
 					// were.
 					if(res.result.matchFriendRankings.Length != 0) {
+						_friend.Clear();
 						for(int i = 0; i < res.result.matchFriendRankings.Length; i ++) {
 							// The player's own ranking entry is never offered as an invitee.
 							if (res.result.matchFriendRankings[i].matchRanking.mine)
@@ -118,7 +119,7 @@ namespace Game
 							{
 							_friend.Add(new Net.BaseModel());
 							// _friend_cnt starts at 0 on every response, so this relies on _friend
-							// being empty when the response arrives (reset clears it first).
+							// being cleared just before this loop.
 							_friend[_friend_cnt]["slotnum"] = _slotNum;
 							_friend[_friend_cnt]["name"] = res.result.matchFriendRankings[i].matchRanking.gameFriend.displayName;
 							_friend[_friend_cnt]["picUrl"] = res.result.matchFriendRankings[i].matchRanking.gameFriend.pictureUrl;
