@@ -15,7 +15,7 @@ namespace Game
             // Lifetime is one loop of the system's duration; particles still alive after it are
             // cut off.
             _endTime = _particleSystem.duration;
-            Hide();
+            _particleSystem.Stop();
         }
 
         public void Show()
