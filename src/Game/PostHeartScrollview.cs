@@ -105,6 +105,7 @@ namespace Game
 			private UISprite _spBG;
 			private Color _originBgColor;
 			private DateTime _setModelTime;
+			private Coroutine _timerCoroutine;
 
 			public GridItem ()
 			{
@@ -163,8 +164,8 @@ namespace Game
 
 				if ( param["setModelTime"] != null ) _setModelTime = Convert.ToDateTime( param["setModelTime"] );
 
-				StopCoroutine( _remainTimer() );
-				StartCoroutine(_remainTimer());
+				if ( _timerCoroutine != null ) StopCoroutine( _timerCoroutine );
+				_timerCoroutine = StartCoroutine(_remainTimer());
 			}
 
 			/// <summary>
