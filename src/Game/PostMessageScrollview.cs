@@ -100,6 +100,7 @@ namespace Game
 
 			private STPost _post;
 			private DateTime _setModelTime;
+			private Coroutine _timerRoutine;
 
 			public GridItem ()
 			{
@@ -137,8 +138,8 @@ namespace Game
 				// the moment of receipt.
 				if ( param["setModelTime"] != null ) _setModelTime = Convert.ToDateTime( param["setModelTime"] );
 
-				StopCoroutine( _remainTimer() );
-				StartCoroutine(_remainTimer());
+				if ( _timerRoutine != null ) StopCoroutine( _timerRoutine );
+				_timerRoutine = StartCoroutine(_remainTimer());
 			}
 
 			private IEnumerator _remainTimer()
