@@ -237,6 +237,7 @@ namespace Game
 			private UISprite _spBG;
 			private Color _originBgColor;
 			private DateTime _setModelTime;
+			private Coroutine _timerRoutine;
 
 			public GridItem ()
 			{
@@ -360,8 +361,8 @@ namespace Game
 				else
 					SetDisplayPostGiftScrollview ();
 				
-				StopCoroutine( _remainTimer() );
-				StartCoroutine(_remainTimer());
+				if ( _timerRoutine != null ) StopCoroutine( _timerRoutine );
+				_timerRoutine = StartCoroutine(_remainTimer());
 			}
 
 			private void _onClickRead(MouseEvent2D evt)
