@@ -137,7 +137,7 @@ namespace Game
 					}
 
 					if (this.m_enable.Equals(false)
-					    && (this.m_enable && this.m_enableSkill))
+					    || (this.m_enable && this.m_enableSkill))
 					{
 						this.m_buttonSkill.enable = this.m_enable;
 					}
