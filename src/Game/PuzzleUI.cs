@@ -780,8 +780,8 @@ namespace Game
 
 		public void HideIndicatorByPlusMinusBonus( )
 		{
-			m_indicatorController.AddEventListener( "show", onEventIndicatorController );
-			m_indicatorController.ShowIndicatorByPlusMinusBonus( );
+			m_indicatorController.AddEventListener( "hide", onEventIndicatorController );
+			m_indicatorController.HideActiveIndicator( );
 		}
 
 		public void HideActiveIndicator( )
