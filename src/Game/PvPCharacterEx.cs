@@ -36,6 +36,7 @@ namespace Game
         private UILabel m_textUserName;
         private Vector3 m_vecMovePos = new Vector3(0, 0, 0);
         private Vector3 m_vecMovePosCorner = new Vector3(0, 0, 0);
+        private float m_fCornerMoveTime = TWEEN_TIME_MOVE_X;
 
         /// <summary>
         /// Despite the name, this holds a distance along the path in the same units as
@@ -301,6 +302,7 @@ namespace Game
                 if (listConering.Count > 0)
                 {
                     int i = 0;
+                    m_fCornerMoveTime = TWEEN_TIME_MOVE_X / (listConering.Count + 1);
 
                     // 코너 하나씩 지나감.
                     for (i = 0; i < listConering.Count; i++)
@@ -401,8 +403,8 @@ namespace Game
 
         private void DelayedCornerMove(Vector3 Vec) 
         {
-            // Leg duration reads listConering.Count when the hop fires, not when it was queued.
-            Tween tween = transform.DOLocalMove(Vec, TWEEN_TIME_MOVE_X / (listConering.Count + 1));
+            // Leg duration is the one stored when the hops were queued.
+            Tween tween = transform.DOLocalMove(Vec, m_fCornerMoveTime);
         }
 
         public void SetMainCharacterSpriteName(string _name)
