@@ -113,13 +113,14 @@ public class ResultWindowCoopDestroy : MonoWindow
 				_spCharacterMain.mainTexture = CharacterInspector.instance.getTexture(_userCharacterData.character.ToString());
 					
 
-				string[] strId = _userMatchRecord.userMatch.matchRanking.gameFriend.mid.Split(':');
+				string[] strId = _userMatchRecord.userMatch.matchRanking.gameFriend != null ? _userMatchRecord.userMatch.matchRanking.gameFriend.mid.Split(':') : null;
 
 
 				
 
 				// A null or empty picture URL falls back to the bundled placeholder profile image.
-				if(_userMatchRecord.userMatch.matchRanking.gameFriend.pictureUrl == string.Empty || 
+				if(_userMatchRecord.userMatch.matchRanking.gameFriend == null ||
+				   _userMatchRecord.userMatch.matchRanking.gameFriend.pictureUrl == string.Empty || 
 				   _userMatchRecord.userMatch.matchRanking.gameFriend.pictureUrl == null)
 				{
 					_textureProfile.mainTexture = Resources.Load("common_profile_none") as Texture;
@@ -709,7 +710,8 @@ public class ResultWindowCoopDestroy : MonoWindow
 
 					// Contribution data is filled in only from the local player's own record,
 					// using the locally stored profiles of both players.
-					if(_matchResult.userMatchRecords[i].userMatch.matchRanking.gameFriend.mid == Player.instance.m.mid)
+					if(_matchResult.userMatchRecords[i].userMatch.matchRanking.gameFriend != null &&
+					   _matchResult.userMatchRecords[i].userMatch.matchRanking.gameFriend.mid == Player.instance.m.mid)
 					{
 						ContributionData data = new ContributionData();
 						data.displayName = SharedIngameData.instance.playerProfile.displayName;
