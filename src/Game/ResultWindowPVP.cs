@@ -817,10 +817,10 @@ namespace Game
                     MCharacter sub = null;
                     info = _userMatchRecord.userMatch.matchRanking.character;
                     _spCharacterMain.mainTexture = CharacterInspector.instance.getTexture(info.character.ToString());
-                    string[] tempMid = _userMatchRecord.userMatch.matchRanking.gameFriend.mid.Split(':');
+                    string[] tempMid = _userMatchRecord.userMatch.matchRanking.gameFriend != null ? _userMatchRecord.userMatch.matchRanking.gameFriend.mid.Split(':') : null;
 
                     // An empty or missing picture URL falls back to the bundled placeholder image.
-                    if (_userMatchRecord.userMatch.matchRanking.gameFriend.pictureUrl == string.Empty || _userMatchRecord.userMatch.matchRanking.gameFriend.pictureUrl == null)
+                    if (_userMatchRecord.userMatch.matchRanking.gameFriend == null || _userMatchRecord.userMatch.matchRanking.gameFriend.pictureUrl == string.Empty || _userMatchRecord.userMatch.matchRanking.gameFriend.pictureUrl == null)
                     {
                         _textureProfile.mainTexture = Resources.Load<Texture>("common_profile_none");
                     }
