@@ -87,6 +87,7 @@ namespace Game
                         GameObject __effectObj = __sceneEffect.GetChild(i).gameObject;
                         // Added to the source object, so every Instantiate copy carries
                         // TimeToDestroy too.
+                        __effectObj.SetActive(false);
                         __effectObj.AddComponent<TimeToDestroy>();
                         _effects.Add(__effectObj);
                     }
