@@ -91,10 +91,12 @@ namespace Game
             
             if (_anim != null) {
 				_anim.gameObject.SetActive(true);
+				_anim.Play ("start");
+				_anim.Update (0f);
 
 				FinishAniimationEvent animEvent = _anim.gameObject.AddComponent<FinishAniimationEvent>();
 				if (animEvent != null) {
-					// The event must be attached before the clip starts playing.
+					// The event must be attached before the clip reaches its end.
 					animEvent.SetLastAnim (ref _anim, _nextScene);
 				}
 				_anim.Play ("start");

@@ -184,6 +184,11 @@ namespace UnityEngine
 			player.Advance(gameObject, deltaTime * speed);
 		}
 
+		public void Update(float deltaTime)
+		{
+			Tick(deltaTime);
+		}
+
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
 		{
 			AnimatorClipInfo info = new AnimatorClipInfo();
