@@ -4869,25 +4869,25 @@ namespace Game
 				m_dicSkillCoolTimeDec[ItemType.Shuffle] =  (float)(skillInfo.levelFactor) / 100;
 			}
 
-			skillInfo = IsPassiveSkill(IngameSkillType.Ingame_Skill_HintCoolTime);
+			skillInfo = IsPassiveSkill(IngameSkillType.Ingame_Skill_HammerCoolTime);
 			if (skillInfo != null)
 			{
 				m_dicSkillCoolTimeDec[ItemType.Hammer] = (float)(skillInfo.levelFactor) / 100;
 			}
 
-			skillInfo = IsPassiveSkill(IngameSkillType.Ingame_Skill_HintCoolTime);
+			skillInfo = IsPassiveSkill(IngameSkillType.Ingame_Skill_BombCoolTime);
 			if (skillInfo != null)
 			{
 				m_dicSkillCoolTimeDec[ItemType.Bomb] = (float)(skillInfo.levelFactor) / 100;
 			}
 
-			skillInfo = IsPassiveSkill(IngameSkillType.Ingame_Skill_HintCoolTime);
+			skillInfo = IsPassiveSkill(IngameSkillType.Ingame_Skill_FreezeCoolTime);
 			if (skillInfo != null)
 			{
 				m_dicSkillCoolTimeDec[ItemType.Freeze] = (float)(skillInfo.levelFactor) / 100;
 			}
 
-			skillInfo = IsPassiveSkill(IngameSkillType.Ingame_Skill_HintCoolTime);
+			skillInfo = IsPassiveSkill(IngameSkillType.Ingame_Skill_BlindCoolTime);
 			if (skillInfo != null)
 			{
 				m_dicSkillCoolTimeDec[ItemType.Blind] = (float)(skillInfo.levelFactor) / 100;
@@ -4953,6 +4953,7 @@ namespace Game
 
 						m_hittedSkillData = new SkillData(string.Empty, 0f, 0f, 1f);
 					}
+					m_listHittedSkillData.Clear();
 
 					_effectSE = "se_40";
 					SoundManager.instance.play(_effectSE, 0f, 1, 1f, -1f);
