@@ -51,6 +51,11 @@ namespace Game
 		/// <param name="_endPos">최종 UI 위치.</param>
 		public override void Show( Vector3 _endPos )
 		{
+			DOTween.Kill( TWEEN_ID, false );
+			DOTween.Kill( m_spTopIce.transform, false );
+			DOTween.Kill( m_spLeftIce.transform, false );
+			DOTween.Kill( m_spRightIce.transform, false );
+
 			// Resets to the same hidden state that onUpdateEnable(0) gives, so each Show starts
 			// from the same state.
 			Vector3 topIcePos = m_spTopIce.transform.localPosition;
