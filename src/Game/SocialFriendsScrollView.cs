@@ -279,7 +279,7 @@ namespace Game
                 _btnRequest = Finder.findChild<ButtonForNGUI>(transform, "btns/btnRequest");
                 _spFrame = Finder.findChild<UISprite>(transform, "profilePic/profileBox");
 
-                _btnSend.onMouseEvent = _onClickEvent;
+                _btnSend.onMouseClick = _onClickEvent;
                 _btnRemove.onMouseClick = _onClickEvent;
                 _btnProfile.onMouseClick = _onClickEvent;
                 _btnRequest.onMouseClick = _onClickEvent;
