@@ -76,15 +76,15 @@ namespace Game
 
         void _reqAccept(string sMid, bool isDeny)
         {
-            // The mid and choice are kept in fields for _onLoadAccept, which reads whatever was
-            // answered last.
+            // The mid and choice are kept in fields for _onLoadAccept. Each reply sets its own
+            // request's values before reading them.
             _sMid = sMid;
             _isDeny = isDeny;
 
             Http http = new Http();
             http["inviterMid"] = sMid;
             http["deny"] = isDeny;
-            http.send("social/friends/game/accept", "get", _onLoadAccept);
+            http.send("social/friends/game/accept", "get", res => { _sMid = sMid; _isDeny = isDeny; _onLoadAccept(res); });
         }
 
         void _onLoadAccept(Response res)

@@ -242,6 +242,27 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void FriendRequestsAnsweredBeforeTheFirstReplyDropBothRows()
+		{
+			SignIn(true);
+			lock (server.stateLock)
+				server.state.requested.Add(server.state.users[0]);
+			UISocial social = OpenSocial();
+			Transform grid = social.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 3));
+			Tap(social.transform, "Container_0/tab_2");
+			Assert.True(Run(() => Rows(grid).Count == 2));
+
+			List<Transform> rows = Rows(grid);
+			Tap(rows[0], "btnYes");
+			Tap(rows[1], "btnNo");
+			Assert.True(Run(() => Rows(grid).Count == 0));
+			Assert.Contains(server.state.friends, f => f.displayName == "Hana");
+			Assert.DoesNotContain(server.state.friends, f => f.displayName == "Tae");
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void RecommendedUsersAreListedAndOneIsAskedToBeAFriend()
 		{
 			SignIn(true);
