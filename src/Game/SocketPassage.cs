@@ -1915,7 +1915,7 @@ namespace Game
                             teamCoopTable.Add(nTeamIndex, nBlockCount);
                         }
 
-                        Debug.Log(" 0번 팀 깬 갯수 " + teamCoopTable[0] + " 1번 팀 깬 갯수 : " + teamCoopTable[1]);
+                        Debug.Log(" 0번 팀 깬 갯수 " + (teamCoopTable.ContainsKey(0) ? teamCoopTable[0] : 0) + " 1번 팀 깬 갯수 : " + (teamCoopTable.ContainsKey(1) ? teamCoopTable[1] : 0));
 
                         DispatchEvent(new SocketEvent("socket", SocketType.RECEIVE_REMOVE_BLOCKS_COUNT, teamCoopTable, new Dictionary<int, List<Grid>>(), 0, 0, 0, this));
                     }
