@@ -97,7 +97,7 @@ namespace Game
 
 					if (stGoodsList == null)
 					{
-						continue;
+						stGoodsList = new STGoodsList[0];
 					}
 
 					// The amount stays 0 when the player owns none of this item.
@@ -144,7 +144,7 @@ namespace Game
 			{
 				bool IsHave = false;
 
-				STGoodsList[] stGoodsList = Player.instance.ownGoods;
+				STGoodsList[] stGoodsList = Player.instance.ownGoods ?? new STGoodsList[0];
 
 				for (int j = 0; j < stGoodsList.Length; ++j)
 				{
