@@ -762,6 +762,7 @@ namespace Game {
             if (_coVsModeTime != null) {
                 StopCoroutine(_coVsModeTime);
             }
+            _coVsModeTime = StartCoroutine(_commonTimer(end, _txtVsMode, EnumMenu.BATTLEWORLD));
         }
 
         // competiton
