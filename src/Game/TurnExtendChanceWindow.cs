@@ -329,6 +329,8 @@ namespace Game
                 // turns were paid.
                 m_bUseCoupon = Convert.ToBoolean(m["hasCoupon"]);
 
+                // The countdown is held while the request is in flight.
+                m_bCheckLoad = false;
                 // m_nExtendCount is sent to the server as the index.
                 SendHttpBuyTurnExtensionData(m_nFlagSendTurn, m_nStageNum, m_nExtendCount);
             }
@@ -363,6 +365,10 @@ namespace Game
                 }
 
                 hide();
+            }
+            else
+            {
+                m_bCheckLoad = true;
             }
         }
     }
