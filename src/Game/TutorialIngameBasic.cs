@@ -90,6 +90,11 @@ namespace Game
 				}
 			}
 
+			if (nCurrentPage == 5)
+			{
+				transPage [5].gameObject.GetComponent<BasicTutorialPage_ItemExplain> ().DisplayItemExplain (nCurrentItemPage);
+			}
+
 			DoPlayTutorialBasic ();
 		}
 
