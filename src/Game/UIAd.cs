@@ -118,7 +118,7 @@ namespace Game
             // hides at once. Other types leave it open.
             if(_eAdType == eAdRequestType.IN_STORY)
             {
-                param.onClose = onCloseResultWindow;
+                prm.onClose = onCloseResultWindow;
             }
 
             WindowsManager.instance.show<UIItemPurchaseResultWindow>("storyworld/ui_itemPurchaseResult", prm, true, true);
