@@ -546,12 +546,13 @@ namespace Game {
 				_items[i].userMatchRecord		= matchResult.userMatchRecords[i];
 			}
 
+			// Enabled only after items are filled, so the result animation never plays over empty
+			// data, and before the best player is filled so its clips can be read.
+			_animator.enabled = true;
+			_animator.Update(0f);
 			// The best player panel always reads item 0, so record 0 from the server is taken as
 			// the best player. Item 0 is hidden in the list for the same reason.
 			_initBestPlayer();
-			// Enabled only after items and the best player are filled, so the result animation
-			// never plays over empty data.
-			_animator.enabled = true;
 			_initialized = true;
 
 			// A socket "cancel" hides retry. The handler removes itself from the dispatcher that
