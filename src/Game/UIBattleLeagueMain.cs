@@ -192,7 +192,7 @@ namespace Game
 			// Runs only while an end time is known.
 			if(0 < _lEndTime)
 			{
-				_lEndTime += (long)Time.timeScale;
+				_lServerTime += (long)(Time.deltaTime * 1000);
 				_setUpdateTime();
 			}
 		}

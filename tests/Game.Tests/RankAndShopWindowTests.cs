@@ -175,6 +175,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LeagueMainResetTimeCountsDownAsTimePasses()
+		{
+			Engine.sceneLoader = name =>
+			{
+				GameObject root = new GameObject(name);
+				root.isPlaceholder = true;
+				root.AddComponent<SceneLeague>();
+			};
+			SceneChanger.instance.change(SCENE.LEAGUE);
+			UIBattleLeague lobby = null;
+			Assert.True(Run(() => (lobby = Find<UIBattleLeague>()) != null));
+			UIBattleLeagueMain main = lobby.transform.Find("league_main").GetComponent<UIBattleLeagueMain>();
+			main.Show();
+			Assert.True(Run(() => Text(main, "ui/rank/scrollview/grid/item_0/txtName") != null));
+			// "BATTLE_RESETTIME days hours minutes": the minutes left until the league resets.
+			Func<int> minutesLeft = () =>
+			{
+				string[] parts = Text(main, "ui/txtLeagueTime").Split(' ');
+				return int.Parse(parts[1]) * 1440 + int.Parse(parts[2]) * 60 + int.Parse(parts[3]);
+			};
+			int before = minutesLeft();
+			Engine.RunFrames(1900);
+			int after = minutesLeft();
+			Assert.InRange(before - after, 1, 2);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void PartsGachaAskShowsThePartsSummonPriceAndAnswersOk()
 		{
 			// The character shop keeps its products for the parts summon.
