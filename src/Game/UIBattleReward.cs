@@ -162,6 +162,8 @@ namespace Game
 						return;
 					}
 
+					this.gameObject.SetActive (true);
+
 					if (_spIcon != null)
 						_spIcon.spriteName = ProductInspector.instance.ItemIcon (goods.goodsType);
 
