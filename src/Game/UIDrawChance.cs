@@ -358,6 +358,11 @@ namespace Game
                     }
                 }
 
+                for(int i = _nGrade; i < _listStar.Count; i++)
+                {
+                    _listStar[i].SetActive(false);
+                }
+
                 if(null != _grid)
                 {
                     _grid.Reposition();
