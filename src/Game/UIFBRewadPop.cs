@@ -35,6 +35,7 @@ namespace Game
 			_btnOK.onMouseClick = _onClick;
 			_btnOK.SetText ("txt", Languages.instance.find ("BTN_OK"));
 			_btnClose = Finder.findChild<ButtonForNGUI> (transform, "foundation/btnClose");
+			_btnClose.onMouseClick = _onClick;
 		}
 
 		public override void init ()

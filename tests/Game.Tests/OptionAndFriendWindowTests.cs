@@ -238,5 +238,21 @@ namespace Game.Tests
 			Assert.True(Run(() => Find<UIFBConnect>() == null, 60));
 			Assert.Empty(Engine.errors);
 		}
+
+		[Fact]
+		public void FacebookRewardPopupClosesWithItsCloseButton()
+		{
+			// As a first Facebook link's reply opens it (UIOption, UIMiniRanking, UISocial).
+			WindowParam param = new WindowParam();
+			param["msg"] = Languages.instance.find("FB_LOGIN_REWARD");
+			param["item"] = new[] { new Api.STGoodsList { goodsType = "IT9003", amount = 10 } };
+			WindowsManager.instance.dialogue<UIFBRewadPop>("ui/ui_fbRewadPopup", param, true);
+			UIFBRewadPop pop = null;
+			Assert.True(Run(() => (pop = Find<UIFBRewadPop>()) != null && pop.initialized, 60));
+			Engine.RunFrames(2);
+			Tap(pop, "foundation/btnClose");
+			Assert.True(Run(() => Find<UIFBRewadPop>() == null, 60));
+			Assert.Empty(Engine.errors);
+		}
 	}
 }
