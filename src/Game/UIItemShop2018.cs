@@ -162,10 +162,10 @@ namespace Game
             switch (param["state"].ToString())
             {
                 case "stage":
-                    _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[2] });
+                    _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[(int)Category.Boost] });
                     break;
                 case "battle":
-                    _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[1] });
+                    _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[(int)Category.Boost] });
                     break;
                 case "boost":
                     _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[(int)Category.Boost] });
@@ -195,10 +195,10 @@ namespace Game
             switch (param["state"].ToString())
             {
                 case "stage":
-                    _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[2] });
+                    _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[(int)Category.Boost] });
                     break;
                 case "battle":
-                    _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[1] });
+                    _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[(int)Category.Boost] });
                     break;
                 case "boost":
                     _onClickTab(new MouseEvent2D() { type = TouchState.MOUSE_CLICK, target = _btnTabs[0] });
