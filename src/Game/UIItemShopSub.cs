@@ -126,7 +126,12 @@ namespace Game
                 }
             }
 
-            if (arrProdiders.Count == 0) return;
+            if (arrProdiders.Count == 0)
+            {
+                _scrollView.setModels(new BaseModel[0]);
+                _scrollView.sync();
+                return;
+            }
 
             // Each product is copied field by field into a BaseModel. GridItem.display reads these
             // keys back through param, so the key names must match.
