@@ -92,6 +92,9 @@ namespace Game
                     }
                 }
 
+                if (SelectedModel == null && skinList.Length > 0)
+                    SelectedModel = skinList[0];
+
                 scrollview.setModels(_SkinModel);
             }
 
@@ -103,7 +106,8 @@ namespace Game
             scrollview.display(0);
             // SelectItem highlights the row, shows or hides the buy button and sends the preview
             // to BaseWindow. BaseWindow must therefore be assigned before this call.
-            SelectItem(SelectedModel.goodsType);
+            if (SelectedModel != null)
+                SelectItem(SelectedModel.goodsType);
 
             _initialized = true;
         }
