@@ -122,6 +122,10 @@ namespace Game
 
                 // Reactivates the cell, since a recycled cell may have been hidden.
                 gameObject.SetActive(true);
+                if (null != _nobody) _nobody.gameObject.SetActive(false);
+                if (_texture != null) _texture.gameObject.SetActive(true);
+                if (_profile != null) _profile.gameObject.SetActive(true);
+                if (_spRank != null) _spRank.gameObject.SetActive(true);
 
                     if (!string.IsNullOrEmpty(_stRanking.gameFriend.facebookId))
                     {
@@ -163,8 +167,8 @@ namespace Game
                         // reactivated below.
                         _spine.SetActive(false);
 
-                        AvatarSystem.instance.change(_spine, _stRanking.gameFriend.userCharacter.character.ToString(), false);
-                        if (_stRanking.gameFriend.mid == Player.instance.m.mid)
+                        if (_stRanking.gameFriend.userCharacter != null) AvatarSystem.instance.change(_spine, _stRanking.gameFriend.userCharacter.character.ToString(), false);
+                        if (_stRanking.gameFriend.mid == Player.instance.m.mid && _stRanking.gameFriend.userCharacter != null)
                         {
                             AvatarSystem.instance.equipMyCharacterParts(_spine, _stRanking.gameFriend.userCharacter.character.ToString(), "idle", true, 1);
                         }
