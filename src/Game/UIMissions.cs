@@ -715,7 +715,7 @@ namespace Game
                     goodsList.Add(g);
 
                     string desc = Languages.instance.exchange(Languages.instance.find("DESC_ACV_" + _achieve.achieveType), _achieve.maxProgress.ToString());
-                    string title = Languages.instance.find(Languages.instance.find("NAME_ACV_"+_achieve.achieveType));
+                    string title = Languages.instance.find("NAME_ACV_"+_achieve.achieveType);
                     ProductInspector.instance.showRewardPop(title, desc, 1, goodsList, true);
                     isComplete = true;
 
