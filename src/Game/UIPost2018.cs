@@ -160,7 +160,7 @@ namespace Game {
                     script.itemOrigin = _originItems[1];
                     script.empty = _empty;
 
-                    script.onLoadFriendListEvent -= _onLoadFriendListEvent;
+                    script.onLoadFriendListEvent += _onLoadFriendListEvent;
                     _txtFriendCount.gameObject.SetActive(true);
                     // Placeholder until the friend list reports its counts.
                     _txtFriendCount.text = "-/-";

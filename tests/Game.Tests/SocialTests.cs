@@ -263,6 +263,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PostBoxFriendsTabShowsTheFriendCount()
+		{
+			SignIn(true);
+			UIPost2018 post = OpenPost2018();
+			Tap(post.transform, "tab_1");
+			Assert.True(Run(() => Rows(post.transform.Find("scrollview/grid")).Count == 3));
+			Assert.Equal("03/30", Text(post.transform, "foundation/txtFriendCount"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void RecommendedUsersAreListedAndOneIsAskedToBeAFriend()
 		{
 			SignIn(true);
