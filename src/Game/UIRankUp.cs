@@ -145,7 +145,7 @@ namespace Game
 
 			// The friend spins two full turns (720°) while flying to outPoint, both over 0.3 s.
 			_user_1.transform.DOMove(_outPoint.transform.position, 0.3f);
-			_user_1.transform.DOLocalRotate(new Vector3(0f, 0f, 720f), .3f);
+			_user_1.transform.DOLocalRotate(new Vector3(0f, 0f, 720f), .3f, RotateMode.FastBeyond360);
 			yield return new WaitForSeconds(.3f);
 
 			SoundManager.instance.playSE("se_10combo_voice", _soundVol: 1f);
