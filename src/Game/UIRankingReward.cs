@@ -33,7 +33,7 @@ namespace Game {
 
             this._txtMyRanking = Finder.findChild<UILabel>(this.transform, "txtMyRanking");
             _txtRewardpost = Finder.findChild<UILabel>(this.transform,
-                "txtMyRanking");
+                "txtRewardpost");
             _txtStaticMyRanking = Finder.findChild<UILabel>(this.transform,
                 "txtStaticMyRanking");
 

@@ -107,6 +107,16 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
+		[Fact]
+		public void RankingRewardShowsMyRankAndTheTipApart()
+		{
+			STRanking[] rankings = Get("social/starRanking").starRanking;
+			UIRankingReward window = Show<UIRankingReward>("ui/ui_rankingReward", Param("lastWeekStarRankings", rankings, "lastWeekRankingRewards", new[] { new STGoodsList { goodsType = "IT9003", amount = 5 } }));
+			Assert.Equal("COMPETITION_RESULT_RANK4 4", Text(window, "txtMyRanking"));
+			Assert.Equal(Languages.instance.find("RANKING_REWARD_TIP"), Text(window, "txtRewardpost"));
+			Assert.Empty(Engine.errors);
+		}
+
 		static STMatchRankingReward Reward(int min, int max, string goodsType, int amount)
 		{
 			return new STMatchRankingReward { rangeMin = min, rangeMax = max, rewards = new[] { new STGoodsList { goodsType = goodsType, amount = amount } } };
