@@ -113,7 +113,7 @@ namespace Game {
 
 		private void _checkBeginOrEnd() {
 			// Probes the next page by loading it, so each page move loads up to two textures.
-			if( false == ( null != AssetBundleManager.instance.loadFromFile<Texture2D>( "tutorial/" + _sStep + "_" + ( _nPage+1 ) ) ) ) {
+			if( false == ( null != AssetBundleManager.instance.loadFromFile<Texture2D>( "tutorial/" + _sStep.ToLower() + "_" + ( _nPage+1 ) ) ) ) {
 				_btnNext.gameObject.SetActive( false );
 				_btnClose.gameObject.SetActive( true );
 			} else {
