@@ -102,7 +102,7 @@ namespace Game
         {
             GridItemBase2 grid = evt.target as GridItemBase2;
 
-            if (evt.type != TouchState.MOUSE_CLICK || null == grid)
+            if (evt.type != TouchState.MOUSE_CLICK || null == grid || grid.modelIndex >= _tutorials.Length)
                 return;
 
             // CHARACTER, QUESTWORLD and STORYWORLD are never launched from this list. Every other
