@@ -94,7 +94,7 @@ namespace Game
 			}
 			else
 			{
-				_webViewObject.LoadURL("StreamingAssets/" + url.Replace(" ", "%20"));
+				_webViewObject.LoadURL((Application.platform == RuntimePlatform.Android ? "file:///android_asset/" : "file://" + Application.streamingAssetsPath + "/") + url.Replace(" ", "%20"));
 			}
 		}
 

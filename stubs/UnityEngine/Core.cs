@@ -65,6 +65,12 @@ namespace UnityEngine
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 	}
 
+	public enum RuntimePlatform
+	{
+		LinuxPlayer = 13,
+		Android = 11
+	}
+
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
@@ -97,6 +103,12 @@ namespace UnityEngine
 		public static string identifier = "com.game.app";
 		public static string lastOpenedURL;
 		public static bool isQuitting;
+		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+
+		public static string streamingAssetsPath
+		{
+			get { return Path.Combine(dataPath, "StreamingAssets"); }
+		}
 
 		public static string persistentDataPath
 		{
