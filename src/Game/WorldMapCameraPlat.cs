@@ -153,7 +153,7 @@ namespace Game {
 				//상단 끝에 도달한 경우 ( 다음 월드 불러와야함 )
 				GameConfig.worldHeadNum++;
 				if (GameConfig.worldHeadNum + GameConfig.worldBgBufferNums > GameConfig.maxWorldNums) {
-					GameConfig.worldHeadNum = GameConfig.maxWorldNums - GameConfig.worldBgBufferNums;
+					GameConfig.worldHeadNum = Mathf.Max(0, GameConfig.maxWorldNums - GameConfig.worldBgBufferNums);
 					y = _fWorldMaxY;
 					_fVelocity = 0;
 					_fCloudsVelocity = 0;
