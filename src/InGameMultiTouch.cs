@@ -148,9 +148,8 @@ public class InGameMultiTouch : MonoBehaviour
                 }
                 else if (_touchPhase == TouchPhase.Canceled)
                 {
-                    // A cancelled touch maps to BeganAndEnded, which raises no event, so it never
-                    // sends MOUSE_UP.
-                    _phase = NativeTouchPhase.BeganAndEnded;
+                    // A cancelled touch maps to Ended, so it sends MOUSE_UP like a normal release.
+                    _phase = NativeTouchPhase.Ended;
                 }
                 else if (_touchPhase == TouchPhase.Ended)
                 {
