@@ -367,8 +367,8 @@ public class WindowsManager : MonoBehaviour, IMemory
 	}
 	
 	/// <summary>
-	/// Removes one null entry per pass and recurses until none is left, dropping the queue entry at
-	/// the same index.
+	/// Removes one null entry per pass and recurses until none is left, dropping that window's queue
+	/// entry.
 	/// </summary>
 	private void _removeNullWindowsFromList()
 	{
@@ -378,9 +378,11 @@ public class WindowsManager : MonoBehaviour, IMemory
 		{
 			if (null == _listWindow[i])
 			{
+				int qi = (object)_listWindow[i] != null ? _listQueue.FindIndex(e => e.id == _listWindow[i].id) : i;
 				MonoContainerManager.instance.remove(_listWindow[i]);
 				_listWindow.RemoveAt(i);
-				_listQueue.RemoveAt(i);
+				if (qi >= 0 && qi < _listQueue.Count)
+					_listQueue.RemoveAt(qi);
 				null_founded = true;
 				break;
 			}
@@ -728,8 +730,9 @@ public class WindowsManager : MonoBehaviour, IMemory
 
 		// 생성된 리스트 중에서 전환하려는 리스트를 관리하는 Queue를 삭제하고
 		// Queue의 맨 끝에 다시 넣어줌으로써 우선순위를 맨 끝으로 밀어올린다.
-		STWindowQueue queue = _listQueue[idx]; 
-		_listQueue.RemoveAt(idx);
+		int qi = _listQueue.FindIndex(e => e.id == w.id);
+		STWindowQueue queue = _listQueue[qi]; 
+		_listQueue.RemoveAt(qi);
 		_listWindow.RemoveAt(idx);
 		
 		_listQueue.Add(queue);
@@ -752,7 +755,7 @@ public class WindowsManager : MonoBehaviour, IMemory
 
 		// A top window with "dimmed" false leaves the dim behind the window under it, without
 		// fading it in.
-		if (null != current() && current().param["dimmed"] != null && Convert.ToBoolean(current().param["dimmed"]) == false 
+		if (null != current() && current().param != null && current().param["dimmed"] != null && Convert.ToBoolean(current().param["dimmed"]) == false 
 			&& _listWindow.Count > 1)
 		{
 			_dimned.depth = _listWindow[_listWindow.Count-2].depth - 50;
@@ -982,7 +985,7 @@ public class WindowsManager : MonoBehaviour, IMemory
 		{
 			go.transform.parent = _emergencyCamera.transform;
 		}
-		else if(q.param != null && q.param["attachEmergency"] != null )
+		else if(q.param != null && q.param["attachEmergency"] != null && null != _emergencyCamera)
 		{
 			go.transform.parent	= _emergencyCamera.transform;
 		}
