@@ -280,6 +280,8 @@ namespace Game
                 }
 
                 m_bUseCoupon = System.Convert.ToBoolean(m["hasCoupon"]);
+                // The countdown is held while the request is in flight.
+                m_bCheckLoad = false;
                 SendHttpBuyTimeExtensionData(m_nFlagSendTime, m_nStageNum, m_nExtendCount);
             }
         }
@@ -314,6 +316,10 @@ namespace Game
 
                 hide();
                 
+            }
+            else
+            {
+                m_bCheckLoad = true;
             }
         }
 
