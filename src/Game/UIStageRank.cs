@@ -332,6 +332,18 @@ namespace Game
 				}
 
 				this.gameObject.SetActive(true);
+				if (null != _nobody) {
+					_nobody.gameObject.SetActive (false);
+				}
+				if (_texture != null) {
+					_texture.gameObject.SetActive (true);
+				}
+				if (_profile != null) {
+					_profile.gameObject.SetActive (true);
+				}
+				if (_spRank != null) {
+					_spRank.gameObject.SetActive (true);
+				}
 
 				// A picture is fetched only for players with a linked Facebook id.
 				if (!string.IsNullOrEmpty (_stRanking.gameFriend.facebookId)) {
