@@ -140,7 +140,7 @@ public class UIOption : MonoWindow {
 
 	private void _onCopyBtn(MouseEvent2D evt)
 	{
-		UniClipboard.SetText (((object)Player.instance.m.mid).ToString());
+		UniClipboard.SetText (Player.instance.m.mid.ToString());
 		_notifyCopyBtn (true);
 	}
 	private void _notifyCopyBtn(bool success)
@@ -256,7 +256,7 @@ public class UIOption : MonoWindow {
 		_btnFb.onMouseClick = _onMouseClick;
 		_btnPage.onMouseClick = _onMouseClick;
 
-		Finder.findChild<UILabel>(base.transform, "userInfo/txtID").text = ((object)Player.instance.m.mid).ToString ();
+		Finder.findChild<UILabel>(base.transform, "userInfo/txtID").text = Player.instance.m.mid.ToString ();
 
 		
 		this._soundStatus();
