@@ -123,11 +123,11 @@ namespace Game
 			}
 			// With no gift, the Get button's collider is off and both mask sprites cover the gift
 			// area.
-			bool flag = mCsvItem != null;
-			this._btnGet.GetComponent<BoxCollider>().enabled = flag;
+			bool hasGift = mCsvItem != null;
+			this._btnGet.GetComponent<BoxCollider>().enabled = hasGift;
 			for (int i = 0; i < this._spGiftMask.Length; i++)
 			{
-				this._spGiftMask[i].gameObject.SetActive(!flag);
+				this._spGiftMask[i].gameObject.SetActive(!hasGift);
 			}
 			this._initialized = true;
 		}
