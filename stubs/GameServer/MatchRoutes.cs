@@ -357,7 +357,6 @@ namespace GameServer {
 			int npc = req.num( "npcClearBlocks" );
 			bool win = null != me ? me.winner : req.flag( "cleared" ) || npc < mine;
 			bool draw = null != me ? !ended.Any( p => p.winner ) : !req.flag( "cleared" ) && npc == mine;
-			int exp = win ? 30 : 10;
 			if ( null == me ) {
 				_league( state , win , draw );
 			}
@@ -372,7 +371,7 @@ namespace GameServer {
 				}
 			}
 			state.countUp( "match" );
-			Goods reward = new Goods( State.COIN , win ? 300 : 100 );
+			Goods reward = _matchReward( win );
 			state.add( reward.goodsType , reward.amount );
 
 			if ( null != me ) {
@@ -380,14 +379,14 @@ namespace GameServer {
 					{ "matchResult" , new {
 						userMatchRecords = ended.Select( p => ( object )new {
 							userMatch = p == me ? _userMatch( null , 0 ) : _userMatch( p ),
-							gainExp = p.winner ? 30 : 10,
+							gainExp = _gainExp( p.winner ),
 							winner = p.winner,
 							draw = draw,
 							remainBlocks = p.remainBlocks,
 							contributionRate = 1f / ended.Count,
-							rewards = state.shape( new[] { new Goods( State.COIN , p.winner ? 300 : 100 ) } ),
+							rewards = state.shape( new[] { _matchReward( p.winner ) } ),
 						} ).ToArray( ),
-						rewards = ended.Select( p => state.shape( new[] { new Goods( State.COIN , p.winner ? 300 : 100 ) } )[ 0 ] ).ToArray( ),
+						rewards = ended.Select( p => state.shape( new[] { _matchReward( p.winner ) } )[ 0 ] ).ToArray( ),
 						match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ),
 						tutorialRewards = new object[ 0 ],
 					} },
@@ -396,13 +395,13 @@ namespace GameServer {
 
 			Friend rival = state.friends.FirstOrDefault( );
 			object[] records = {
-				new { userMatch = _userMatch( null , 0 ) , gainExp = exp , winner = win , draw = draw , remainBlocks = 0 , contributionRate = 0.5f , rewards = state.shape( new[] { reward } ) },
-				new { userMatch = _userMatch( rival , 1 ) , gainExp = win ? 10 : 30 , winner = !win && !draw , draw = draw , remainBlocks = 0 , contributionRate = 0.5f , rewards = new object[ 0 ] },
+				new { userMatch = _userMatch( null , 0 ) , gainExp = _gainExp( win ) , winner = win , draw = draw , remainBlocks = 0 , contributionRate = 0.5f , rewards = state.shape( new[] { reward } ) },
+				new { userMatch = _userMatch( rival , 1 ) , gainExp = _gainExp( !win ) , winner = !win && !draw , draw = draw , remainBlocks = 0 , contributionRate = 0.5f , rewards = new object[ 0 ] },
 			};
 			return state.withUser( new Dictionary<string , object> {
 				{ "matchResult" , new {
 					userMatchRecords = records,
-					rewards = state.shape( new[] { reward , new Goods( State.COIN , win ? 100 : 300 ) } ),
+					rewards = state.shape( new[] { reward , _matchReward( !win ) } ),
 					match4pPlayCount = Math.Max( 0 , 5 - state.count( "match" ) ),
 					tutorialRewards = new object[ 0 ],
 				} },
@@ -474,6 +473,20 @@ namespace GameServer {
 		}
 
 		/// <summary>
+		/// The experience that a match gives its winner and the others.
+		/// </summary>
+		private static int _gainExp( bool win ) {
+			return win ? 30 : 10;
+		}
+
+		/// <summary>
+		/// The coins that a match gives its winner and the others.
+		/// </summary>
+		private static Goods _matchReward( bool win ) {
+			return new Goods( State.COIN , win ? 300 : 100 );
+		}
+
+		/// <summary>
 		/// A league match's win, loss or draw in the user's record.
 		/// </summary>
 		private static void _league( State u , bool win , bool draw ) {
@@ -485,7 +498,7 @@ namespace GameServer {
 				u.leagueLose++;
 				u.leagueScore = Math.Max( 0 , u.leagueScore - LEAGUE_LOSE_SCORE );
 			}
-			u.matchExp += win ? 30 : 10;
+			u.matchExp += _gainExp( win );
 			u.leagueGrade = 1 + u.leagueScore / 300;
 		}
 
