@@ -162,8 +162,8 @@ namespace GameServer {
 						_pay( _spins[ premium ? 1 : 0 ] , 1 );
 					}
 				}
-				string[][] draws = _draws( premium ? PREMIUM_DRAW : NORMAL_DRAW );
-				int character = int.Parse( draws[ _pick( draws.Select( d => ( int )( _rate( d ) * 100 ) ).ToArray( ) ) ][ 0 ].Substring( "CHARACTER_".Length ) );
+				Func<string , string>[] draws = _draws( premium ? PREMIUM_DRAW : NORMAL_DRAW );
+				int character = int.Parse( draws[ _pick( draws.Select( d => ( int )( _rate( d ) * 100 ) ).ToArray( ) ) ]( "code" ).Substring( "CHARACTER_".Length ) );
 				state.addCharacter( character , 1 );
 				state.countUp( "spin" );
 				return state.characterTables( state.withUser( new Dictionary<string , object> {
@@ -211,25 +211,21 @@ namespace GameServer {
 		private const string PREMIUM_DRAW = "premium_draw";
 
 		/// <summary>
-		/// The rows of a group of the draw table: code, group and chance.
+		/// The rows of a group of the draw table.
 		/// </summary>
-		private static string[][] _draws( string group ) {
-			string[] lines = State.table( "drawchance" ) ?? new string[ 0 ];
-			string[] head = 0 < lines.Length ? lines[ 0 ].Split( ',' ) : new string[ 0 ];
-			int[] at = { Array.IndexOf( head , "code" ) , Array.IndexOf( head , "group" ) , Array.IndexOf( head , "chance" ) };
-			return lines.Skip( 1 ).Select( l => l.Split( ',' ) ).Where( c => c.Length == head.Length && group == c[ at[ 1 ] ].Trim( ) )
-				.Select( c => at.Select( n => c[ n ].Trim( ) ).ToArray( ) ).ToArray( );
+		private static Func<string , string>[] _draws( string group ) {
+			return State.rows( "drawchance" ).Where( cell => group == cell( "group" ) ).ToArray( );
 		}
 
 		/// <summary>
 		/// A summon's weights by character key, as STProbData carries them.
 		/// </summary>
 		private static object _summonWeights( string summonType , string group ) {
-			return new { characterSummonType = summonType , weightMap = _draws( group ).ToDictionary( d => d[ 0 ] , _rate ) };
+			return new { characterSummonType = summonType , weightMap = _draws( group ).ToDictionary( d => d( "code" ) , _rate ) };
 		}
 
-		private static float _rate( string[] draw ) {
-			return float.Parse( draw[ 2 ] , System.Globalization.CultureInfo.InvariantCulture );
+		private static float _rate( Func<string , string> draw ) {
+			return float.Parse( draw( "chance" ) , System.Globalization.CultureInfo.InvariantCulture );
 		}
 
 		/// <summary>

@@ -205,21 +205,7 @@ namespace GameServer {
 		/// its package rows are left to the special sales of the shop routes.
 		/// </summary>
 		private void _loadProducts( ) {
-			string[] lines = table( "product" );
-			if ( null == lines ) {
-				return;
-			}
-			string[] head = lines[ 0 ].Split( ',' );
-			for ( int i = 1 ; i < lines.Length ; ++i ) {
-				if ( string.IsNullOrWhiteSpace( lines[ i ] ) ) {
-					continue;
-				}
-				string[] cells = lines[ i ].Split( ',' );
-				Func<string , string> cell = ( name ) => {
-					int n = Array.IndexOf( head , name );
-					return 0 <= n && n < cells.Length ? cells[ n ].Trim( ) : "";
-				};
-
+			foreach ( Func<string , string> cell in rows( "product" ) ) {
 				// Packages are the special sales of the shop routes, not products of the lists.
 				if ( "PACKAGE" == cell( "itemcode" ) ) {
 					continue;
@@ -244,16 +230,27 @@ namespace GameServer {
 		}
 
 		/// <summary>
-		/// The lines of one of the game's tables (table/NAME.csv, copied beside the program, else
-		/// under GAME_RESOURCES), or null when it is in neither place.
+		/// The rows of one of the game's tables (table/NAME.csv, copied beside the program, else
+		/// under GAME_RESOURCES) after its head, each a lookup of its cells by column name ("" where
+		/// the row has none); none when the table is in neither place.
 		/// </summary>
-		public static string[] table( string name ) {
+		public static List<Func<string , string>> rows( string name ) {
 			string path = Path.Combine( AppContext.BaseDirectory , "table" , name + ".csv" );
 			string resources = Environment.GetEnvironmentVariable( "GAME_RESOURCES" );
 			if ( !File.Exists( path ) && !string.IsNullOrEmpty( resources ) ) {
 				path = Path.Combine( resources , "table" , name + ".csv" );
 			}
-			return File.Exists( path ) ? File.ReadAllLines( path ) : null;
+			List<Func<string , string>> list = new List<Func<string , string>>( );
+			string[] lines = File.Exists( path ) ? File.ReadAllLines( path ) : new string[ 0 ];
+			string[] head = 0 < lines.Length ? lines[ 0 ].Split( ',' ) : null;
+			foreach ( string line in lines.Skip( 1 ).Where( l => !string.IsNullOrWhiteSpace( l ) ) ) {
+				string[] cells = line.Split( ',' );
+				list.Add( column => {
+					int n = Array.IndexOf( head , column );
+					return 0 <= n && n < cells.Length ? cells[ n ].Trim( ) : "";
+				} );
+			}
+			return list;
 		}
 
 		public Product product( string productId ) {

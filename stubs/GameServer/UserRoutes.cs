@@ -309,11 +309,9 @@ namespace GameServer {
 		/// The value of an item in the game's item table (table/item.csv), 0 when it is not there.
 		/// </summary>
 		private static int _itemValue( string code ) {
-			string[] lines = State.table( "item" ) ?? new string[ 0 ];
-			int column = 0 == lines.Length ? -1 : Array.IndexOf( lines[ 0 ].Split( ',' ) , "value" );
-			string[] row = lines.Select( l => l.Split( ',' ) ).FirstOrDefault( cells => code == cells[ 0 ] );
+			Func<string , string> row = State.rows( "item" ).FirstOrDefault( cell => code == cell( "code" ) );
 			int value;
-			return null != row && 0 <= column && column < row.Length && int.TryParse( row[ column ] , out value ) ? value : 0;
+			return null != row && int.TryParse( row( "value" ) , out value ) ? value : 0;
 		}
 	}
 }
