@@ -75,10 +75,10 @@ namespace UnityEngine
 		// "path: Type, Type" a line. False where there is no description.
 		internal static bool Content(GameObject go, Type type)
 		{
-			string file = System.IO.Path.Combine(Resources.Folder, "prefab", type.Name + ".txt");
-			if (!System.IO.File.Exists(file))
+			string[] lines = Description(type);
+			if (lines == null)
 				return false;
-			foreach (string line in System.IO.File.ReadAllLines(file))
+			foreach (string line in lines)
 			{
 				int colon = line.IndexOf(':');
 				if (colon < 0)
@@ -99,6 +99,22 @@ namespace UnityEngine
 			return true;
 		}
 
+		// The lines of the description prefab/<component type>.txt under the resources folder, read once a
+		// run; null where there is none.
+		static string[] Description(Type type)
+		{
+			string file = System.IO.Path.Combine(Resources.Folder, "prefab", type.Name + ".txt");
+			string[] lines;
+			if (!descriptions.TryGetValue(file, out lines))
+			{
+				lines = System.IO.File.Exists(file) ? System.IO.File.ReadAllLines(file) : null;
+				descriptions[file] = lines;
+			}
+			return lines;
+		}
+
+		static Dictionary<string, string[]> descriptions = new Dictionary<string, string[]>();
+
 		// A field of such a type holds the prefab asset, which stays out of the scene until instantiated.
 		static Component Prefab(string name, Type type)
 		{
@@ -112,11 +128,11 @@ namespace UnityEngine
 		static Array Elements(Component c, string field, Type element)
 		{
 			List<object> items = new List<object>();
-			string file = System.IO.Path.Combine(Resources.Folder, "prefab", c.GetType().Name + ".txt");
+			string[] lines = Description(c.GetType());
 			bool objects = element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element);
-			if (objects && System.IO.File.Exists(file))
+			if (objects && lines != null)
 			{
-				foreach (string line in System.IO.File.ReadAllLines(file))
+				foreach (string line in lines)
 				{
 					string path = line.Split(':')[0].Trim();
 					if (path != field + "[" + items.Count + "]")
@@ -136,10 +152,7 @@ namespace UnityEngine
 		// "field = value" of the description prefab/<component type>.txt.
 		static void Values(Component c)
 		{
-			string file = System.IO.Path.Combine(Resources.Folder, "prefab", c.GetType().Name + ".txt");
-			if (!System.IO.File.Exists(file))
-				return;
-			foreach (string line in System.IO.File.ReadAllLines(file))
+			foreach (string line in Description(c.GetType()) ?? new string[0])
 			{
 				string[] parts = line.Split('=');
 				if (parts.Length != 2 || line.Contains(":"))
