@@ -148,11 +148,11 @@ namespace Game.Tests
 			Assert.Empty(Engine.errors);
 		}
 
-		[Fact]
-		public void LeagueMainListsTheRankingsAndItsPremiumButtonOpensThePremiumLeagueInfo()
+		/// <summary>
+		/// The league scene's main panel, shown with its rankings listed.
+		/// </summary>
+		static UIBattleLeagueMain ShowLeagueMain()
 		{
-			lock (server.stateLock)
-				server.state.leagueScore = 90;
 			Engine.sceneLoader = name =>
 			{
 				GameObject root = new GameObject(name);
@@ -166,6 +166,15 @@ namespace Game.Tests
 			UIBattleLeagueMain main = lobby.transform.Find("league_main").GetComponent<UIBattleLeagueMain>();
 			main.Show();
 			Assert.True(Run(() => Text(main, "ui/rank/scrollview/grid/item_0/txtName") != null));
+			return main;
+		}
+
+		[Fact]
+		public void LeagueMainListsTheRankingsAndItsPremiumButtonOpensThePremiumLeagueInfo()
+		{
+			lock (server.stateLock)
+				server.state.leagueScore = 90;
+			UIBattleLeagueMain main = ShowLeagueMain();
 			Assert.Equal("Sora", Text(main, "ui/rank/scrollview/grid/item_0/txtName"));
 			Assert.Equal("Player", Text(main, "ui/rank/scrollview/grid/item_3/txtName"));
 			Assert.Equal("x500", Text(main, "ui/buttons/btn_normal/sp_normal/txt"));
@@ -187,18 +196,7 @@ namespace Game.Tests
 		[Fact]
 		public void LeagueMainResetTimeCountsDownAsTimePasses()
 		{
-			Engine.sceneLoader = name =>
-			{
-				GameObject root = new GameObject(name);
-				root.isPlaceholder = true;
-				root.AddComponent<SceneLeague>();
-			};
-			SceneChanger.instance.change(SCENE.LEAGUE);
-			UIBattleLeague lobby = null;
-			Assert.True(Run(() => (lobby = Find<UIBattleLeague>()) != null));
-			UIBattleLeagueMain main = lobby.transform.Find("league_main").GetComponent<UIBattleLeagueMain>();
-			main.Show();
-			Assert.True(Run(() => Text(main, "ui/rank/scrollview/grid/item_0/txtName") != null));
+			UIBattleLeagueMain main = ShowLeagueMain();
 			// "BATTLE_RESETTIME days hours minutes": the minutes left until the league resets.
 			Func<int> minutesLeft = () =>
 			{

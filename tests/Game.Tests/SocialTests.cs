@@ -158,6 +158,18 @@ namespace Game.Tests
 			return Window<UISocial>();
 		}
 
+		/// <summary>
+		/// The social window's list after the friends tab has filled it and the tab is tapped.
+		/// </summary>
+		static Transform OpenSocialTab(string tab)
+		{
+			UISocial social = OpenSocial();
+			Transform grid = social.transform.Find("Container_0/scrollview/grid");
+			Assert.True(Run(() => Rows(grid).Count == 3));
+			Tap(social.transform, "Container_0/" + tab);
+			return grid;
+		}
+
 		[Fact]
 		public void FriendListComesFromTheServerAndSendsAHeart()
 		{
@@ -220,10 +232,7 @@ namespace Game.Tests
 			SignIn(true);
 			lock (server.stateLock)
 				server.state.requested.Add(server.state.users[0]);
-			UISocial social = OpenSocial();
-			Transform grid = social.transform.Find("Container_0/scrollview/grid");
-			Assert.True(Run(() => Rows(grid).Count == 3));
-			Tap(social.transform, "Container_0/tab_2");
+			Transform grid = OpenSocialTab("tab_2");
 			Assert.True(Run(() => Rows(grid).Count == 2));
 			Assert.Equal(new[] { "Hana", "Tae" }, Rows(grid).Select(r => Text(r, "txtName")));
 
@@ -247,10 +256,7 @@ namespace Game.Tests
 			SignIn(true);
 			lock (server.stateLock)
 				server.state.requested.Add(server.state.users[0]);
-			UISocial social = OpenSocial();
-			Transform grid = social.transform.Find("Container_0/scrollview/grid");
-			Assert.True(Run(() => Rows(grid).Count == 3));
-			Tap(social.transform, "Container_0/tab_2");
+			Transform grid = OpenSocialTab("tab_2");
 			Assert.True(Run(() => Rows(grid).Count == 2));
 
 			List<Transform> rows = Rows(grid);
@@ -277,10 +283,7 @@ namespace Game.Tests
 		public void RecommendedUsersAreListedAndOneIsAskedToBeAFriend()
 		{
 			SignIn(true);
-			UISocial social = OpenSocial();
-			Transform grid = social.transform.Find("Container_0/scrollview/grid");
-			Assert.True(Run(() => Rows(grid).Count == 3));
-			Tap(social.transform, "Container_0/tab_3");
+			Transform grid = OpenSocialTab("tab_3");
 			Assert.True(Run(() => Rows(grid).Count == 3 && Text(Rows(grid)[0], "txtName") == "Tae"));
 			Assert.Equal(new[] { "Tae", "Yuri", "Min" }, Rows(grid).Select(r => Text(r, "txtName")));
 
@@ -298,10 +301,7 @@ namespace Game.Tests
 			lock (server.stateLock)
 				server.state.countUp("freeMessage");
 			SignIn(true);
-			UISocial social = OpenSocial();
-			Transform grid = social.transform.Find("Container_0/scrollview/grid");
-			Assert.True(Run(() => Rows(grid).Count == 3));
-			Tap(social.transform, "Container_0/tab_4");
+			Transform grid = OpenSocialTab("tab_4");
 			Assert.True(Run(() => Rows(grid).Count == 1));
 			Assert.Equal("Joon", Text(Rows(grid)[0], "txtName"));
 
