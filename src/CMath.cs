@@ -37,9 +37,8 @@ public class CMath {
 	/// </summary>
 	/// <param name="fDegree">F degree.</param>
 	public static float degree2radian( float fDegree ) {
-		// Uses 3.14 for pi, so 180 gives 3.14. radian2degree uses the same constant, so a round
-		// trip returns the input.
-		float fValues = 3.14f * fDegree / 180.0f;
+		// radian2degree uses the same pi, so a round trip returns the input.
+		float fValues = Mathf.PI * fDegree / 180.0f;
 		return fValues;
 	}
 
@@ -48,7 +47,7 @@ public class CMath {
 	/// </summary>
 	/// <param name="fRadian">F radian.</param>
 	public static float radian2degree( float fRadian ) {
-		float fValues = 180.0f * fRadian / 3.14f;
+		float fValues = 180.0f * fRadian / Mathf.PI;
 		return fValues;
 	}
 
