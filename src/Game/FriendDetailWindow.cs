@@ -64,7 +64,7 @@ namespace Game
             _userName = Finder.findChild<UILabel>(transform, "Container_0/UserText/UserName");
             _userIntroduce = Finder.findChild<UILabel>(transform, "Container_0/UserText/UserIntroduce");
             _stageNum = Finder.findChild<UILabel>(transform, "Container_0/UserText/StageLabel");
-            _starNum = Finder.findChild<UILabel>(transform, "Container_0/UserText/StageLabel");
+            _starNum = Finder.findChild<UILabel>(transform, "Container_0/UserText/StarLabel");
             _pvpInfo = Finder.findChild<UILabel>(transform, "Container_0/UserText/PVPInfo");
 
             _btnClose = Finder.findChild<ButtonForNGUI>(transform, "Container_0/Title/BtnClose");
