@@ -322,13 +322,12 @@ namespace Game
 
 			bool isCheckSkillTile = false;
 			bool isCheckChar = false;
-			// In these modes, NONE included, one skill face is chosen: Frozen or Blind at even
-			// odds. It goes to the first pair whose two cells are both Normal. In any other mode
-			// skillFaceID stays 0 and no skill pair is placed.
+			// In these match modes one skill face is chosen: Frozen or Blind at even odds. It goes
+			// to the first pair whose two cells are both Normal. In any other mode, single play
+			// (NONE) included, skillFaceID stays 0 and no skill pair is placed.
 			if(SharedPVPJoinData.instance.pvpMode == SharedPVPJoinData.PVPMode.COOPERATION_ONEONONE ||
 			   SharedPVPJoinData.instance.pvpMode == SharedPVPJoinData.PVPMode.FOUR ||
 			   SharedPVPJoinData.instance.pvpMode == SharedPVPJoinData.PVPMode.COOPERATION_TEAM ||
-			   SharedPVPJoinData.instance.pvpMode == SharedPVPJoinData.PVPMode.NONE ||
 			   SharedPVPJoinData.instance.pvpMode == SharedPVPJoinData.PVPMode.TEAM ||
 			   SharedPVPJoinData.instance.pvpMode == SharedPVPJoinData.PVPMode.NORMAL_MATCH){
 				int num = UnityEngine.Random.Range(0, 2);

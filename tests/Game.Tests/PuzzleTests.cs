@@ -202,6 +202,10 @@ namespace Game.Tests
 			// The booster's step runs: its effect, then the score with the booster's part.
 			Assert.True(Run(() => result.Find("Container_0/Top/Score/boosterPos").childCount > 0));
 			Assert.True(Run(() => score.text == record.score.ToString("N0")));
+			// The clear time that the puzzle hands over counts up in minutes and seconds.
+			UILabel sec = result.Find("Container_0/Top/Time/LabelSec").GetComponent<UILabel>();
+			UILabel min = result.Find("Container_0/Top/Time/LabelSec/LabelCol/LabelMin").GetComponent<UILabel>();
+			Assert.True(Run(() => int.Parse(min.text) * 60 + int.Parse(sec.text) > 0));
 
 			UICamera.Tap(result.Find("Container_0/foundation/btnClose").gameObject);
 			Assert.True(Run(() => WindowsManager.instance.current() is UIUserOpinionSelect));
@@ -212,6 +216,20 @@ namespace Game.Tests
 			opinion.Find("Container_1/UI_InputMsg").GetComponent<UIInput>().value = "Fun";
 			UICamera.Tap(opinion.Find("Container_1/Button_Send").gameObject);
 			Assert.True(Run(() => server.state.total("help") == 1));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
+		public void AGameWithTheTreasureKeyDealsAGoldenKeyPairAndNoMatchSkillPair()
+		{
+			// Every third game may win the key.
+			lock (server.stateLock)
+				server.state.countUp("play", 2);
+			StartStage(4);
+			Assert.True(SharedIngameData.instance.m_bIsTreasureKey);
+			List<TileType> types = Tiles().Values.Select(t => t.TileType).ToList();
+			Assert.Equal(2, types.Count(t => t == TileType.GoldenKey));
+			Assert.DoesNotContain(types, t => t == TileType.Freeze || t == TileType.blind);
 			Assert.Empty(Engine.errors);
 		}
 
