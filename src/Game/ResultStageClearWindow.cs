@@ -536,6 +536,7 @@ namespace Game
                 _resultInfo.coinNum             = _response.result.gameResult.clearCoin;
                 _resultInfo.gradeCoinNum        = _response.result.gameResult.clearGradeCoin;
                 _resultInfo.characterCoinNum    = _response.result.gameResult.characterCoin;
+                _resultInfo.clearTime           = System.Convert.ToSingle(param["clearTime"]);
 
 
                 // Results here always show clear time. The turn result block stays hidden.
@@ -857,7 +858,7 @@ namespace Game
     }
 
     /// <summary>
-    /// Result values for one clear, filled from the server response in _onResponseResultData.
+    /// Result values for one clear, filled from the server response and the param's clear time.
     /// </summary>
     public class ResultInfo
     {
