@@ -55,6 +55,7 @@ namespace Game
         {
             TutorialStep.CHARACTER
             , TutorialStep.INGAME_BASIC     //기본룰
+            , TutorialStep.BATTLE           //배틀월드
             , TutorialStep.QUESTWORLD       //퀘스트월드
             , TutorialStep.INGAME_BLINKBLOCK    //깜빡이 블록
             , TutorialStep.INGAME_KEYBLOCK      //열쇠블럭
@@ -116,8 +117,8 @@ namespace Game
         }
 
         /// <summary>
-        /// The result is sized to buttonName (15) but only the first _tutorials.Length (13) entries
-        /// are filled. The last two stay null.
+        /// The result is sized to buttonName (15) but only the first _tutorials.Length (14) entries
+        /// are filled. The last one stays null.
         /// </summary>
         Evrera.Net.BaseModel[] _generateList()
         {

@@ -327,6 +327,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TutorialReplayListLaunchesTheTutorialThatACellNames()
+		{
+			for (int type = 1; type <= 51; ++type)
+				LocalCache.instance.m.doneTutorials.Add(type.ToString());
+			OpenStoryWorld();
+			WindowsManager.instance.show<UITutorialAgain>("ui/ui_tutorialAgain", new WindowParam());
+			UITutorialAgain replay = Window<UITutorialAgain>();
+			Engine.RunFrames(5);
+			UILabel cell = replay.GetComponentsInChildren<UILabel>().First(l => l.text == "깜빡이블록");
+			UICamera.Tap(cell.transform.parent.gameObject);
+			// The tutorial waits for the list to close.
+			Tap(replay, "btnClose");
+			Assert.Equal(TutorialStep.INGAME_BLINKBLOCK.ToString(), Window<UITutorialIngame>().param["step"]);
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void OptionsSoundAndLanguageSurviveARestart()
 		{
 			OpenStoryWorld();
