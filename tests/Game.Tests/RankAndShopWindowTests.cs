@@ -409,7 +409,7 @@ namespace Game.Tests
 		public void FileDownloaderSavesAFileUnzipsAnAssetAndReportsAWrongSize()
 		{
 			byte[] data = Enumerable.Range(0, 30000).Select(i => (byte)i).ToArray();
-			using (HttpListener web = Serve(new Dictionary<string, byte[]> { { "table.bin", data }, { "asset_2.zip", Zip(null, "asset", "0123456789", "dir/more.txt", "more") } }))
+			using (HttpListener web = Serve(new Dictionary<string, byte[]> { { "table.bin", data }, { "new_assets/asset_2.zip", Zip(null, "asset", "0123456789", "dir/more.txt", "more") } }))
 			{
 				string url = web.Prefixes.First();
 				string done = null;
@@ -420,14 +420,14 @@ namespace Game.Tests
 				Assert.True(RunPaced(() => done != null, 1000));
 				Assert.Equal(data, File.ReadAllBytes(FilePath.localAssetPath + "table.bin"));
 
-				// The asset's zip is unpacked as it comes, its size checked on the file named before '_'.
+				// The asset's zip is unpacked as it comes, its size checked on the file named before the file name's '_'.
 				done = null;
-				FileDownloader.download(url + "asset_2", 10, FileDownloader.DownloadType.UNZIP);
+				FileDownloader.download(url + "new_assets/asset_2", 10, FileDownloader.DownloadType.UNZIP);
 				Assert.True(RunPaced(() => done != null, 1000));
 				Assert.Equal("0123456789", File.ReadAllText(FilePath.localAssetPath + "asset"));
 				Assert.Equal("more", File.ReadAllText(FilePath.localAssetPath + "more.txt"));
 
-				FileDownloader.download(url + "asset_2", 11, FileDownloader.DownloadType.UNZIP);
+				FileDownloader.download(url + "new_assets/asset_2", 11, FileDownloader.DownloadType.UNZIP);
 				Assert.True(RunPaced(() => failed != null, 1000));
 				Assert.IsType<FileDownloader.FileDownloadWrongFileSizeException>(failed.internalException);
 			}

@@ -590,8 +590,8 @@ namespace Evrera.Net
 		bool _isFilesizeOK(RequestState rs)
 		{
 			string path = rs.filePath;
-			string[] arr = path.Split('_');
-			// The whole path is cut at the first '_'. For example, ".../asset_3" checks the local
+			string[] arr = Path.GetFileName(path).Split('_');
+			// The file name is cut at its first '_'. For example, ".../asset_3" checks the local
 			// file "asset".
 			path = arr[0];
 			string sLocalFilePath = _sDownloadedAssetPath+Path.GetFileName (path);
