@@ -555,7 +555,7 @@ namespace Game
 		private string[] _getPopupMessage(bool isFirstGacha, STUserCharacter oldChar, STUserCharacter newChar)
 		{
 			// Always returns three entries: [0] title text, [1] name, [2] level. Only a first draw
-			// fills [0] and [2]; otherwise they stay empty.
+			// or a level up fills [0] and [2]; otherwise they stay empty.
 			if (oldChar == null)
 			{
 				MonoConsole.log(new object[]{"oldChar is null"});
@@ -575,6 +575,11 @@ namespace Game
 					 //처음 캐릭터가 나옴
 	                 retArray[0] = Languages.instance.find("NEW_CHARACTER");
 	                 retArray[2] = string.Format("LV.  1");
+				}
+				else if (oldChar != null && oldChar.level < newChar.level)
+				{
+					retArray[0] = Languages.instance.find("CHARACTER_LEVELUP");
+					retArray[2] = string.Format("LV.  {0}", newChar.level);
 				}
                 // Filled whenever newChar is set, so findCharacter must find it.
                 retArray[1] = character.name;

@@ -53,6 +53,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void GachaResultOfAnOwnedCharacterThatLevelsUpShowsTheLevelUpAndTheNewLevel()
+		{
+			WindowParam param = new WindowParam();
+			param["target"] = "shop";
+			param["oldChar"] = new STUserCharacter { character = EnumCharacter.CHARACTER_1, level = 1 };
+			param["newChar"] = new STUserCharacter { character = EnumCharacter.CHARACTER_1, level = 2 };
+			WindowsManager.instance.show<UIGachaResult>("charactershop/ui_gachaResult", param, true, true);
+			UIGachaResult result = null;
+			Assert.True(Run(() => (result = Find<UIGachaResult>()) != null && Text(result, "Gacha/TxtName") != ""));
+			Assert.Equal("txt_levelup", At(result, "Gacha/Title/Sprite").GetComponent<UISprite>().spriteName);
+			Assert.Equal("LV.  2", Text(result, "Gacha/TxtValue"));
+			Assert.Empty(Engine.errors);
+		}
+
+		[Fact]
 		public void LevelUpIsRefusedWithoutEnoughPiecesOrCoins()
 		{
 			server.state.characters[1] = new[] { 1, 2 };
