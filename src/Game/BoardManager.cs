@@ -1094,9 +1094,8 @@ namespace Game
         }
 
                 /// <summary>
-                /// An already placed grid counts as rolled back, and StopAllCoroutines here also
-                /// stops any running removal, hint or shuffle coroutine. A grid without a tile gets
-                /// one placed visible.
+                /// An already placed grid counts as rolled back. A grid without a tile gets one
+                /// placed visible.
                 /// </summary>
                 private bool rollbackTileByGrid(Grid _grid)
         {
@@ -1104,8 +1103,6 @@ namespace Game
 
             if (m_usedTileObjList.ContainsKey(_grid))
             {
-                StopAllCoroutines();
-
                 placementTile = true;
             }
             else
@@ -4708,6 +4705,9 @@ namespace Game
                         SoundManager.instance.play("se_8", 0f, 1, 1f, -1);
                         break;
                     case SocketType.RECEIVE_ROLLBACK_GRIDS:
+                        // Stops any running removal, hint or shuffle coroutine before the rollback
+                        // starts, so that the rollback itself runs to its end.
+                        StopAllCoroutines();
                         StartCoroutine(processReceiveRollbackBlocks(evtSocket.GridList));
                         break;
                 }

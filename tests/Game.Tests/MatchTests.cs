@@ -265,6 +265,13 @@ namespace Game.Tests
 			Assert.True(Run(() => WindowsManager.instance.current() is CooperationWindow, 60));
 			Assert.True(PlayPuzzle(null));
 
+			// A rollback of two groups whose tiles are still on the board runs through both and frees the board again.
+			Grid[] placed = Tiles().Keys.Take(2).ToArray();
+			Dictionary<int, List<Grid>> rollback = new Dictionary<int, List<Grid>> { { 0, new List<Grid> { placed[0] } }, { 1, new List<Grid> { placed[1] } } };
+			SocketPassage.Instance.DispatchEvent(new SocketEvent("socket", SocketType.RECEIVE_ROLLBACK_GRIDS, new Dictionary<int, int>(), rollback, 0, 0, 0, SocketPassage.Instance));
+			Engine.RunFrames(30);
+			Assert.True(BoardManager.Instance.GetEnable());
+
 			int tiles = BoardManager.Instance.GetRemainTilesCount();
 			Assert.True(ClearBoard() < tiles, "the NPC partner cleared none of the blocks");
 			Assert.True(RunPaced(() => WindowsManager.instance.current() is ResultStageClearCoopWindow, 1200));
